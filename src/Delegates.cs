@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Parameterless callback types.
+/// </summary>
+public delegate void fallBackFunction();
+public delegate void ptrFct();

@@ -1,0 +1,46 @@
+using UnityEngine;
+
+public class HellgehogShooter : Monster {
+
+	public override void Start ()
+	{
+		base.Start();
+	}
+	
+	public override void Reset()
+	{
+
+		SetMouvState(new RandomParabolicJump(this,4,17));
+
+	    SetBrainState(OnRandomJump);
+	}
+
+	public void OnRandomJump()
+	{
+	}
+	
+	public void OnShoot()
+	{
+		// After one bullet, it drops the attack and goes back to random jumps.
+		if(((Shoot)attackState).HasShotXBullet(1))
+		{
+			SetAttackState(null);
+
+
+			SetMouvState(new RandomParabolicJump(this,4,17));
+
+
+			SetBrainState(OnRandomJump);
+		}
+	}
+
+	public override void OnCollisionEnter (Collision coll)
+	{
+		base.OnCollisionEnter (coll);
+		Player_Move player = coll.gameObject.GetComponent<Player_Move>();
+
+		if(player != null)
+		{
+		}
+	}
+}
