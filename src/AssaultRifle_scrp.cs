@@ -117,7 +117,7 @@ public class AssaultRifle_scrp : Primary_Weapon
                 {
                     // Normal is only drawn in the first slot. Any later Normal ends the loop, e.g.
                     // [Burning, Normal] draws only the burning tracer.
-                    if (i == 0 && affect[i] == TypeEffect.Normal || affect[i] != TypeEffect.Normal)
+                    if (i == 0 && affect[i] == TypeEffect.None || affect[i] != TypeEffect.None)
                     {
                         ParticleSystem[] parts = bulletControler[(int)affect[i]].GetComponentsInChildren<ParticleSystem>();
                         bulletControler[(int)affect[i]].transform.LookAt(rayHit.point);

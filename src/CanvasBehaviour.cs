@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using TransitionKit = Prime31.TransitionKit.TransitionKit;
 
 using System.Collections.Generic;
-using DelaunayVoronoi;
 using Obtavik;
 
 /// <summary>

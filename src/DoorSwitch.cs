@@ -49,7 +49,6 @@ public class DoorSwitch : MonoBehaviour
 		}
     }
 
-	[ExecuteInEditMode]
 	void OnDrawGizmosSelected()
 	{
 		if(linkedEvent != null)

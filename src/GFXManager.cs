@@ -952,7 +952,7 @@ public class GFXManager : MonoBehaviour
     /// Unlike InitParticleObject, this honours _position and _rotation even when a parent is given,
     /// and returns nothing, so the caller cannot stop or destroy the effect.
     /// </summary>
-    public void SpawnParticleEmitter(EmiterType _emitterName, Vector3 _position, Quaternion _rotation, GameObject _parent)
+    public void SpawnParticleEmitter(EmiterType _emitterName, Vector3 _position, Quaternion _rotation, GameObject _parent = null)
     {
         if (emit[(int)_emitterName] == null)
         {

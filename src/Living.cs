@@ -119,7 +119,7 @@ public class Living : MonoBehaviour
 
         fx_statEffect = new GameObject[4];
         fx_statEffect[(int)TypeEffect.Burning] = gfx.InitParticleObject(GFXManager.EmiterType.BURNING_LIVING, transform);
-        fx_statEffect[(int)TypeEffect.Frozen] = gfx.InitParticleObject(GFXManager.EmiterType.FROZEN_LIVING, transform);
+        fx_statEffect[(int)TypeEffect.Fonzen] = gfx.InitParticleObject(GFXManager.EmiterType.FROZEN_LIVING, transform);
         fx_statEffect[(int)TypeEffect.Electrify] = gfx.InitParticleObject(GFXManager.EmiterType.ELECTRIFI_LIVING, transform);
         // The shape setup starts at index 1, so slot 0 is never fitted to the mesh.
         for (int i = 1; i <= 3; i++)
@@ -468,7 +468,7 @@ public class Living : MonoBehaviour
                 Player_Move plyr = this as Player_Move;
                 if (plyr != null)
                 {
-                    return RemovePassif(proactif);
+                    return plyr.RemovProactif(proactif);
                 }
             }
         }

@@ -1,12 +1,7 @@
 using UnityEngine;
 using System.Collections;  			// required for Coroutines
 using System.Collections.Generic;
-using FSM;
 
-/// <summary>
-/// Signature of a brain step: a parameterless method Update calls once per frame while it is set.
-/// </summary>
-public delegate void ptrFct();
 
 [System.SerializableAttribute]
 [RequireComponent(typeof(Rigidbody))]

@@ -104,11 +104,11 @@ public class MonsterManager : MonoBehaviour
             if (m is Cancer2)
                 material.SetTexture("_MainTex", monsterMutationTex[(int)MonsterType.CANCER, (int)m.mutationType - 1]);
             else if (m is FlyingMonster)
-                material.SetTexture("_MainTex", monsterMutationTex[(int)MonsterType.FLYING_MANHOOD, (int)m.mutationType - 1]);
+                material.SetTexture("_MainTex", monsterMutationTex[(int)MonsterType.BOUNCER, (int)m.mutationType - 1]);
             else if (m is Turret)
                 material.SetTexture("_MainTex", monsterMutationTex[(int)MonsterType.TURRET, (int)m.mutationType - 1]);
             else if (m is Dunkleosteus)
-                material.SetTexture("_MainTex", monsterMutationTex[(int)MonsterType.DUNKLEOSTEUS, (int)m.mutationType - 1]);
+                material.SetTexture("_MainTex", monsterMutationTex[(int)MonsterType.RUSHER, (int)m.mutationType - 1]);
         }
 
         // Extents are measured after the scale change made by the mutation.

@@ -867,7 +867,7 @@ public class Player_Move : Living {
         Impact_Info impactInfo = new Impact_Info() { impacted = liv.gameObject, direction = Vector3.one, posInWorld = Vector3.one };
         liv.takeDamage(CurrentStat.FullComputeValue_DamageCAC, this, impactInfo);
         // The target is knocked back with a force of 40 along the line from the camera to it.
-        liv.AddForce(((liv.transform.position - (Camera.main.transform.position)).normalized) * 40.0f);
+        liv.AddForce(((liv.transform.position - (Camera.main.transform.position)).normalized) * 40.0f, ForceMode.Impulse);
 
         NotificationCenter.Instance.PostNotification(this, "OnEnnemyHit", false);
         PassifDelegateContainer.Instance.OnActive_Action(PassifDelegateContainer.Instance.OnContactFighting);

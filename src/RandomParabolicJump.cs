@@ -1,4 +1,3 @@
-using Nashet.Utils;
 using UnityEngine;
 
 public class RandomParabolicJump : State

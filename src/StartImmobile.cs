@@ -17,10 +17,10 @@ public class StartImmobile : State
         // player or the player sees the monster.
         if (player != null && player.life > 0) {
             if (MonsterPhysics.seePlayer(monster.playerRb.position, 60, monster.transform)) {
-                monster.SpotPlayer();
+                monster.SpotPlayer(false);
 
             } else if (MonsterPhysics.PlayerSeeTarget( monster.center.position, 60, monster.playerTr, monster.gameObject)){
-                monster.SpotPlayer();
+                monster.SpotPlayer(false);
             }
 
         }
@@ -31,7 +31,7 @@ public class StartImmobile : State
     {
 		base.OnTakeDamage(_fDamage, _calledBy,impactInfo);
 		// Taking damage always spots the player, even when the player is dead.
-		monster.SpotPlayer();
+		monster.SpotPlayer(false);
 
 	}
 

@@ -25,7 +25,7 @@ public class StartWander : State {
 
         // Spotting requires the player to be alive and visible within a 60-degree half-angle.
         if (MonsterPhysics.seePlayer(monster.playerRb.position, 60, monster.transform) && player.life > 0) {
-            monster.SpotPlayer();
+            monster.SpotPlayer(false);
         }
     }
 
@@ -38,7 +38,7 @@ public class StartWander : State {
 			Obtavik.GameManager.gm.PlaySoundOnTarget("CrabosTaunted", monster.gameObject);
 		}
 		if (player.life > 0) {
-			monster.SpotPlayer();
+			monster.SpotPlayer(false);
 		}
 	}
 }

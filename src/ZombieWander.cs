@@ -1,7 +1,6 @@
 using System.Collections; 			// required for Coroutines
 using System.Collections.Generic;   // required for List
 using UnityEngine;
-using FSM;
 
 public class ZombieWander : Monster
 {

@@ -108,6 +108,7 @@ namespace Obtavik
 
             PassifUtility.Init();
             HUDManager.Init();
+            MinimapManager.Init();
             SoundLibraryRuntime.InitLibrary();
 
             currentLevel = null;
