@@ -25,6 +25,15 @@ namespace UnityEngine
 		internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode> (), down = new HashSet<KeyCode> (), up = new HashSet<KeyCode> ();
 		internal static Vector2 mouseDelta;
 
+		/// <summary>The exceptions that scripts threw; as the engine does, each is logged and the frame goes on.</summary>
+		public static readonly List<Exception> Errors = new List<Exception> ();
+
+		internal static void Fail (Exception e)
+		{
+			Errors.Add (e);
+			Debug.LogError (e);
+		}
+
 		/// <summary>Set by Application.Quit: the run ends.</summary>
 		public static bool QuitRequested { get; private set; }
 
@@ -84,6 +93,7 @@ namespace UnityEngine
 			Input.mousePosition = new Vector3 (Screen.width / 2, Screen.height / 2, 0);
 			pendingScene = null;
 			hovered = null;
+			Errors.Clear ();
 			QuitRequested = false;
 			Time.time = Time.timeSinceLevelLoad = 0f;
 			Time.timeScale = 1f;
@@ -149,8 +159,12 @@ namespace UnityEngine
 		{
 			GameObject go = Pointed (name);
 			GameObject target = EventSystems.ExecuteEvents.GetEventHandler<EventSystems.IPointerClickHandler> (go);
-			if (!EventSystems.ExecuteEvents.Execute (target, new EventSystems.PointerEventData (), EventSystems.ExecuteEvents.pointerClickHandler))
-				go.SendMessage ("OnMouseDown", null, SendMessageOptions.DontRequireReceiver);
+			try {
+				if (!EventSystems.ExecuteEvents.Execute (target, new EventSystems.PointerEventData (), EventSystems.ExecuteEvents.pointerClickHandler))
+					go.SendMessage ("OnMouseDown", null, SendMessageOptions.DontRequireReceiver);
+			} catch (Exception e) {
+				Fail (e);
+			}
 		}
 
 		/// <summary>The UI pointer leaves what it was over and enters the active object of that name.</summary>
@@ -160,10 +174,15 @@ namespace UnityEngine
 			if (hovered == go)
 				return;
 			var data = new EventSystems.PointerEventData ();
-			if (hovered != null)
-				EventSystems.ExecuteEvents.Execute (hovered, data, EventSystems.ExecuteEvents.pointerExitHandler);
+			GameObject left = hovered;
 			hovered = go;
-			EventSystems.ExecuteEvents.Execute (go, data, EventSystems.ExecuteEvents.pointerEnterHandler);
+			try {
+				if (left != null)
+					EventSystems.ExecuteEvents.Execute (left, data, EventSystems.ExecuteEvents.pointerExitHandler);
+				EventSystems.ExecuteEvents.Execute (go, data, EventSystems.ExecuteEvents.pointerEnterHandler);
+			} catch (Exception e) {
+				Fail (e);
+			}
 		}
 
 		/// <summary>Ends the run as the engine does: OnApplicationQuit to every running script.</summary>
@@ -292,7 +311,16 @@ namespace UnityEngine
 		{
 			while (!c.done) {
 				IEnumerator top = c.stack.Peek ();
-				if (!top.MoveNext ()) {
+				bool more;
+				try {
+					more = top.MoveNext ();
+				} catch (Exception e) {
+					Fail (e);
+					c.done = true;
+					b.routines.Remove (c);
+					return;
+				}
+				if (!more) {
 					c.stack.Pop ();
 					if (c.stack.Count == 0) {
 						c.done = true;

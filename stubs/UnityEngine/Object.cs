@@ -105,7 +105,11 @@ namespace UnityEngine
 			go.tag = src.tag;
 			go.layer = src.layer;
 			go.m_Active = src.m_Active;
-			Transform t = go.transform, st = src.transform;
+			Transform st = src.transform;
+			Transform t = st is RectTransform ? go.AddComponent<RectTransform> () : go.transform;
+			for (Type rt = st.GetType (); rt != typeof(Transform); rt = rt.BaseType)
+				foreach (FieldInfo f in rt.GetFields (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					f.SetValue (t, f.GetValue (st));
 			map [st] = t;
 			t.m_LocalPosition = st.m_LocalPosition;
 			t.m_LocalRotation = st.m_LocalRotation;
@@ -265,6 +269,16 @@ namespace UnityEngine
 			}
 		}
 
+		// Active along its parents; a prefab's objects count as active, as the engine finds their components.
+		internal bool activeInTree {
+			get {
+				for (Transform t = transform; t != null; t = t.m_Parent)
+					if (!t.gameObject.m_Active)
+						return false;
+				return !destroyed;
+			}
+		}
+
 		public bool isStatic;
 
 		public void SetActive (bool value)
@@ -329,14 +343,14 @@ namespace UnityEngine
 
 		public T[] GetComponentsInChildren<T> (bool includeInactive)
 		{
-			return transform.SelfAndDescendants ().Where (t => includeInactive || t.gameObject.activeInHierarchy)
+			return transform.SelfAndDescendants ().Where (t => includeInactive || t.gameObject.activeInTree)
 				.SelectMany (t => t.gameObject.components.OfType<T> ()).ToArray ();
 		}
 
 		public T GetComponentInParent<T> ()
 		{
 			for (Transform t = transform; t != null; t = t.m_Parent) {
-				if (!t.gameObject.activeInHierarchy)
+				if (!t.gameObject.activeInTree)
 					continue;
 				T c = t.gameObject.GetComponent<T> ();
 				if (c != null)
@@ -549,8 +563,8 @@ namespace UnityEngine
 			try {
 				result = m.Invoke (this, m.GetParameters ().Length == 1 ? new[] { arg } : null);
 			} catch (TargetInvocationException e) {
-				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture (e.InnerException).Throw ();
-				throw;
+				Host.Fail (e.InnerException);
+				return true;
 			}
 			if (result is IEnumerator)
 				StartCoroutine ((IEnumerator)result);
