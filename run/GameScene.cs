@@ -48,11 +48,11 @@ public static class GameScene
 		new[] { "BonusPool", "BonusRoom1", "24", "1", "", "Passif Coin" },
 		new[] { "BonusPool", "BonusRoom2", "24", "1", "", "Passif Crate" },
 		new[] { "MainPool", "CrabRoom", "44", "3", "Cancer2 Cancer2 CancerDistance", "SpecialDoor Egg Egg Barrel" },
-		new[] { "MainPool", "SharkRoom", "48", "2", "Dunkleosteus ZombieWander", "Prop Crate Billboard Coin" },
+		new[] { "MainPool", "SharkRoom", "48", "3", "Dunkleosteus ZombieWander", "Prop Crate Billboard Coin" },
 		new[] { "MainPool", "TurretRoom", "44", "3", "FlyingMonster Turret", "Beam Barrel Coin" },
-		new[] { "MainPool", "HedgehogRoom", "48", "2", "Hellgehog HellgehogShooter", "FlameThrower Crate Egg" },
+		new[] { "MainPool", "HedgehogRoom", "48", "3", "Hellgehog HellgehogShooter", "FlameThrower Crate Egg" },
 		new[] { "MainPool", "NestRoom", "44", "3", "TurretEgg", "SpecialDoor Passif TriggerZone" },
-		new[] { "MainPool", "ControlRoom", "44", "2", "Cancer2", "Switch DoorSwitch SegmentDoor Lift" },
+		new[] { "MainPool", "ControlRoom", "44", "3", "Cancer2", "Switch DoorSwitch SegmentDoor Lift" },
 	};
 
 	class Ctx
@@ -98,7 +98,12 @@ public static class GameScene
 		{ "TpLevel", (c, p) => B.Box ("TpLevel", c.props, p + Vector3.up * 1.5f, Vector3.one * 3, "Ignore Raycast", true).AddComponent<TpLevel> ().gameObject },
 		{ "SpecialDoor", (c, p) => TpDoor (c, "isSpecial", true, "locked", true).gameObject },
 		{ "SegmentDoor", (c, p) => MakeDoor<DoorInSegment> (c.props, p + Vector3.up * 3, 0, false, "isInGame", true).gameObject },
-		{ "Billboard", (c, p) => MakeMesh ("Billboard", c.props, p + Vector3.up * 3, new Vector3 (2, 1, .1f)).AddComponent<CameraFacingBillboard> ().gameObject },
+		{ "Billboard", (c, p) => {
+				GameObject g = MakeMesh ("Billboard", c.props, p + Vector3.up * 3, new Vector3 (2, 1, .1f));
+				g.AddComponent<NormalDrawer> ();
+				return g.AddComponent<CameraFacingBillboard> ().gameObject;
+			}
+		},
 		{ "Lift", (c, p) => B.Add<MovableObjectUpdate> (B.Box ("Lift", c.props, p + Vector3.up * .25f, new Vector3 (3, .5f, 3), "Ground"),
 				"activate", true, "newPosition", p + Vector3.up * 3, "speedTimer", .5f).gameObject
 		},
@@ -198,14 +203,15 @@ public static class GameScene
 		lc.AddComponent<LevelContainer> ();
 		foreach (string[] r in rooms)
 			BuildRoom (pools [r [0]], r [1], int.Parse (r [2]), int.Parse (r [3]), r [4], r [5]);
-		for (int i = 0; i < 12; i++)
-			BuildRoom (pools ["CorridorsPool" + (3 + i % 2)], "Corridor" + (3 + i % 2) + "_" + i / 2, 20, 3 + i % 2, "", "");
+		for (int i = 0; i < 16; i++)
+			BuildRoom (pools ["CorridorsPool" + (3 + i % 2)], "Corridor" + (3 + i % 2) + "_" + i / 2, 20, 3 + i % 2, "", "").SetActive (false);
 		B.Add<GameManager> (gm, "ld", new LevelDatas { nbRooms = pools ["MainPool"].levelPrefabs.Count, nbShops = 1, simulus = 0 }, "tileSize", 8,
 			"video", gm.AddComponent<VideoPlayer> (), "feedbackAudioSource", gm.AddComponent<AudioSource> (), "randomSeed", World.Seed);
 	}
 
-	/// <summary>A room object, far from the others, with its LevelPrefab (size, spawners) added to its pool.</summary>
-	static void BuildRoom (PoolContainer pool, string name, float w, int doors, string monsters, string props)
+	/// <summary>A room object, far from the others, with its LevelPrefab (size, spawners) added to its pool.
+	/// Corridors (no monsters) wait inactive until a level uses them.</summary>
+	static GameObject BuildRoom (PoolContainer pool, string name, float w, int doors, string monsters, string props)
 	{
 		GameObject go = B.Obj (name, pool.transform, Vector3.right * nextX);
 		nextX += 200;
@@ -219,6 +225,7 @@ public static class GameScene
 		var c = new Ctx { w = w, props = B.Obj ("PropsSpawners", go.transform).transform, lights = B.Obj ("Lights", go.transform).transform };
 		Transform walls = B.Obj ("Walls", go.transform).transform;
 		B.Box ("Floor", walls, Vector3.down * .5f, new Vector3 (w, 1, w), "Ground");
+		B.Box ("Ceiling", walls, Vector3.up * 10.9f, new Vector3 (w, 1, w), "Wall");
 		Vector3[] sides = { Vector3.back, Vector3.forward, Vector3.left, Vector3.right };
 		string[] names = { "South", "North", "West", "East" };
 		for (int i = 0; i < 4; i++)
@@ -240,13 +247,14 @@ public static class GameScene
 			GameObject g = items [ps [i]] (c, new Vector3 (-w / 2 + 6 + (i % 4) * (w - 12) / 3, 0, -w / 4 - (i / 4) * 6));
 			lp.propsSpawners.Add (new Spawner (g, g.transform));
 		}
+		return go;
 	}
 
 	/// <summary>A monster of the kind, its centre raised off the floor, facing the room's south.</summary>
 	static GameObject MakeMonster (string key, Transform parent, Vector3 pos, bool byEvent = false)
 	{
 		Kind k = kinds [key];
-		GameObject g = B.Obj (k.type.Name, parent, pos + Vector3.up * (k.type == typeof(FlyingMonster) ? 4 : k.r));
+		GameObject g = B.Obj (k.type.Name, parent, pos + Vector3.up * (k.type == typeof(FlyingMonster) ? 4 : k.r + .05f));
 		g.transform.localRotation = Quaternion.Euler (0, 180, 0);
 		g.layer = LayerMask.NameToLayer ("Monster");
 		g.AddComponent<SphereCollider> ().radius = k.r;
@@ -274,7 +282,7 @@ public static class GameScene
 		wb.useGravity = false;
 		w.AddComponent<Weakness> ();
 		if (k.steer != null)
-			B.Set (g.AddComponent (k.steer), "maxForceFactor", 2f);
+			SetAll (g.AddComponent (k.steer), k.steer == typeof(SurfaceSteering) ? new object[] { "maxForceFactor", 3f, "stickSpeed", .05f } : new object[] { "maxForceFactor", 3f });
 		if (k.shoot != null) {
 			B.Obj ("loc_bulletSpawn", g.transform, new Vector3 (0, k.r * .5f, k.r + .6f));
 			Component s = g.AddComponent (k.shoot);

@@ -57,8 +57,8 @@ public static class Hud
 		add ("Prototype B", "Hooks the primary fire", false, new[] { Passif ("BBBB_Proactif") });
 		Host.RegisterResource ("PASSIF_CONTAINER_LIST", passives);
 
-		Host.RegisterResource ("Prefabs/ui_Minimap_RoomPrefab", Picture ("ui_Minimap_RoomPrefab", null));
-		Host.RegisterResource ("Prefabs/ui_Minimap_PlayerPrefab", Picture ("ui_Minimap_PlayerPrefab", null));
+		Host.RegisterResource ("Prefabs/ui_Minimap_RoomPrefab", Picture ("ui_Minimap_RoomPrefab", null).gameObject);
+		Host.RegisterResource ("Prefabs/ui_Minimap_PlayerPrefab", Picture ("ui_Minimap_PlayerPrefab", null).gameObject);
 		planePrefab = Shape ("Minimap Plane");
 		signPrefab = Shape ("Minimap Sign");
 		Host.RegisterResource ("Prefabs/Minimap Plane", planePrefab);
@@ -192,7 +192,7 @@ public static class Hud
 		Label ("Text", timer.transform);
 		GameObject score = Ui ("Score", frame.transform);
 		Label ("Text", score.transform);
-		B.Add<ScoreManager> (score, "playerHitPoints", -50, "killEnemyPoints", 100, "getPassifPoints", 250, "nextLevelPoints", 1000,
+		B.Add<ScoreManager> (score, "playerHitPoints", -10, "killEnemyPoints", 100, "getPassifPoints", 250, "nextLevelPoints", 1000,
 			"killStreakPoints", 500, "multiKillPoints", 300, "timeElapsedPoints", 1);
 		GameObject minimap = Ui ("Minimap", frame.transform);
 		Picture ("Map", minimap.transform);
@@ -236,7 +236,9 @@ public static class Hud
 		pause.SetActive (false);
 
 		GameObject gameOver = Ui ("Game Over", t);
-		gameOver.AddComponent<Animator> ();
+		var overController = new RuntimeAnimatorController { name = "Game Over" };
+		overController.AddState ("OnPlayerDied", new AnimationClip { name = "OnPlayerDied", length = 1f });
+		gameOver.AddComponent<Animator> ().runtimeAnimatorController = overController;
 		Picture ("Background", gameOver.transform);
 		Label ("Title", gameOver.transform, "Game Over");
 		Label ("Score", gameOver.transform);

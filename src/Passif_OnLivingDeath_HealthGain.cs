@@ -50,7 +50,7 @@ public class Passif_OnLivingDeath_HealthGain : Passif_Proactif {
 			if (player.life > player.CurrentStat.MaxLife.Value)
 				player.life = player.CurrentStat.MaxLife.Value;
 
-			NotificationCenter.Instance.PostNotification (player, "OnLifeChanged", player.life);
+			NotificationCenter.Instance.PostNotification (player, "OnLifeChanged", new object[] { player.life, true });
         }
 
 	}

@@ -780,6 +780,7 @@ namespace Obtavik {
 
         #region   Utility
         public void OnClickBack() {
+            Time.timeScale = 1;
             FadeTransition transitionTo = new FadeTransition() {
                 nextScene = 0,
                 duration = 1f

@@ -279,6 +279,15 @@ namespace UnityEngine
 			}
 		}
 
+		// Active on the way up to root, the object the search starts from, which always counts.
+		bool ActiveBelow (GameObject root)
+		{
+			for (Transform t = transform; t != null && t.gameObject != root; t = t.m_Parent)
+				if (!t.gameObject.m_Active)
+					return false;
+			return !destroyed;
+		}
+
 		public bool isStatic;
 
 		public void SetActive (bool value)
@@ -343,7 +352,7 @@ namespace UnityEngine
 
 		public T[] GetComponentsInChildren<T> (bool includeInactive)
 		{
-			return transform.SelfAndDescendants ().Where (t => includeInactive || t.gameObject.activeInTree)
+			return transform.SelfAndDescendants ().Where (t => includeInactive || t.gameObject.ActiveBelow (this))
 				.SelectMany (t => t.gameObject.components.OfType<T> ()).ToArray ();
 		}
 
@@ -564,6 +573,9 @@ namespace UnityEngine
 				result = m.Invoke (this, m.GetParameters ().Length == 1 ? new[] { arg } : null);
 			} catch (TargetInvocationException e) {
 				Host.Fail (e.InnerException);
+				return true;
+			} catch (ArgumentException e) {
+				Host.Fail (e);
 				return true;
 			}
 			if (result is IEnumerator)
