@@ -52,6 +52,13 @@ static class B
 		return g;
 	}
 
+	/// <summary>Makes an object a prefab (outside every scene, cloned by Instantiate) without a resource path.</summary>
+	public static GameObject Prefab (GameObject g)
+	{
+		Host.Prefab (g);
+		return g;
+	}
+
 	/// <summary>A blank effect: an empty object with a particle system, named as the code looks it up.</summary>
 	public static GameObject Effect (string name, Transform parent = null)
 	{

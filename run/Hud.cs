@@ -59,10 +59,8 @@ public static class Hud
 
 		Host.RegisterResource ("Prefabs/ui_Minimap_RoomPrefab", Picture ("ui_Minimap_RoomPrefab", null).gameObject);
 		Host.RegisterResource ("Prefabs/ui_Minimap_PlayerPrefab", Picture ("ui_Minimap_PlayerPrefab", null).gameObject);
-		planePrefab = Shape ("Minimap Plane");
-		signPrefab = Shape ("Minimap Sign");
-		Host.RegisterResource ("Prefabs/Minimap Plane", planePrefab);
-		Host.RegisterResource ("Prefabs/Minimap Sign", signPrefab);
+		planePrefab = B.Prefab (Shape ("Minimap Plane"));
+		signPrefab = B.Prefab (Shape ("Minimap Sign"));
 		minimapSigns = new[] { "Room", "Shop", "End", "Passive" }.Select (n => new Texture2D (32, 32) { name = n }).ToArray ();
 	}
 

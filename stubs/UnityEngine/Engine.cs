@@ -19,6 +19,7 @@ namespace UnityEngine
 		static readonly Dictionary<object, Action> scenes = new Dictionary<object, Action> ();
 		static readonly Dictionary<int, string> sceneNames = new Dictionary<int, string> ();
 		static readonly Dictionary<string, Object> resources = new Dictionary<string, Object> ();
+		static readonly List<GameObject> prefabs = new List<GameObject> ();
 		static readonly List<KeyValuePair<Object, float>> doomed = new List<KeyValuePair<Object, float>> ();
 		static object pendingScene;
 		static bool building;
@@ -51,14 +52,19 @@ namespace UnityEngine
 		/// <summary>Keeps an asset for Resources.Load; a GameObject becomes a prefab, outside every scene.</summary>
 		public static void RegisterResource (string path, Object asset)
 		{
-			var go = asset as GameObject;
-			if (go != null) {
-				go.transform.SetParent (null, false);
-				go.pending = true;
-				foreach (var t in go.transform.SelfAndDescendants ())
-					GameObject.live.Remove (t.gameObject);
-			}
+			if (asset is GameObject)
+				Prefab ((GameObject)asset);
 			resources [path] = asset;
+		}
+
+		/// <summary>Makes an object a prefab: outside every scene, kept across loads, cloned by Instantiate.</summary>
+		public static void Prefab (GameObject go)
+		{
+			go.transform.SetParent (null, false);
+			go.pending = true;
+			prefabs.Add (go);
+			foreach (var t in go.transform.SelfAndDescendants ())
+				GameObject.live.Remove (t.gameObject);
 		}
 
 		/// <summary>Builds objects (scenes, assets) without waking their scripts; they wake together afterwards.</summary>
@@ -81,6 +87,9 @@ namespace UnityEngine
 		{
 			foreach (var g in GameObject.live.Where (g => g.transform.m_Parent == null).ToList ())
 				g.DestroyNow ();
+			foreach (var g in prefabs)
+				g.DestroyNow ();
+			prefabs.Clear ();
 			GameObject.live.Clear ();
 			scenes.Clear ();
 			sceneNames.Clear ();
