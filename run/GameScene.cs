@@ -167,20 +167,15 @@ public static class GameScene
 				Host.RegisterResource ("MonsterMutationTex/" + n, new Texture2D (1, 1) { name = n });
 			}
 		shopTex = Array.ConvertAll (Enum.GetNames (typeof(ShopModule.Product_Type)), n => (Texture)new Texture2D (1, 1) { name = "shop_" + n });
-		lootLife = Prefab ("Prefabs/LootLife", MakeLoot ("LootLife", null, Vector3.zero, LootType.LIFE, 25));
-		lootArmor = Prefab ("Prefabs/LootArmor", MakeLoot ("LootArmor", null, Vector3.zero, LootType.ARMOR, 25));
-		cancerPrefab = Prefab ("Prefabs/Cancer2", MakeMonster ("Cancer2", null, Vector3.zero));
+		lootLife = B.Prefab (MakeLoot ("LootLife", null, Vector3.zero, LootType.LIFE, 25));
+		lootArmor = B.Prefab (MakeLoot ("LootArmor", null, Vector3.zero, LootType.ARMOR, 25));
+		cancerPrefab = B.Prefab (MakeMonster ("Cancer2", null, Vector3.zero));
 		var list = ScriptableObject.CreateInstance<MonsterBulletList> ();
 		list.bulletList = new[] {
 			Bullet<MFowardBullet> ("Foward", false),
 			Bullet<MParabolicBullet> ("Parabolic", true),
 			Bullet<MCurveBullet> ("Curve", false),
-			Bullet<MEggBullet> ("Egg", true, g => {
-				B.Add<Pop> (g, "cancerPrefab", cancerPrefab);
-				GameObject shell = B.Obj ("Shell", g.transform);
-				shell.layer = g.layer;
-				shell.AddComponent<SphereCollider> ().radius = .25f;
-			}),
+			Bullet<MEggBullet> ("Egg", true, g => B.Add<Pop> (g, "cancerPrefab", cancerPrefab)),
 			Bullet<MonsterBullet> ("Laser", false),
 		};
 		Host.RegisterResource ("MBulletSO", list);
@@ -284,7 +279,7 @@ public static class GameScene
 		if (k.steer != null)
 			SetAll (g.AddComponent (k.steer), k.steer == typeof(SurfaceSteering) ? new object[] { "maxForceFactor", 3f, "stickSpeed", .05f } : new object[] { "maxForceFactor", 3f });
 		if (k.shoot != null) {
-			B.Obj ("loc_bulletSpawn", g.transform, new Vector3 (0, k.r * .5f, k.r + .6f));
+			B.Obj ("loc_bulletSpawn", g.transform, new Vector3 (0, k.r * .5f, k.r * .5f));
 			Component s = g.AddComponent (k.shoot);
 			SetAll (s, "chargeTime", k.charge, "reloading", 2f, "fireRate", .8f, "nbBullet", 3, "speed", 12f, "sfxName", "", "anticipationMax", .5f, "distanceError", .5f);
 			if (s is ShootCurveData)
@@ -373,19 +368,13 @@ public static class GameScene
 		g.AddComponent<T> ();
 		if (more != null)
 			more (g);
-		return Prefab ("Prefabs/MBullet" + name, g);
+		return B.Prefab (g);
 	}
 
 	static void SetAll (object o, params object[] fields)
 	{
 		for (int i = 0; i + 1 < fields.Length; i += 2)
 			B.Set (o, (string)fields [i], fields [i + 1]);
-	}
-
-	static GameObject Prefab (string path, GameObject g)
-	{
-		Host.RegisterResource (path, g);
-		return g;
 	}
 
 	static AnimationClip Clip (string name, float length, bool loop = false)

@@ -165,6 +165,8 @@ public static class Hud
 		GameObject libraries = B.Obj ("Libraries");
 		libraries.AddComponent<SoundLibrary> ();
 		libraries.AddComponent<PassifLibraryRuntime> ();
+		// The logger's own check: writes its FATAL test lines after the seed's line.
+		B.Obj ("TestLog").AddComponent<DorviLix.TestLog> ();
 		// A screen whose emission flickers on when the level starts.
 		Shape ("Screen", new Color (0f, 1f, 1f)).AddComponent<ControlScreenFade> ();
 

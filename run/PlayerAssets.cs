@@ -46,7 +46,7 @@ public static class PlayerAssets
 			}
 			g.AddComponent<AutoDestroyEmitter> ();
 		}
-		return fx [name] = Asset ("GFX/" + name, g);
+		return fx [name] = B.Prefab (g);
 	}
 
 	/// <summary>A decal prefab: the pool's object with its drawn decal as child 0.</summary>
@@ -54,7 +54,7 @@ public static class PlayerAssets
 	{
 		GameObject g = B.Obj (name);
 		B.Add<Decal> (B.Obj ("Decal", g.transform), "m_Material", Mat ("Decal", Color.black));
-		return Asset ("GFX/" + name, g);
+		return B.Prefab (g);
 	}
 
 	/// <summary>An animator whose controller rests in Idle and plays a state on each trigger (from any state)
@@ -97,6 +97,7 @@ public static class PlayerAssets
 	public static void Register ()
 	{
 		fx.Clear ();
+		Host.ExecutionOrder [typeof(Camera_Move)] = -10;
 		Gfx ();
 		GameObject impact = B.Effect ("ImpactBullet");
 		impact.AddComponent<DestroyEmitter> ();
@@ -137,7 +138,7 @@ public static class PlayerAssets
 			ps.emission.SetBursts (new[] { new ParticleSystem.Burst (0f, e.Item4) });
 		}
 		explosion.transform.GetChild (0).gameObject.AddComponent<AutoDestroyEmitter> ();
-		B.Set (gfx, "explosion", Asset ("GFX/explosion", explosion));
+		B.Set (gfx, "explosion", B.Prefab (explosion));
 
 		foreach (string d in new[] { "impacteAssault", "impacteShotgun", "impacteMachinegun", "impacteLasergun", "impacteRailgun", "impacteExplosion" })
 			B.Set (gfx, d, Decal (d));
@@ -146,7 +147,7 @@ public static class PlayerAssets
 		GameObject elec = B.Obj ("elecTrail");
 		elec.AddComponent<LineRenderer> ().material = Mat ("Particles/Additive", new Color (0f, 1f, 1f));
 		elec.AddComponent<TrailElec> ();
-		B.Set (gfx, "elecTrail", Asset ("GFX/elecTrail", elec));
+		B.Set (gfx, "elecTrail", B.Prefab (elec));
 		Asset ("GFX Manager", g);
 	}
 
@@ -190,7 +191,9 @@ public static class PlayerAssets
 	static void Secondaries ()
 	{
 		GameObject grenade = B.Obj ("Grenade");
-		grenade.AddComponent<SphereCollider> ().radius = 0.15f;
+		var shell = grenade.AddComponent<SphereCollider> ();
+		shell.radius = 0.15f;
+		shell.sharedMaterial = new PhysicMaterial { name = "Bouncy", bounciness = 0.6f };
 		grenade.AddComponent<Rigidbody> ();
 		B.Add<bounce_Bullet> (grenade, "fLifeDuration", 2f);
 		Layer (grenade, "Bullet");
@@ -206,9 +209,9 @@ public static class PlayerAssets
 			Tuple.Create (typeof(FlameThrower_scrp), "mft", new object[] { "dammage", 25f, "cooldown", 2f, "maxAmmoPerShot", 3f,
 				"MalusCooldownPerAmmo", 1f, "Distance", 6f, "Radius", 1.5f }),
 			Tuple.Create (typeof(GrenadeLauncher_scrp), "mgl", new object[] { "dammage", 60f, "cooldown", 2.5f,
-				"bullet_obj", Asset ("Secondary/Projectiles/Grenade", grenade), "fBulletSpeed", 25f }),
+				"bullet_obj", B.Prefab (grenade), "fBulletSpeed", 25f }),
 			Tuple.Create (typeof(RocketLauncher_scrp), "mrl", new object[] { "dammage", 80f, "cooldown", 4f,
-				"rocket_pref", Asset ("Secondary/Projectiles/Rocket", rocket) })
+				"rocket_pref", B.Prefab (rocket) })
 		};
 		foreach (var w in weapons) {
 			string name = w.Item1.Name.Replace ("_scrp", "");
@@ -269,6 +272,8 @@ public static class PlayerAssets
 		Layer (p, "Player");
 		Vector3 box = new Vector3 (1.5f, 1.5f, 2.5f);
 		GameObject cac = B.Box ("CacCollider", p.transform, new Vector3 (0f, 0.5f, 0.6f), box, "Ignore Raycast", true);
+		// Only the punch's box (OverlapBox reads its size): off, so it hides the player from no ray.
+		cac.GetComponent<BoxCollider> ().enabled = false;
 		var stat = new LivingStat { MaxLife = new LivingStat.Stat (100f, 1f), MaxArmor = new LivingStat.Stat (50f, 1f), DamageCAC = new LivingStat.Stat (25f, 1f) };
 		B.Add<Player_Move> (p, "m_statBase", stat, "JumpDuringDash", true, "jumpForce", 15f, "torchLight", torch, "posIdle", eye,
 			"posCrouch", new Vector3 (0f, -0.2f, 0f), "armCac", arm, "posBegin", armBegin, "posEnd", new Vector3 (0.1f, -0.3f, 0.9f),

@@ -8,6 +8,8 @@ public static class World
 	/// <summary>The game's seed, given to GameManager when the game scene is built (0: a new one).</summary>
 	public static int Seed;
 
+	static bool assets;
+
 	public static void Start (int seed)
 	{
 		Host.Reset ();
@@ -18,11 +20,13 @@ public static class World
 			GameScene.Build ();
 			Hud.Build ();
 		});
-		Host.Build (() => {
-			PlayerAssets.Register ();
-			GameScene.Register ();
-			Hud.Register ();
-		});
+		if (!assets)
+			Host.Build (() => {
+				PlayerAssets.Register ();
+				GameScene.Register ();
+				Hud.Register ();
+			});
+		assets = true;
 		Host.LoadScene (0);
 	}
 

@@ -31,7 +31,8 @@ public class Hellgehog : Monster
 
 	public override void Reset()
 	{
-		// Skips base.Reset. A null brain leaves all motion to the jump state.
+		base.Reset();
+		// A null brain leaves all motion to the jump state.
 		SetMouvState(new RandomParabolicJumpRolling(this,rollingTime,minJumpDistance,maxJumDistance));
 
 		SetBrainState(null);

@@ -9,7 +9,7 @@ public class HellgehogShooter : Monster {
 	
 	public override void Reset()
 	{
-
+		base.Reset();
 		SetMouvState(new RandomParabolicJump(this,4,17));
 
 	    SetBrainState(OnRandomJump);

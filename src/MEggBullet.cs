@@ -48,14 +48,14 @@ public class MEggBullet : MParabolicBullet
 
     /// <summary>
     /// The egg starts as a trigger so it can leave the launcher's body; once it leaves the
-    /// launcher, that collider is made solid.
+    /// launcher, its own collider is made solid.
     /// </summary>
     public override void OnTriggerExit(Collider coll)
     {
         if (laucher == coll.GetComponent<Living>())
         {
             Debug.Log("Active trigger");
-            coll.isTrigger = false;
+            GetComponent<Collider>().isTrigger = false;
         }
     }
 

@@ -532,6 +532,7 @@ public abstract class Monster : Living {
             attackState.OnQuit();
 
         PassifDelegateContainer pdc = PassifDelegateContainer.Instance;
+        pdc.OnActive_Action(pdc.OnLivingDeath);
         // Kill listeners are notified before the object is destroyed.
         NotificationCenter.Instance.PostNotification(this, "OnEnnemyKilled");
 

@@ -181,6 +181,8 @@ public class MonsterManager : MonoBehaviour
 
         m.AddMutation(StatIdentifier.MAX_LIFE, EffectAddMod.Mult, level * lifeFactor);
         m.AddMutation(StatIdentifier.DMG_PRIMARY, EffectAddMod.Mult, level * damageFactor);
+        // Refilled so the raised maximum starts full, as for life mutants.
+        m.LifeAtMax();
     }
     
 }

@@ -63,6 +63,8 @@ public class MonsterRoomManager : MonoBehaviour
         }
     }
 
+    int trueMonsterCount;
+
     public int IsTrueMonsterRoom
     {
         get
@@ -74,7 +76,8 @@ public class MonsterRoomManager : MonoBehaviour
                 if (m != null)
                    count++;
             }
-            return count;
+            // Still a monster room once its monsters are dead, so ClearRoom sees it as one.
+            return trueMonsterCount = Mathf.Max(trueMonsterCount, count);
         }
     }
 

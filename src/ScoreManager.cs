@@ -32,7 +32,8 @@ public class ScoreManager : MonoBehaviour
     [SerializeField]
     int multiKillPoints = 0;
 
-    void Start()
+    // Awake, so it listens before GameManager.Start posts the NEXT_LEVEL event.
+    void Awake()
     {
        
         text = GetComponentInChildren<Text>();

@@ -54,9 +54,8 @@ public class ShopModule : MonoBehaviour
                 passive = PassifLibraryRuntime.GetRandomTechnologic();
             }
 
-            // The loop exits only once passive is set, and passive is only assigned when PASSIVE
-            // is drawn and the library returns a non-null entry.
-            if (passive != null)
+            // Draws again only when PASSIVE is drawn and the library returns no entry.
+            if (productType != Product_Type.PASSIVE || passive != null)
             {
                 break;
             }

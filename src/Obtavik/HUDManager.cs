@@ -584,7 +584,8 @@ namespace Obtavik {
         }        
 
         private void OnBeingHit(object[] values) {
-            Vector3 pos = (Vector3)values[0];
+            // Without impact info (a beam trap) the position is null: the hit then shows with no side.
+            Vector3 pos = (values[0] != null) ? (Vector3)values[0] : player.transform.position;
             hasShield = (bool)values[1];
 
             // Vector3.Angle is unsigned (0 to 180), so the cross product below supplies the side.

@@ -4,6 +4,11 @@ using System;
 
 namespace UnityEngine
 {
+	public class PhysicMaterial : Object
+	{
+		public float bounciness;
+	}
+
 	public class Collider : Component
 	{
 		bool m_Enabled = true, m_IsTrigger;
@@ -13,6 +18,9 @@ namespace UnityEngine
 		public bool enabled { get { return m_Enabled; } set { if (m_Enabled != value) Physics.dirty = true; m_Enabled = value; } }
 
 		public bool isTrigger { get { return m_IsTrigger; } set { if (m_IsTrigger != value) Physics.dirty = true; m_IsTrigger = value; } }
+
+		/// The surface's material: how much of the speed into a contact comes back out of it.
+		public PhysicMaterial sharedMaterial;
 
 		/// The Rigidbody on this object or the nearest parent that has one.
 		public Rigidbody attachedRigidbody {
@@ -350,7 +358,8 @@ namespace UnityEngine
 				return true;
 			}
 			float rr = r + R;
-			if ((o - OnSegment (a, b, o)).sqrMagnitude < rr * rr)
+			// An origin on the surface (within rounding) counts as inside, as for the sweeps.
+			if ((o - OnSegment (a, b, o)).sqrMagnitude <= (rr + 1e-4f) * (rr + 1e-4f))
 				return false;
 			float best = float.PositiveInfinity;
 			SphereRay (a, rr, o, dir, ref best);

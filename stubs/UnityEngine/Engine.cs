@@ -19,7 +19,6 @@ namespace UnityEngine
 		static readonly Dictionary<object, Action> scenes = new Dictionary<object, Action> ();
 		static readonly Dictionary<int, string> sceneNames = new Dictionary<int, string> ();
 		static readonly Dictionary<string, Object> resources = new Dictionary<string, Object> ();
-		static readonly List<GameObject> prefabs = new List<GameObject> ();
 		static readonly List<KeyValuePair<Object, float>> doomed = new List<KeyValuePair<Object, float>> ();
 		static object pendingScene;
 		static bool building;
@@ -62,7 +61,6 @@ namespace UnityEngine
 		{
 			go.transform.SetParent (null, false);
 			go.pending = true;
-			prefabs.Add (go);
 			foreach (var t in go.transform.SelfAndDescendants ())
 				GameObject.live.Remove (t.gameObject);
 		}
@@ -82,18 +80,14 @@ namespace UnityEngine
 					Wake (g);
 		}
 
-		/// <summary>Forgets every object, scene, asset, key and the time: a new run of the program.</summary>
+		/// <summary>Forgets every scene object, scene, key and the time: a new run of the program. Assets stay loaded.</summary>
 		public static void Reset ()
 		{
 			foreach (var g in GameObject.live.Where (g => g.transform.m_Parent == null).ToList ())
 				g.DestroyNow ();
-			foreach (var g in prefabs)
-				g.DestroyNow ();
-			prefabs.Clear ();
 			GameObject.live.Clear ();
 			scenes.Clear ();
 			sceneNames.Clear ();
-			resources.Clear ();
 			doomed.Clear ();
 			held.Clear ();
 			down.Clear ();
@@ -221,15 +215,20 @@ namespace UnityEngine
 				b.awoken = true;
 				b.Call ("Awake");
 			}
-			if (b.enabled && !b.destroyed && b.gameObject.activeInHierarchy)
+			if (b.enabled && !b.isOn && !b.destroyed && b.gameObject.activeInHierarchy) {
+				b.isOn = true;
 				b.Call ("OnEnable");
+			}
 		}
 
 		static List<MonoBehaviour> Running ()
 		{
 			return GameObject.live.Where (g => g.activeInHierarchy).SelectMany (g => g.components.OfType<MonoBehaviour> ())
-				.Where (b => b.enabled && b.awoken).ToList ();
+				.Where (b => b.enabled && b.awoken).OrderBy (b => { int o; return ExecutionOrder.TryGetValue (b.GetType (), out o) ? o : 0; }).ToList ();
 		}
+
+		/// <summary>The project's script execution order: scripts of a listed type run before (below 0) or after (above 0) the others.</summary>
+		public static readonly Dictionary<Type, int> ExecutionOrder = new Dictionary<Type, int> ();
 
 		static void Each (string message)
 		{

@@ -131,7 +131,7 @@ namespace UnityEngine
 			return go;
 		}
 
-		static readonly HashSet<string> skipFields = new HashSet<string> { "m_GameObject", "destroyed", "started", "awoken", "routines", "invokes" };
+		static readonly HashSet<string> skipFields = new HashSet<string> { "m_GameObject", "destroyed", "started", "awoken", "isOn", "routines", "invokes" };
 
 		internal static void CopyFields (object src, object dst, Dictionary<object, object> map)
 		{
@@ -294,15 +294,13 @@ namespace UnityEngine
 		{
 			if (m_Active == value)
 				return;
-			var before = transform.SelfAndDescendants ().Where (t => t.gameObject.activeInHierarchy).ToList ();
 			m_Active = value;
 			if (value)
 				Host.Wake (this);
 			else
-				foreach (var t in before)
+				foreach (var t in transform.SelfAndDescendants ().ToList ())
 					foreach (var b in t.gameObject.components.OfType<MonoBehaviour> ().ToList ())
-						if (b.enabled && b.awoken)
-							b.Call ("OnDisable");
+						b.Disable ();
 		}
 
 		public bool CompareTag (string t) { return tag == t; }
@@ -416,10 +414,8 @@ namespace UnityEngine
 				var g = t.gameObject;
 				if (g.destroyed)
 					continue;
-				bool wasActive = g.activeInHierarchy;
 				foreach (var b in g.components.OfType<MonoBehaviour> ().ToList ()) {
-					if (wasActive && b.enabled && b.awoken)
-						b.Call ("OnDisable");
+					b.Disable ();
 					if (b.awoken)
 						b.Call ("OnDestroy");
 				}
@@ -486,8 +482,7 @@ namespace UnityEngine
 			}
 			var b = this as MonoBehaviour;
 			if (b != null && b.awoken) {
-				if (b.enabled && gameObject.activeInHierarchy)
-					b.Call ("OnDisable");
+				b.Disable ();
 				b.Call ("OnDestroy");
 			}
 			destroyed = true;
@@ -510,8 +505,8 @@ namespace UnityEngine
 					return;
 				if (value)
 					Host.WakeComponent (b);
-				else if (b.awoken)
-					b.Call ("OnDisable");
+				else
+					b.Disable ();
 			}
 		}
 
@@ -542,7 +537,15 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		internal bool awoken, started;
+		internal bool awoken, started, isOn;
+
+		internal void Disable ()
+		{
+			if (isOn) {
+				isOn = false;
+				Call ("OnDisable");
+			}
+		}
 		internal List<Coroutine> routines = new List<Coroutine> ();
 		internal List<Host.Invocation> invokes = new List<Host.Invocation> ();
 

@@ -173,6 +173,9 @@ namespace UnityEngine
 
 		public static Vector3 gravity { get { return s_Gravity; } set { s_Gravity = value; } }
 
+		/// Slower contacts than this do not bounce.
+		public static float bounceThreshold = 2f;
+
 		// Queries see the colliders as they stood at the last step, unless colliders or bodies were
 		// added or changed since (as the engine does without auto-synced transforms).
 		internal static bool dirty = true;
@@ -588,12 +591,12 @@ namespace UnityEngine
 							if (o.body != rb && (e.col.isTrigger || o.col.isTrigger))
 								Detect (e, o, current);
 					}
-				Resolve (rb, own, ref v, ref step, cand, ref grounded);
+				Resolve (rb, own, ref v, ref step, cand, ref grounded, current);
 			}
 			return grounded;
 		}
 
-		static void Resolve (Rigidbody rb, List<Entry> own, ref Vector3 v, ref Vector3 step, List<Entry> cand, ref bool grounded)
+		static void Resolve (Rigidbody rb, List<Entry> own, ref Vector3 v, ref Vector3 step, List<Entry> cand, ref bool grounded, Dictionary<PairKey, Pair> current)
 		{
 			foreach (var e in own) {
 				if (e.col.isTrigger)
@@ -606,10 +609,13 @@ namespace UnityEngine
 					float depth = Shape.Contact (e.s, o.s, out n, out p);
 					if (depth <= 0f)
 						continue;
+					// A contact met on the way is a collision even when the body slides off it by the step's end.
+					Detect (e, o, current);
 					Translate (rb, own, n * depth * (o.dyn ? 0.5f : 1f));
 					float vn = Vector3.Dot (v, n);
 					if (vn < 0f) {
-						v -= n * vn;
+						// Above the bounce threshold the body keeps the average bounciness of both materials.
+						v -= n * vn * (vn < -bounceThreshold ? 1f + (Bounciness (e.col) + Bounciness (o.col)) * 0.5f : 1f);
 						// On ground (a surface facing up) the sliding speed drops by the friction
 						// of the speed lost into it.
 						if (n.y > 0.7f) {
@@ -625,6 +631,8 @@ namespace UnityEngine
 				}
 			}
 		}
+
+		static float Bounciness (Collider c) { return c.sharedMaterial != null ? c.sharedMaterial.bounciness : 0f; }
 
 		static Vector3 VelocityOf (Rigidbody rb)
 		{
