@@ -32,8 +32,7 @@ public class ScoreManager : MonoBehaviour
     [SerializeField]
     int multiKillPoints = 0;
 
-    // Awake, so it listens before GameManager.Start posts the NEXT_LEVEL event.
-    void Awake()
+    void Start()
     {
        
         text = GetComponentInChildren<Text>();

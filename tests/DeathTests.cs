@@ -1,39 +1,74 @@
-using System;
-using System.IO;
 using System.Linq;
 using Obtavik;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
+// J10 player hurt and death.
 public class DeathTests
 {
-	static void Log (string s) { File.AppendAllText ("/tmp/mj/log.txt", s + "\n"); }
-	static RoomManager Room (string name) { return GameObject.Find ("LevelContainer").GetComponentsInChildren<RoomManager> (true).First (r => r.name == name); }
+	static Image HitImage (string name) { return GameObject.Find ("Hit Feedback").transform.Find (name).GetComponent<Image> (); }
 
 	[Fact]
-	public void Explore ()
+	public void CrabsBreakTheArmorThenTakeLifeAndBelowOneTheGameIsOver ()
 	{
-		Play.ToLevel ();
-		var p = GameManager.player;
-		var pm = p.GetComponent<Player_Move> ();
-		var room = Room ("CrabRoom");
-		room.ActiveRoom (true);
-		p.transform.position = room.transform.position + new Vector3 (0, 1, -4);
-		pm.armor = 12;
-		pm.life = 15;
-		string last = "";
-		for (int i = 0; i < 600 && !pm.IsDeath (); i++) {
+		Level.Start ();
+		RoomManager room = Level.Room ("CrabRoom");
+		Level.Enter (room, new Vector3 (0f, 1f, 4f));
+		Player_Move pm = Level.Move;
+		pm.armor = 12f;
+		pm.life = 15f;
+		for (int i = 0; i < 300 && pm.armor == 12f; i++)
 			Host.Step ();
-			string sc = string.Join ("|", World.Screen ()) + " life " + pm.life + " armor " + pm.armor + " sw " + Camera.main.GetComponent<Shockwave> ().IsPlaying;
-			if (sc != last) Log (i + " " + sc);
-			last = sc;
-		}
-		Host.Step (30);
-		Log ("dead " + pm.IsDeath () + " screen " + string.Join ("|", World.Screen ()));
-		foreach (var m in room.GetComponentsInChildren<Monster> ())
-			Log ("   " + m.name + " mouv " + m.mouvState + " att " + m.attackState);
-		foreach (var im in UnityEngine.Object.FindObjectsOfType<Image> ().Where (x => x.name.Contains ("it") || x.enabled)) Log ("img " + im.name + " " + im.enabled + " rot " + im.transform.eulerAngles);
-		foreach (var e in Host.Errors) Log (e.ToString ());
+		Assert.Equal (2f, pm.armor);
+		Assert.Equal (15f, pm.life);
+		Assert.Contains ("2", World.Screen ());
+		Assert.True (HitImage ("Shield").enabled);
+
+		for (int i = 0; i < 300 && pm.life == 15f; i++)
+			Host.Step ();
+		Assert.Equal (0f, pm.armor);
+		Assert.Equal (7f, pm.life);
+		Assert.Contains ("7", World.Screen ());
+		Assert.True (Camera.main.GetComponent<Shockwave> ().IsPlaying);
+
+		for (int i = 0; i < 400 && !pm.IsDeath (); i++)
+			Host.Step ();
+		Assert.True (pm.IsDeath ());
+		Host.Step (5);
+		var screen = World.Screen ();
+		Assert.Contains ("Game Over", screen);
+		Assert.Contains (screen, t => t.StartsWith ("Score: "));
+		Assert.Contains (screen, t => t.StartsWith ("Time: 00:00:"));
+		Assert.All (Level.Monsters (room), m => Assert.IsType<StartWander> (m.mouvState));
+		Play.NoScriptError ();
+	}
+
+	[Fact]
+	public void HitsOfAFrameSumAgainstArmorTheHitSideShowsAndOnlyLifeBelowOneKills ()
+	{
+		Level.Start ();
+		Player_Move pm = Level.Move;
+		Monster crab = Level.Monsters (Level.Room ("CrabRoom")).First ();
+		Vector3 p = pm.transform.position;
+		pm.armor = 30f;
+		pm.takeDamage (20f, crab, new Impact_Info { posInWorld = p + pm.transform.right });
+		pm.takeDamage (30f, crab, new Impact_Info { posInWorld = p + pm.transform.right });
+		Host.Step ();
+		Assert.Equal (0f, pm.armor);
+		Assert.Equal (80f, pm.life);
+		Assert.Equal (270f, HitImage ("Shield").transform.eulerAngles.z, 1);
+
+		pm.takeDamage (79f, crab, new Impact_Info { posInWorld = p - pm.transform.right });
+		Host.Step (2);
+		Assert.Equal (1f, pm.life);
+		Assert.False (pm.IsDeath ());
+		Assert.Equal (90f, HitImage ("Life").transform.eulerAngles.z, 1);
+
+		pm.takeDamage (.5f, crab, new Impact_Info { posInWorld = p });
+		Host.Step (2);
+		Assert.True (pm.IsDeath ());
+		Assert.Equal (0f, pm.life);
+		Play.NoScriptError ();
 	}
 }

@@ -53,10 +53,10 @@ public class PlayerTests
 		Assert.IsType<Shotgun_scrp> (weapons.Primary_weap);
 		Assert.IsType<GrenadeLauncher_scrp> (weapons.Secondary_weap);
 		Assert.Same (weapons.transform, weapons.Primary_weap.transform.parent);
+		// Life, armor, money, ammo and magazine, the run's time, the score and the level's event.
 		var screen = World.Screen ();
-		Assert.Equal (new[] { "100", "50", "0", "8", "8" }, screen.Take (5));
+		Assert.Equal (new[] { "100", "50", "0", "8", "8", "0", "Level 1" }, screen.Where ((t, i) => i != 5));
 		Assert.Matches (new Regex (@"^\d\d:\d\d:\d\d$"), screen [5]);
-		Assert.Equal ("Level 1", screen.Last ());
 		var music = Object.FindObjectsOfType<AudioSource> ().Where (a => a.loop && a.isPlaying).ToDictionary (a => a.clip.name);
 		Assert.Equal (1f, music ["OSTCalme"].volume);
 		Assert.Equal (0f, music ["OSTBattle"].volume);
