@@ -3,6 +3,7 @@ using Obtavik;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Play;
 
 // J10 player hurt and death.
 public class DeathTests
@@ -12,10 +13,10 @@ public class DeathTests
 	[Fact]
 	public void CrabsBreakTheArmorThenTakeLifeAndBelowOneTheGameIsOver ()
 	{
-		Level.Start ();
-		RoomManager room = Level.Room ("CrabRoom");
-		Level.Enter (room, new Vector3 (0f, 1f, 4f));
-		Player_Move pm = Level.Move;
+		Play.ToLevel ();
+		RoomManager room = Room ("CrabRoom");
+		Rooms.Enter (room, new Vector3 (0f, 1f, 4f));
+		Player_Move pm = Rooms.Move;
 		pm.armor = 12f;
 		pm.life = 15f;
 		for (int i = 0; i < 300 && pm.armor == 12f; i++)
@@ -40,16 +41,16 @@ public class DeathTests
 		Assert.Contains ("Game Over", screen);
 		Assert.Contains (screen, t => t.StartsWith ("Score: "));
 		Assert.Contains (screen, t => t.StartsWith ("Time: 00:00:"));
-		Assert.All (Level.Monsters (room), m => Assert.IsType<StartWander> (m.mouvState));
+		Assert.All (Rooms.Monsters (room), m => Assert.IsType<StartWander> (m.mouvState));
 		Play.NoScriptError ();
 	}
 
 	[Fact]
 	public void HitsOfAFrameSumAgainstArmorTheHitSideShowsAndOnlyLifeBelowOneKills ()
 	{
-		Level.Start ();
-		Player_Move pm = Level.Move;
-		Monster crab = Level.Monsters (Level.Room ("CrabRoom")).First ();
+		Play.ToLevel ();
+		Player_Move pm = Rooms.Move;
+		Monster crab = Rooms.Monsters (Room ("CrabRoom")).First ();
 		Vector3 p = pm.transform.position;
 		pm.armor = 30f;
 		pm.takeDamage (20f, crab, new Impact_Info { posInWorld = p + pm.transform.right });

@@ -4,18 +4,11 @@ using System.Reflection;
 using Obtavik;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 /// <summary>J14: level events (switches, trigger zones, door switches, segment doors); J15: traps and props.</summary>
 public class EventTests
 {
-	static Player_Move Pm { get { return GameManager.player.GetComponent<Player_Move> (); } }
-
-	static void Key (KeyCode k, int frames = 1) { Host.Press (k); Host.Step (frames); Host.Release (k); Host.Step (); }
-
-	static bool OnScreen (string text) { return World.Screen ().Any (t => t.Contains (text)); }
-
-	static RoomManager Room (string name) { return GameObject.Find ("LevelContainer").GetComponentsInChildren<RoomManager> (true).First (r => r.name == name); }
-
 	/// <summary>Puts the player in the middle of a room, made active first as a door does; its monsters can be taken out first.</summary>
 	static RoomManager Enter (string name, bool noMonsters = false)
 	{
@@ -156,7 +149,7 @@ public class EventTests
 		RoomManager room = Enter ("TurretRoom", true);
 		rTrap_Beam beam = room.GetComponentInChildren<rTrap_Beam> ();
 		LineRenderer line = beam.GetComponentInChildren<LineRenderer> ();
-		Player_Move pm = Pm;
+		Player_Move pm = Player;
 		GameManager.player.transform.position = new Vector3 (room.transform.position.x - 12, 1, beam.transform.position.z);
 		float armor = pm.armor;
 		Host.Step (50);
@@ -180,7 +173,7 @@ public class EventTests
 		Play.ToLevel ();
 		RoomManager room = Enter ("HedgehogRoom", true);
 		rTrap_FlameThrower trap = room.GetComponentInChildren<rTrap_FlameThrower> ();
-		Player_Move pm = Pm;
+		Player_Move pm = Player;
 		GameManager.player.transform.position = trap.transform.position + new Vector3 (0, 1, -3);
 		Host.Step (450);
 		Assert.False (Field<GameObject> (trap, "cone").activeSelf);

@@ -4,12 +4,11 @@ using Obtavik;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Play;
 
 /// <summary>J16: the end room's teleporter and the next level.</summary>
 public class LevelTests
 {
-	static RoomManager Room (string name) { return GameObject.Find ("LevelContainer").GetComponentsInChildren<RoomManager> (true).First (r => r.name == name); }
-
 	static RoomManager EnterEndRoom ()
 	{
 		RoomManager end = Room ("EndRoom");

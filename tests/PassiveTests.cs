@@ -4,18 +4,11 @@ using System.Linq;
 using Obtavik;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 /// <summary>J12: passive objects and what each passive class does.</summary>
 public class PassiveTests
 {
-	static Player_Move Pm { get { return GameManager.player.GetComponent<Player_Move> (); } }
-
-	static void Key (KeyCode k, int frames = 1) { Host.Press (k); Host.Step (frames); Host.Release (k); Host.Step (); }
-
-	static bool OnScreen (string text) { return World.Screen ().Any (t => t.Contains (text)); }
-
-	static RoomManager Room (string name) { return GameObject.Find ("LevelContainer").GetComponentsInChildren<RoomManager> (true).First (r => r.name == name); }
-
 	static PassifContainer Container (string name) { return Resources.Load<PassifContainerList> ("PASSIF_CONTAINER_LIST").containers.First (c => c.name == name); }
 
 	/// <summary>Stands the player dist units south of a point, looking at it (yaw 0 and the pitch it needs) or up, away from it.</summary>
@@ -25,7 +18,7 @@ public class PassiveTests
 		p.position = new Vector3 (at.x, p.position.y, at.z - dist);
 		p.rotation = Quaternion.identity;
 		Vector3 d = at - Camera.main.transform.position;
-		Pm.SetOrientation (new Vector3 (away ? -80 : (float)(-Math.Atan2 (d.y, dist) * 180 / Math.PI), 0, 0));
+		Player.SetOrientation (new Vector3 (away ? -80 : (float)(-Math.Atan2 (d.y, dist) * 180 / Math.PI), 0, 0));
 		Host.Step (3);
 	}
 
@@ -69,7 +62,7 @@ public class PassiveTests
 
 		Key (KeyCode.E);
 		Assert.False (OnScreen ("Press [E] to Interact"));
-		Assert.Equal (75f, Pm.CurrentStat.MaxArmor.Value);
+		Assert.Equal (75f, Player.CurrentStat.MaxArmor.Value);
 		Host.Step (150);
 		Assert.True (OnScreen ("\"Heavy Plating\" obtained"));
 		Assert.True (po == null);
@@ -87,14 +80,14 @@ public class PassiveTests
 		Face (po.transform.position, 3, true);
 		Assert.False (OnScreen ("Press [E] to Interact"));
 		Key (KeyCode.E);
-		Assert.Equal (100f, Pm.CurrentStat.MaxLife.Value);
+		Assert.Equal (100f, Player.CurrentStat.MaxLife.Value);
 
 		Face (po.transform.position, 3);
 		Assert.True (OnScreen ("Press [E] to Interact"));
 		Face (po.transform.position, 3, true);
 		Assert.False (OnScreen ("Press [E] to Interact"));
 		Key (KeyCode.E);
-		Assert.Equal (100f, Pm.CurrentStat.MaxLife.Value);
+		Assert.Equal (100f, Player.CurrentStat.MaxLife.Value);
 		Assert.True (po.IsStillHere);
 	}
 
@@ -102,7 +95,7 @@ public class PassiveTests
 	public void StatPassives_ChangeThePlayersStats ()
 	{
 		Play.ToLevel ();
-		Player_Move pm = Pm;
+		Player_Move pm = Player;
 		LivingStat b = pm.CurrentStat;
 		var cases = new[] {
 			Tuple.Create ("Trigger Finger", (Func<LivingStat, bool>)(s => Near (s.FireRate.Value, b.FireRate.Value * 0.8f))),
@@ -137,23 +130,23 @@ public class PassiveTests
 		float speed = z.CurrentStat.MoveSpeed.Value;
 		Assert.False (ShootUntil (z, () => z.CurrentStat.Dot.Value > 0 || z.CurrentStat.MoveSpeed.Value < speed), "no effect without passives");
 
-		Container ("Incendiary Rounds").GivePassif (Pm);
+		Container ("Incendiary Rounds").GivePassif (Player);
 		Assert.True (ShootUntil (z, () => z.CurrentStat.Dot.Value == 5 && z.fx_statEffect [(int)TypeEffect.Burning].activeSelf), "burn");
 
 		PassifDelegateContainer.ClearOnNewGame ();
-		Container ("Cryo Rounds").GivePassif (Pm);
+		Container ("Cryo Rounds").GivePassif (Player);
 		Assert.True (ShootUntil (z, () => Near (z.CurrentStat.MoveSpeed.Value, speed * 0.6f) && z.fx_statEffect [(int)TypeEffect.Fonzen].activeSelf), "freeze");
 
 		PassifDelegateContainer.ClearOnNewGame ();
-		Container ("Shock Rounds").GivePassif (Pm);
+		Container ("Shock Rounds").GivePassif (Player);
 		Assert.True (ShootUntil (z, () => Near (z.CurrentStat.DamageTaken.Factor, 1.1f) && z.fx_statEffect [(int)TypeEffect.Electrify].activeSelf), "electrify");
 
 		PassifDelegateContainer.ClearOnNewGame ();
-		Container ("Explosive Rounds").GivePassif (Pm);
+		Container ("Explosive Rounds").GivePassif (Player);
 		Assert.True (ShootUntil (z, () => UnityEngine.Object.FindObjectsOfType<Transform> ().Any (t => t.name == "Explosion_PartSyst")), "explosion");
 
 		PassifDelegateContainer.ClearOnNewGame ();
-		Container ("Kinetic Rounds").GivePassif (Pm);
+		Container ("Kinetic Rounds").GivePassif (Player);
 		Assert.True (ShootUntil (z, () => z.GetComponent<Rigidbody> ().velocity.magnitude > 8), "push");
 		Play.NoScriptError ();
 	}
@@ -162,7 +155,7 @@ public class PassiveTests
 	public void HookPassives_HealOnDeathBoostMovesAndShots ()
 	{
 		Play.ToLevel ();
-		Player_Move pm = Pm;
+		Player_Move pm = Player;
 		LivingStat b = pm.CurrentStat;
 		Monster z = Target ();
 

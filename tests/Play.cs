@@ -1,4 +1,5 @@
 using System.Linq;
+using Obtavik;
 using UnityEngine;
 using Xunit;
 
@@ -31,4 +32,22 @@ static class Play
 	}
 
 	public static void NoScriptError () { Assert.Empty (Host.Errors); }
+
+	public static Player_Move Player { get { return GameManager.player.GetComponent<Player_Move> (); } }
+
+	/// <summary>Holds a key for some frames, releases it and lets one more frame pass.</summary>
+	public static void Key (KeyCode k, int frames = 1)
+	{
+		Host.Press (k);
+		Host.Step (frames);
+		Host.Release (k);
+		Host.Step ();
+	}
+
+	public static bool OnScreen (string text) { return World.Screen ().Any (t => t.Contains (text)); }
+
+	public static RoomManager Room (string name)
+	{
+		return GameObject.Find ("LevelContainer").GetComponentsInChildren<RoomManager> (true).First (r => r.name == name);
+	}
 }

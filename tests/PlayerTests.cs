@@ -3,20 +3,11 @@ using System.Text.RegularExpressions;
 using Obtavik;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 // J3 start a run (the player's side), J4 move, J5 punch.
 public class PlayerTests
 {
-	internal static void Key (KeyCode k, int frames = 1)
-	{
-		Host.Press (k);
-		Host.Step (frames);
-		Host.Release (k);
-		Host.Step ();
-	}
-
-	internal static Player_Move Player { get { return GameManager.player.GetComponent<Player_Move> (); } }
-
 	/// <summary>The first monster of that kind in the level's rooms, brought into the start room at an offset
 	/// in the player's frame, on its own floor height, and woken.</summary>
 	internal static T Bring<T> (Vector3 offset) where T : Monster

@@ -3,25 +3,14 @@ using System.Linq;
 using Obtavik;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 /// <summary>Level 1 of seed 3 and its rooms (200 units apart), entered as a door's teleport does.</summary>
-static class Level
+static class Rooms
 {
 	public static GameObject Player { get { return GameManager.player; } }
 
 	public static Player_Move Move { get { return GameManager.player.GetComponent<Player_Move> (); } }
-
-	/// <summary>Into level 1; the monster bullets are looked up again, as the game does once per run.</summary>
-	public static void Start ()
-	{
-		Play.ToLevel ();
-		MonsterBulletManager.bulletSO = Resources.Load ("MBulletSO") as MonsterBulletList;
-	}
-
-	public static RoomManager Room (string name)
-	{
-		return GameObject.Find ("LevelContainer").GetComponentsInChildren<RoomManager> (true).First (r => r.name == name);
-	}
 
 	public static Monster[] Monsters (RoomManager room) { return room.enemyContainer.GetComponentsInChildren<Monster> (true); }
 
@@ -76,30 +65,30 @@ public class RoomTests
 	[Fact]
 	public void EnteringAMonsterRoomLocksAndWakesItClearingItUnlocksItAndItsDoorsTeleport ()
 	{
-		Level.Start ();
-		Door toCrabs = Level.Room ("StartRoom").portes.First (d => d.target.parent.name == "CrabRoom");
-		Level.WalkInto (toCrabs);
-		RoomManager crabs = Level.Room ("CrabRoom");
+		Play.ToLevel ();
+		Door toCrabs = Room ("StartRoom").portes.First (d => d.target.parent.name == "CrabRoom");
+		Rooms.WalkInto (toCrabs);
+		RoomManager crabs = Room ("CrabRoom");
 		Assert.True (crabs.isCurrent);
-		Assert.True (Vector3.Distance (Level.Player.transform.position, toCrabs.target.transform.position) < 4f);
+		Assert.True (Vector3.Distance (Rooms.Player.transform.position, toCrabs.target.transform.position) < 4f);
 		Assert.All (crabs.portes, d => Assert.True (d.locked));
-		Assert.Equal (3, Level.Monsters (crabs).Length);
+		Assert.Equal (3, Rooms.Monsters (crabs).Length);
 		Host.Step (60);
-		Assert.All (Level.Monsters (crabs).OfType<Cancer2> (), m => Assert.IsType<CancerState> (m.mouvState));
-		Assert.Equal (1f, Level.Music ("OSTBattle"), 2);
-		Assert.Equal (0f, Level.Music ("OSTCalme"), 2);
+		Assert.All (Rooms.Monsters (crabs).OfType<Cancer2> (), m => Assert.IsType<CancerState> (m.mouvState));
+		Assert.Equal (1f, Rooms.Music ("OSTBattle"), 2);
+		Assert.Equal (0f, Rooms.Music ("OSTCalme"), 2);
 
-		Level.Tap (KeyCode.K);
-		var seen = Level.Watch (60);
+		Rooms.Tap (KeyCode.K);
+		var seen = Rooms.Watch (60);
 		Assert.True (crabs.cleared);
 		Assert.All (crabs.portes, d => Assert.False (d.locked));
 		Assert.Contains (seen, t => t.StartsWith ("Room Cleared !") && t.Contains ("speed pts"));
 		Assert.True (Object.FindObjectOfType<ScoreManager> ().score > 300);
-		Assert.Equal (1f, Level.Music ("OSTCalme"), 2);
+		Assert.Equal (1f, Rooms.Music ("OSTCalme"), 2);
 
 		Door toShark = crabs.portes.First (d => d.target.parent.name == "SharkRoom");
-		Level.WalkInto (toShark);
-		Assert.True (Level.Room ("SharkRoom").isCurrent);
+		Rooms.WalkInto (toShark);
+		Assert.True (Room ("SharkRoom").isCurrent);
 		Assert.False (crabs.isCurrent);
 		Play.NoScriptError ();
 	}
@@ -107,21 +96,21 @@ public class RoomTests
 	[Fact]
 	public void TheStartRoomClearsSilentlyDoorsWithoutTargetTurnRedAndALockedDoorStaysShut ()
 	{
-		Level.Start ();
-		RoomManager start = Level.Room ("StartRoom");
+		Play.ToLevel ();
+		RoomManager start = Room ("StartRoom");
 		Assert.True (start.cleared);
-		Assert.DoesNotContain (Level.Watch (5), t => t.StartsWith ("Room Cleared"));
+		Assert.DoesNotContain (Rooms.Watch (5), t => t.StartsWith ("Room Cleared"));
 
-		RoomManager control = Level.Room ("ControlRoom");
+		RoomManager control = Room ("ControlRoom");
 		List<Door> doors = control.propsContainer.GetComponentsInChildren<Door> ().Where (d => !d.isInGame).ToList ();
-		Level.Enter (control, new Vector3 (0f, 1f, -6f));
+		Rooms.Enter (control, new Vector3 (0f, 1f, -6f));
 		Door linked = doors.Single (d => d.target != null);
 		Assert.Equal (new[] { linked }, control.portes);
 		foreach (Door d in doors)
 			Assert.Equal (d == linked ? Color.white : Color.red, d.transform.Find ("group_doors").GetComponent<MeshRenderer> ().material.GetColor ("_EmissionColor"));
 
 		Assert.True (linked.locked);
-		Level.WalkInto (linked);
+		Rooms.WalkInto (linked);
 		Assert.False (linked.opened);
 		Assert.True (control.isCurrent);
 		Play.NoScriptError ();

@@ -4,20 +4,17 @@ using System.Reflection;
 using Obtavik;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 /// <summary>J13: the shop modules.</summary>
 public class ShopTests
 {
-	static Player_Move Pm { get { return GameManager.player.GetComponent<Player_Move> (); } }
-
-	static bool OnScreen (string text) { return World.Screen ().Any (t => t.Contains (text)); }
-
 	static ShopModule.Product_Type Product (ShopModule m)
 	{
 		return (ShopModule.Product_Type)typeof(ShopModule).GetField ("productType", BindingFlags.NonPublic | BindingFlags.Instance).GetValue (m);
 	}
 
-	static int Gold () { return (int)typeof(PlayerPickUps).GetField ("gold", BindingFlags.NonPublic | BindingFlags.Instance).GetValue (Pm.GetComponent<PlayerPickUps> ()); }
+	static int Gold () { return (int)typeof(PlayerPickUps).GetField ("gold", BindingFlags.NonPublic | BindingFlags.Instance).GetValue (Player.GetComponent<PlayerPickUps> ()); }
 
 	/// <summary>The shop room, entered, and its three modules.</summary>
 	static ShopModule[] Shop ()
@@ -42,7 +39,7 @@ public class ShopTests
 	public void ShopModule_LookedAtAndE_SellsItsProduct ()
 	{
 		Play.ToLevel ();
-		Player_Move pm = Pm;
+		Player_Move pm = Player;
 		pm.GetComponent<PlayerPickUps> ().PickUp (LootType.COIN, 30);
 		int money = 30;
 		foreach (ShopModule m in Shop ()) {
@@ -76,7 +73,7 @@ public class ShopTests
 	public void ShopModule_WithoutEnoughMoneyOrEmptied_SellsNothing ()
 	{
 		Play.ToLevel ();
-		Player_Move pm = Pm;
+		Player_Move pm = Player;
 		ShopModule m = Shop () [0];
 		int price = (int)Product (m);
 		pm.life = 10;

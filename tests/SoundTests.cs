@@ -2,17 +2,11 @@ using System.Linq;
 using Obtavik;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 // J19: sounds and music.
 public class SoundTests
 {
-	static void Tap (KeyCode key)
-	{
-		Host.Press (key);
-		Host.Step ();
-		Host.Release (key);
-	}
-
 	/// <summary>Walks the player from the start room through its first door; returns the door.</summary>
 	static Door ThroughFirstDoor ()
 	{
@@ -41,7 +35,7 @@ public class SoundTests
 		doorSound.pitch = 1.2f;
 
 		// The rocket explodes on the wall ahead: its sound plays there, on an object of its own.
-		Tap (KeyCode.Mouse1);
+		Rooms.Tap (KeyCode.Mouse1);
 		SoundPlayer boom = null;
 		for (int f = 0; boom == null && f < 50; f++) {
 			Host.Step ();
@@ -86,7 +80,7 @@ public class SoundTests
 		Assert.Equal (1f, battle.volume, 2);
 
 		// Every monster dies (K): back to calm.
-		Tap (KeyCode.K);
+		Rooms.Tap (KeyCode.K);
 		Host.Step (60);
 		Assert.Equal (1f, calm.volume, 2);
 		Assert.Equal (0f, battle.volume, 2);

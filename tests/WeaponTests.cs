@@ -2,6 +2,7 @@ using System.Linq;
 using Obtavik;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 // J6 primary weapons, J7 secondary weapons: each fired by the player's buttons at monsters of the level
 // brought in front of the player in the start room.
@@ -55,7 +56,7 @@ public class WeaponTests
 		Play.ToLevel ();
 		var monster = PlayerTests.Bring<Dunkleosteus> (new Vector3 (0f, 0f, 6f));
 		var marker = Play.Find<Animation> ("Hit Marker");
-		float damage = PlayerTests.Player.CurrentStat.FullComputeValue_DamagePrimary, factor = monster.CurrentStat.DamageTaken.Factor;
+		float damage = Player.CurrentStat.FullComputeValue_DamagePrimary, factor = monster.CurrentStat.DamageTaken.Factor;
 		float health = Health (monster);
 		Hold (KeyCode.Mouse0, 1);
 		Host.Step ();
@@ -88,7 +89,7 @@ public class WeaponTests
 		Assert.Equal (one, Health (first));
 		Host.Release (KeyCode.Mouse0);
 		Host.Step (2);
-		float damage = PlayerTests.Player.CurrentStat.FullComputeValue_DamagePrimary, tap = one - Health (first);
+		float damage = Player.CurrentStat.FullComputeValue_DamagePrimary, tap = one - Health (first);
 		// 5 frames of charge: a tenth of the full charge, whose factor is 2.
 		Assert.Equal (damage * (1f + 0.1f * 2f), tap, 2);
 		Assert.Equal (two, Health (second));
@@ -234,11 +235,11 @@ public class WeaponTests
 			new Vector3 (p.position.x, monster.transform.position.y, p.position.z + 2f), Quaternion.identity).GetComponent<MFowardBullet> ();
 		bullet.Init (monster, -p.forward, 10f, 10f);
 		Host.Step ();
-		float life = PlayerTests.Player.life, health = Health (monster);
+		float life = Player.life, health = Health (monster);
 		Hold (KeyCode.Mouse1, 1);
 		Host.Step (40);
 		Assert.True (bullet == null);
-		Assert.Equal (life, PlayerTests.Player.life);
+		Assert.Equal (life, Player.life);
 		Assert.Equal (health - 10f * monster.CurrentStat.DamageTaken.Factor - monster.CurrentStat.DamageTaken.Value, Health (monster), 2);
 
 		Host.Step (51 * 3);
