@@ -169,6 +169,8 @@ public static class Hud
 		libraries.AddComponent<PassifLibraryRuntime> ();
 		// The logger's own check: writes its FATAL test lines after the seed's line.
 		B.Obj ("TestLog").AddComponent<DorviLix.TestLog> ();
+		// The effects' own check: shows the shotgun trails beside the player every second.
+		B.Obj ("testEmit").AddComponent<testEmit> ();
 		// A screen whose emission flickers on when the level starts.
 		Shape ("Screen", new Color (0f, 1f, 1f)).AddComponent<ControlScreenFade> ();
 
