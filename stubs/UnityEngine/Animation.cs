@@ -21,15 +21,6 @@ namespace UnityEngine
 		public bool legacy;
 
 		public AnimationClip () { name = ""; }
-
-		public bool isLooping { get { return wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong; } }
-
-		/// <summary>Animates a property along the curve: the clip lasts at least until the curve's last key.</summary>
-		public void SetCurve (string relativePath, Type type, string propertyName, AnimationCurve curve)
-		{
-			if (curve != null && curve.length > 0)
-				length = Mathf.Max (length, curve.keys [curve.length - 1].time);
-		}
 	}
 
 	public class AnimationState
@@ -43,7 +34,6 @@ namespace UnityEngine
 		public AnimationClip clip { get; internal set; }
 
 		internal float m_Speed = 1f;
-		public float weight;
 		public int layer;
 
 		public float speed {
@@ -62,11 +52,6 @@ namespace UnityEngine
 		public float time {
 			get { owner.Sync (); return m_Time; }
 			set { owner.Sync (); m_Time = value; }
-		}
-
-		public float normalizedTime {
-			get { return length > 0f ? time / length : 0f; }
-			set { time = value * length; }
 		}
 
 		internal bool Loops {
@@ -129,16 +114,7 @@ namespace UnityEngine
 				m_Run.states.RemoveAll (s => s.name == newName);
 		}
 
-		public void RemoveClip (string clipName)
-		{
-			m_Clips.RemoveAll (e => e.name == clipName);
-			if (m_Run != null)
-				m_Run.states.RemoveAll (s => s.name == clipName);
-		}
-
 		public AnimationClip GetClip (string name) { return m_Clips.Where (e => e.name == name).Select (e => e.clip).FirstOrDefault (); }
-
-		public int GetClipCount () { return m_Clips.Count; }
 
 		public AnimationState this [string name] { get { return State.states.FirstOrDefault (s => s.name == name); } }
 
@@ -213,8 +189,6 @@ namespace UnityEngine
 			return true;
 		}
 
-		public bool CrossFade (string animation) { return Play (animation); }
-
 		/// <summary>PlayNow starts the clip over at once, beside the others; CompleteOthers starts it when
 		/// every playing clip has ended.</summary>
 		public AnimationState PlayQueued (string animation, QueueMode queue = QueueMode.CompleteOthers)
@@ -255,13 +229,6 @@ namespace UnityEngine
 				s.m_Time = 0f;
 				s.startAt = float.NaN;
 			}
-		}
-
-		public void Rewind (string name)
-		{
-			AnimationState s = this [name];
-			if (s != null)
-				s.time = 0f;
 		}
 	}
 
@@ -333,8 +300,6 @@ namespace UnityEngine
 		}
 
 		public AnimatorState FindState (string name) { return states.FirstOrDefault (s => s.name == name || "Base Layer." + s.name == name); }
-
-		public AnimationClip[] animationClips { get { return states.Where (s => s.motion != null).Select (s => s.motion).Distinct ().ToArray (); } }
 	}
 
 	public struct AnimatorClipInfo
@@ -345,37 +310,12 @@ namespace UnityEngine
 		internal AnimatorClipInfo (AnimationClip clip, float weight) { m_Clip = clip; m_Weight = weight; }
 
 		public AnimationClip clip { get { return m_Clip; } }
-
-		public float weight { get { return m_Weight; } }
-	}
-
-	public struct AnimatorStateInfo
-	{
-		internal string m_Name;
-
-		public float normalizedTime { get; internal set; }
-
-		public float length { get; internal set; }
-
-		public float speed { get; internal set; }
-
-		public bool loop { get; internal set; }
-
-		public bool IsName (string name) { return m_Name != null && (name == m_Name || name == "Base Layer." + m_Name); }
 	}
 
 	/// <summary>Transitions are taken at once, so there is never one under way.</summary>
 	public struct AnimatorTransitionInfo
 	{
-		public float normalizedTime { get { return 0f; } }
-
 		public float duration { get { return 0f; } }
-
-		public bool anyState { get { return false; } }
-
-		public bool IsName (string name) { return false; }
-
-		public bool IsUserName (string name) { return false; }
 	}
 
 	/// <summary>Follows its controller: the current state's clip advances in game time by the animator's
@@ -425,8 +365,6 @@ namespace UnityEngine
 				m_Speed = value;
 			}
 		}
-
-		public bool isInitialized { get { return m_Controller != null; } }
 
 		// Brings the state machine from the last time it was brought up to date to now.
 		void Sync ()
@@ -562,19 +500,9 @@ namespace UnityEngine
 
 		public void SetTrigger (string name) { Set (name, 1f, true); }
 
-		public void ResetTrigger (string name) { Set (name, 0f, true); }
-
 		public void SetBool (string name, bool value) { Set (name, value ? 1f : 0f); }
 
 		public bool GetBool (string name) { return Get (name) != 0f; }
-
-		public void SetFloat (string name, float value) { Set (name, value); }
-
-		public float GetFloat (string name) { return Get (name); }
-
-		public void SetInteger (string name, int value) { Set (name, value); }
-
-		public int GetInteger (string name) { return (int)Get (name); }
 
 		/// <summary>Goes to the named state at the end of this frame: from normalizedTime when given,
 		/// from its start when it is another state, and on from where it is when it is the same one.</summary>
@@ -596,26 +524,6 @@ namespace UnityEngine
 			return s != null && s.motion != null ? new[] { new AnimatorClipInfo (s.motion, 1f) } : new AnimatorClipInfo[0];
 		}
 
-		public AnimatorClipInfo[] GetNextAnimatorClipInfo (int layerIndex) { return new AnimatorClipInfo[0]; }
-
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo (int layerIndex)
-		{
-			Sync ();
-			Run r = State;
-			if (r.current == null)
-				return new AnimatorStateInfo ();
-			float len = r.current.length;
-			return new AnimatorStateInfo {
-				m_Name = r.current.name,
-				length = len,
-				normalizedTime = len > 0f ? r.time / len : 0f,
-				speed = r.current.speed,
-				loop = r.current.motion != null && r.current.motion.isLooping
-			};
-		}
-
 		public AnimatorTransitionInfo GetAnimatorTransitionInfo (int layerIndex) { return new AnimatorTransitionInfo (); }
-
-		public bool IsInTransition (int layerIndex) { return false; }
 	}
 }

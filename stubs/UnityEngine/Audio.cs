@@ -1,4 +1,4 @@
-// Stand-in of the engine, written for this program: audio clips, sources and the listener. No sound is
+// Stand-in of the engine, written for this program: audio clips and sources. No sound is
 // played: a source keeps its settings and counts as playing for its clip's length (scaled by its pitch)
 // in game time after Play, or until Stop when it loops.
 using System;
@@ -8,8 +8,6 @@ namespace UnityEngine
 	public class AudioClip : Object
 	{
 		public int samples { get; private set; }
-
-		public int channels { get; private set; }
 
 		public int frequency { get; private set; }
 
@@ -21,7 +19,7 @@ namespace UnityEngine
 		{
 			if (frequency <= 0)
 				throw new ArgumentException ("frequency must be positive");
-			return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+			return new AudioClip { name = name, samples = lengthSamples, frequency = frequency };
 		}
 	}
 
@@ -29,7 +27,6 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public bool loop, spatialize;
-		public float spatialBlend;
 		float m_Volume = 1f, m_Pitch = 1f;
 
 		// Playback: position in the clip (seconds) at game time 'since'; a clone starts with a fresh one.
@@ -37,7 +34,7 @@ namespace UnityEngine
 		{
 			public AudioSource owner;
 			public bool playing;
-			public float position, since, oneShotEnd = float.MinValue;
+			public float position, since;
 		}
 
 		Run m_Run;
@@ -69,22 +66,7 @@ namespace UnityEngine
 				if (!isActiveAndEnabled)
 					return false;
 				Run r = State;
-				bool main = r.playing && clip != null && (loop || Position (r) < clip.length);
-				return main || Time.time < r.oneShotEnd;
-			}
-		}
-
-		/// <summary>Playback position in seconds within the clip.</summary>
-		public float time {
-			get {
-				float p = Position (State);
-				if (clip == null || clip.length <= 0f)
-					return 0f;
-				return loop ? p % clip.length : Mathf.Min (p, clip.length);
-			}
-			set {
-				State.position = value;
-				State.since = Time.time;
+				return r.playing && clip != null && (loop || Position (r) < clip.length);
 			}
 		}
 
@@ -105,21 +87,6 @@ namespace UnityEngine
 			Run r = State;
 			r.playing = false;
 			r.position = 0f;
-			r.oneShotEnd = float.MinValue;
 		}
-
-		public void PlayOneShot (AudioClip clip, float volumeScale = 1f)
-		{
-			if (clip == null || !isActiveAndEnabled)
-				return;
-			Run r = State;
-			r.oneShotEnd = Mathf.Max (r.oneShotEnd, Time.time + clip.length / Mathf.Max (Mathf.Abs (m_Pitch), 0.0001f));
-		}
-	}
-
-	public class AudioListener : Behaviour
-	{
-		public static float volume = 1f;
-		public static bool pause;
 	}
 }

@@ -116,28 +116,6 @@ namespace UnityEngine
 		}
 	}
 
-	/// A mesh collider stands as the box of its mesh's bounds (the MeshFilter's mesh when none is
-	/// set; a unit box without any mesh).
-	public class MeshCollider : Collider
-	{
-		Mesh m_Mesh;
-
-		public Mesh sharedMesh { get { return m_Mesh; } set { if (m_Mesh != value) Physics.dirty = true; m_Mesh = value; } }
-
-		internal override Shape GetShape (Vector3 p, Quaternion q, Vector3 s)
-		{
-			Mesh m = m_Mesh;
-			if (m == null) {
-				MeshFilter f = GetComponent<MeshFilter> ();
-				m = f != null ? f.sharedMesh : null;
-			}
-			if (m == null)
-				return base.GetShape (p, q, s);
-			Bounds b = m.bounds;
-			return Shape.Box (p + q * Vector3.Scale (s, b.center), q, Shape.Abs (Vector3.Scale (b.size, s)) * 0.5f);
-		}
-	}
-
 	/// A collider's shape in world space: an oriented box, or a capsule (a sphere when a == b).
 	internal struct Shape
 	{

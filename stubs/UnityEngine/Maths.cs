@@ -570,15 +570,6 @@ namespace UnityEngine
 
 		public AnimationCurve (params Keyframe[] keys) { this.keys = keys; }
 
-		/// A straight line from (timeStart, valueStart) to (timeEnd, valueEnd).
-		public static AnimationCurve Linear (float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			if (timeStart == timeEnd)
-				return new AnimationCurve (new Keyframe (timeStart, valueStart));
-			float slope = (valueEnd - valueStart) / (timeEnd - timeStart);
-			return new AnimationCurve (new Keyframe (timeStart, valueStart, 0f, slope), new Keyframe (timeEnd, valueEnd, slope, 0f));
-		}
-
 		public Keyframe[] keys {
 			get { return (Keyframe[])m_Keys.Clone (); }
 			set {

@@ -44,15 +44,10 @@ namespace UnityEngine
 	public struct ContactPoint
 	{
 		internal Vector3 m_Point, m_Normal;
-		internal Collider m_This, m_Other;
-		internal float m_Separation;
 
 		public Vector3 point { get { return m_Point; } }
 		/// Points away from the other collider, towards this one.
 		public Vector3 normal { get { return m_Normal; } }
-		public Collider thisCollider { get { return m_This; } }
-		public Collider otherCollider { get { return m_Other; } }
-		public float separation { get { return m_Separation; } }
 	}
 
 	/// What OnCollisionEnter/Stay/Exit receive: the other collider and the contacts.
@@ -61,15 +56,12 @@ namespace UnityEngine
 		internal Collider m_Collider;
 		internal Rigidbody m_Body;
 		internal ContactPoint[] m_Contacts;
-		internal Vector3 m_RelativeVelocity;
 
 		public Collider collider { get { return m_Collider; } }
 		public Rigidbody rigidbody { get { return m_Body; } }
 		public GameObject gameObject { get { return m_Collider != null ? m_Collider.gameObject : null; } }
 		public Transform transform { get { return m_Body != null ? m_Body.transform : m_Collider != null ? m_Collider.transform : null; } }
 		public ContactPoint[] contacts { get { return m_Contacts; } }
-		public int contactCount { get { return m_Contacts.Length; } }
-		public Vector3 relativeVelocity { get { return m_RelativeVelocity; } }
 	}
 
 	public class Rigidbody : Component
@@ -83,17 +75,12 @@ namespace UnityEngine
 
 		// Forces wait for the next step, as in the engine.
 		internal Vector3 m_Accel, m_DeltaV, m_AngAccel, m_DeltaW;
-		internal bool m_HasMovePosition, m_HasMoveRotation;
-		internal Vector3 m_MovePosition;
-		internal Quaternion m_MoveRotation;
 
 		public Rigidbody () { Physics.Register (this); }
 
 		public bool isKinematic { get { return m_IsKinematic; } set { if (m_IsKinematic != value) Physics.dirty = true; m_IsKinematic = value; } }
 
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-
-		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
 		public void AddForce (Vector3 force, ForceMode mode = ForceMode.Force)
 		{
@@ -140,18 +127,6 @@ namespace UnityEngine
 			Vector3 dir = (transform.position - from).normalized;
 			float scale = explosionRadius > 0f ? 1f - dist / explosionRadius : 1f;
 			AddForce (dir * explosionForce * scale, mode);
-		}
-
-		public void MovePosition (Vector3 position)
-		{
-			m_HasMovePosition = true;
-			m_MovePosition = position;
-		}
-
-		public void MoveRotation (Quaternion rot)
-		{
-			m_HasMoveRotation = true;
-			m_MoveRotation = rot;
 		}
 
 		// Moment of inertia of a solid sphere around the body's colliders.
@@ -209,9 +184,6 @@ namespace UnityEngine
 		static readonly Dictionary<long, List<Entry>> cells = new Dictionary<long, List<Entry>> ();
 		static readonly List<Entry> bigStatics = new List<Entry> (), statics = new List<Entry> ();
 		static int stamp;
-
-		/// Makes the queries see every transform as it stands now.
-		public static void SyncTransforms () { Refresh (); }
 
 		// The world pose as Transform computes it, with the parents' poses kept while one refresh runs.
 		static Pose WorldPose (Transform t, bool keep)
@@ -470,12 +442,10 @@ namespace UnityEngine
 			public Collider a, b;
 			public Rigidbody ba, bb;
 			public bool trigger;
-			public Vector3 n, point, va, vb;
-			public float depth;
+			public Vector3 n, point;
 		}
 
 		static Dictionary<PairKey, Pair> previous = new Dictionary<PairKey, Pair> ();
-		static Dictionary<Rigidbody, Vector3> stepVelocity = new Dictionary<Rigidbody, Vector3> ();
 		static readonly List<Entry> none = new List<Entry> ();
 
 		static long Key (int x, int y, int z) { return ((long)(x & 0x1FFFFF) << 42) | ((long)(y & 0x1FFFFF) << 21) | (long)(z & 0x1FFFFF); }
@@ -634,14 +604,6 @@ namespace UnityEngine
 
 		static float Bounciness (Collider c) { return c.sharedMaterial != null ? c.sharedMaterial.bounciness : 0f; }
 
-		static Vector3 VelocityOf (Rigidbody rb)
-		{
-			Vector3 v;
-			if (rb == null)
-				return Vector3.zero;
-			return stepVelocity.TryGetValue (rb, out v) ? v : rb.velocity;
-		}
-
 		static void Detect (Entry e, Entry o, Dictionary<PairKey, Pair> current)
 		{
 			bool trigger = e.col.isTrigger || o.col.isTrigger;
@@ -655,8 +617,7 @@ namespace UnityEngine
 			if (depth < (trigger ? 0f : -ContactOffset))
 				return;
 			current [key] = new Pair {
-				a = e.col, b = o.col, ba = e.body, bb = o.body, trigger = trigger, n = n, point = p, depth = depth,
-				va = VelocityOf (e.body), vb = VelocityOf (o.body)
+				a = e.col, b = o.col, ba = e.body, bb = o.body, trigger = trigger, n = n, point = p
 			};
 		}
 
@@ -670,24 +631,12 @@ namespace UnityEngine
 			BuildGrid ();
 			var current = new Dictionary<PairKey, Pair> ();
 			var cand = new List<Entry> ();
-			stepVelocity = new Dictionary<Rigidbody, Vector3> ();
 			foreach (var rb in allBodies.ToArray ()) {
 				if (rb == null || rb.gameObject == null || !rb.gameObject.activeInHierarchy)
 					continue;
 				List<Entry> own;
 				if (!byBody.TryGetValue (rb, out own))
 					own = none;
-				if (rb.m_HasMovePosition) {
-					Vector3 d = rb.m_MovePosition - rb.transform.position;
-					rb.transform.position = rb.m_MovePosition;
-					foreach (var e in own)
-						e.s.Translate (d);
-				}
-				if (rb.m_HasMoveRotation) {
-					rb.transform.rotation = rb.m_MoveRotation;
-					Reshape (own);
-				}
-				rb.m_HasMovePosition = rb.m_HasMoveRotation = false;
 				Vector3 accel = rb.m_Accel, dv = rb.m_DeltaV, angAccel = rb.m_AngAccel, dw = rb.m_DeltaW;
 				rb.m_Accel = rb.m_DeltaV = rb.m_AngAccel = rb.m_DeltaW = Vector3.zero;
 				if (rb.isKinematic)
@@ -701,7 +650,6 @@ namespace UnityEngine
 					Reshape (own);
 				}
 				Vector3 v = Freeze (rb.velocity + dv, rb.constraints, 2);
-				stepVelocity [rb] = v;
 				if (Move (rb, own, ref v, dt, cand, current))
 					rb.angularVelocity *= 1f - Friction * 0.5f;
 				v += (accel + (rb.useGravity ? s_Gravity : Vector3.zero)) * dt;
@@ -751,14 +699,13 @@ namespace UnityEngine
 
 		static Collision MakeCollision (Pair p, bool forA, bool exit)
 		{
-			Collider self = forA ? p.a : p.b, other = forA ? p.b : p.a;
+			Collider other = forA ? p.b : p.a;
 			var contact = new ContactPoint {
-				m_Point = p.point, m_Normal = forA ? p.n : -p.n, m_This = self, m_Other = other, m_Separation = -p.depth
+				m_Point = p.point, m_Normal = forA ? p.n : -p.n
 			};
 			return new Collision {
 				m_Collider = other, m_Body = forA ? p.bb : p.ba,
-				m_Contacts = exit ? new ContactPoint[0] : new[] { contact },
-				m_RelativeVelocity = forA ? p.va - p.vb : p.vb - p.va
+				m_Contacts = exit ? new ContactPoint[0] : new[] { contact }
 			};
 		}
 	}

@@ -17,9 +17,7 @@ namespace UnityEngine
 		public float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, depth;
 		public bool orthographic;
 		public float orthographicSize = 5f;
-		public int cullingMask = -1;
 		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-		public Color backgroundColor = new Color (0.19f, 0.3f, 0.47f, 0f);
 		public RenderTexture targetTexture;
 		float m_Aspect = -1f;
 
@@ -33,13 +31,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static Camera[] allCameras {
-			get {
-				all.RemoveAll (c => c.destroyed);
-				return all.Where (c => c.m_GameObject != null && c.enabled && c.gameObject.activeInHierarchy).ToArray ();
-			}
-		}
-
 		public int pixelWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
 
 		public int pixelHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
@@ -48,8 +39,6 @@ namespace UnityEngine
 			get { return m_Aspect > 0f ? m_Aspect : (float)pixelWidth / pixelHeight; }
 			set { m_Aspect = value; }
 		}
-
-		public void ResetAspect () { m_Aspect = -1f; }
 
 		// Half extents of the view at distance 1 (perspective) or in units (orthographic).
 		float HalfHeight (float z) { return orthographic ? orthographicSize : Mathf.Tan (fieldOfView * 0.5f * Mathf.Deg2Rad) * z; }
@@ -101,8 +90,6 @@ namespace UnityEngine
 				shaders [name] = s = new Shader { name = name };
 			return s;
 		}
-
-		public bool isSupported { get { return true; } }
 
 		public static int PropertyToID (string name)
 		{
@@ -216,10 +203,6 @@ namespace UnityEngine
 
 		public float GetFloat (int id) { return GetFloat (Shader.IDToName (id)); }
 
-		public void SetInt (string name, int value) { Set (name, (float)value); }
-
-		public int GetInt (string name) { return (int)GetFloat (name); }
-
 		public void SetTexture (string name, Texture value) { Set (name, value); }
 
 		public void SetTexture (int id, Texture value) { SetTexture (Shader.IDToName (id), value); }
@@ -230,29 +213,7 @@ namespace UnityEngine
 
 		public void SetTextureOffset (string name, Vector2 value) { Set (name + "_ST.offset", value); }
 
-		public Vector2 GetTextureOffset (string name) { object v = Get (name + "_ST.offset"); return v is Vector2 ? (Vector2)v : Vector2.zero; }
-
-		public void SetTextureScale (string name, Vector2 value) { Set (name + "_ST.scale", value); }
-
-		public Vector2 GetTextureScale (string name) { object v = Get (name + "_ST.scale"); return v is Vector2 ? (Vector2)v : Vector2.one; }
-
 		public Color color { get { return GetColor ("_Color"); } set { SetColor ("_Color", value); } }
-
-		public Texture mainTexture { get { return GetTexture ("_MainTex"); } set { SetTexture ("_MainTex", value); } }
-
-		public Vector2 mainTextureOffset { get { return GetTextureOffset ("_MainTex"); } set { SetTextureOffset ("_MainTex", value); } }
-
-		public Vector2 mainTextureScale { get { return GetTextureScale ("_MainTex"); } set { SetTextureScale ("_MainTex", value); } }
-
-		public void EnableKeyword (string keyword)
-		{
-			if (!keywords.Contains (keyword))
-				keywords.Add (keyword);
-		}
-
-		public void DisableKeyword (string keyword) { keywords.Remove (keyword); }
-
-		public bool IsKeywordEnabled (string keyword) { return keywords.Contains (keyword); }
 	}
 
 	public class Texture : Object
@@ -486,20 +447,11 @@ namespace UnityEngine
 			positions [index] = position;
 		}
 
-		public Vector3 GetPosition (int index) { return positions [index]; }
-
 		/// <summary>Sets as many positions as both the array and positionCount hold.</summary>
 		public void SetPositions (Vector3[] newPositions)
 		{
 			for (int i = 0; i < newPositions.Length && i < positions.Count; i++)
 				positions [i] = newPositions [i];
-		}
-
-		public int GetPositions (Vector3[] result)
-		{
-			int n = Math.Min (result.Length, positions.Count);
-			positions.CopyTo (0, result, 0, n);
-			return n;
 		}
 	}
 
@@ -522,11 +474,6 @@ namespace UnityEngine
 			public MinMaxCurve (float min, float max) { mode = ParticleSystemCurveMode.TwoConstants; constantMin = min; constantMax = max; }
 
 			public float constant { get { return constantMax; } set { constantMax = value; } }
-
-			public float Evaluate (float time, float lerp = 1f)
-			{
-				return mode == ParticleSystemCurveMode.TwoConstants ? Mathf.Lerp (constantMin, constantMax, lerp) : constantMax;
-			}
 
 			public static implicit operator MinMaxCurve (float constant) { return new MinMaxCurve (constant); }
 		}
@@ -564,10 +511,6 @@ namespace UnityEngine
 			public MinMaxCurve startSpeed { get { return ps.m_StartSpeed; } set { ps.m_StartSpeed = value; } }
 
 			public MinMaxCurve startSize { get { return ps.m_StartSize; } set { ps.m_StartSize = value; } }
-
-			public MinMaxCurve startDelay { get { return ps.m_StartDelay; } set { ps.m_StartDelay = value; } }
-
-			public int maxParticles { get { return ps.m_MaxParticles; } set { ps.m_MaxParticles = value; } }
 		}
 
 		public struct ShapeModule
@@ -593,10 +536,6 @@ namespace UnityEngine
 
 			public bool enabled { get { return ps.m_EmissionEnabled; } set { ps.m_EmissionEnabled = value; } }
 
-			public MinMaxCurve rateOverTime { get { return ps.m_RateOverTime; } set { ps.m_RateOverTime = value; } }
-
-			public int burstCount { get { return ps.m_Bursts.Length; } }
-
 			public int GetBursts (Burst[] bursts)
 			{
 				int n = Math.Min (bursts.Length, ps.m_Bursts.Length);
@@ -619,7 +558,6 @@ namespace UnityEngine
 		internal MeshRenderer m_MeshRenderer;
 		internal SkinnedMeshRenderer m_SkinnedMeshRenderer;
 		internal bool m_EmissionEnabled = true;
-		internal MinMaxCurve m_RateOverTime = 10f;
 		internal Burst[] m_Bursts = new Burst[0];
 		public Color startColor = Color.white;
 
@@ -651,8 +589,6 @@ namespace UnityEngine
 
 		public float duration { get { return m_Duration; } }
 
-		public int particleCount { get { return State.deaths.Count; } }
-
 		public float time { get { Run r = State; return r.playing ? Mathf.Min ((r.paused ? r.pausedAt : Time.time) - r.start, m_Duration) : 0f; } }
 
 		/// <summary>Playing from Play until Stop, or for a system that does not loop, until its duration
@@ -662,17 +598,6 @@ namespace UnityEngine
 				Run r = State;
 				return r.playing && !r.paused && (m_Loop || Time.time - r.start < m_Duration || r.deaths.Count > 0);
 			}
-		}
-
-		public bool isPaused { get { Run r = State; return r.playing && r.paused; } }
-
-		public bool isEmitting { get { return isPlaying && m_EmissionEnabled && (m_Loop || Time.time - State.start < m_Duration); } }
-
-		public bool isStopped { get { return !isPlaying && !isPaused && State.deaths.Count == 0; } }
-
-		public bool IsAlive (bool withChildren = true)
-		{
-			return Systems (withChildren).Any (p => p.isPlaying || p.particleCount > 0);
 		}
 
 		IEnumerable<ParticleSystem> Systems (bool withChildren)
@@ -709,17 +634,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void Pause (bool withChildren = true)
-		{
-			foreach (var p in Systems (withChildren)) {
-				Run r = p.State;
-				if (r.playing && !r.paused) {
-					r.paused = true;
-					r.pausedAt = Time.time;
-				}
-			}
-		}
-
 		public void Clear (bool withChildren = true)
 		{
 			foreach (var p in Systems (withChildren))
@@ -740,7 +654,7 @@ namespace UnityEngine
 	public class Light : Behaviour
 	{
 		public LightType type = LightType.Point;
-		public float intensity = 1f, range = 10f;
+		public float range = 10f;
 		public Color color = Color.white;
 	}
 
@@ -754,7 +668,6 @@ namespace UnityEngine
 	{
 		public string text = "";
 		public Color color = Color.white;
-		public int fontSize;
 	}
 
 	public static class Graphics
@@ -763,8 +676,6 @@ namespace UnityEngine
 		public static void Blit (Texture source, RenderTexture dest) { }
 
 		public static void Blit (Texture source, Material mat) { }
-
-		public static void Blit (Texture source, RenderTexture dest, Material mat) { }
 	}
 
 	public static class DynamicGI
@@ -780,11 +691,7 @@ namespace UnityEngine
 
 		public static void DrawCube (Vector3 center, Vector3 size) { }
 
-		public static void DrawWireCube (Vector3 center, Vector3 size) { }
-
 		public static void DrawSphere (Vector3 center, float radius) { }
-
-		public static void DrawWireSphere (Vector3 center, float radius) { }
 
 		public static void DrawIcon (Vector3 center, string name, bool allowScaling = true) { }
 	}

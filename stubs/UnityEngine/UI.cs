@@ -35,8 +35,7 @@ namespace UnityEngine
 		public float planeDistance = 100f;
 	}
 
-	/// <summary>A transform with a rectangle: its size follows the parent's rectangle through the anchors,
-	/// and anchoredPosition is the pivot's place from the anchors' reference point.</summary>
+	/// <summary>A transform with a rectangle: its size follows the parent's rectangle through the anchors.</summary>
 	public class RectTransform : Transform
 	{
 		public Vector2 anchorMin = new Vector2 (0.5f, 0.5f), anchorMax = new Vector2 (0.5f, 0.5f), pivot = new Vector2 (0.5f, 0.5f);
@@ -51,35 +50,6 @@ namespace UnityEngine
 				return new Rect (-pivot.x * size.x, -pivot.y * size.y, size.x, size.y);
 			}
 		}
-
-		Vector2 AnchorReference {
-			get {
-				Rect p = ParentRect;
-				return new Vector2 (p.xMin + p.width * Mathf.Lerp (anchorMin.x, anchorMax.x, pivot.x), p.yMin + p.height * Mathf.Lerp (anchorMin.y, anchorMax.y, pivot.y));
-			}
-		}
-
-		public Vector2 anchoredPosition {
-			get {
-				Vector2 r = AnchorReference;
-				return new Vector2 (m_LocalPosition.x - r.x, m_LocalPosition.y - r.y);
-			}
-			set {
-				Vector2 r = AnchorReference;
-				m_LocalPosition = new Vector3 (r.x + value.x, r.y + value.y, m_LocalPosition.z);
-			}
-		}
-
-		public void SetSizeWithCurrentAnchors (Axis axis, float size)
-		{
-			Rect p = ParentRect;
-			if (axis == Axis.Horizontal)
-				sizeDelta = new Vector2 (size - p.width * (anchorMax.x - anchorMin.x), sizeDelta.y);
-			else
-				sizeDelta = new Vector2 (sizeDelta.x, size - p.height * (anchorMax.y - anchorMin.y));
-		}
-
-		public enum Axis { Horizontal, Vertical }
 	}
 }
 
@@ -100,8 +70,6 @@ namespace UnityEngine.Events
 		internal void Remove (Delegate call) { m_Calls.RemoveAll (d => d.Equals (call)); }
 
 		internal Delegate[] Calls { get { return m_Calls.ToArray (); } }
-
-		public void RemoveAllListeners () { m_Calls.Clear (); }
 	}
 
 	[Serializable]
@@ -142,9 +110,6 @@ namespace UnityEngine.EventSystems
 
 	public class BaseEventData
 	{
-		public bool used { get; private set; }
-
-		public void Use () { used = true; }
 	}
 
 	public class PointerEventData : BaseEventData
@@ -153,7 +118,6 @@ namespace UnityEngine.EventSystems
 
 		public InputButton button;
 		public Vector2 position;
-		public GameObject pointerEnter, pointerPress;
 	}
 
 	public interface IEventSystemHandler { }
@@ -260,8 +224,6 @@ namespace UnityEngine.UI
 
 		public RectTransform rectTransform { get { return transform as RectTransform ?? gameObject.AddComponent<RectTransform> (); } }
 
-		public Canvas canvas { get { return GetComponentInParent<Canvas> (); } }
-
 		public virtual void SetNativeSize () { }
 	}
 
@@ -270,7 +232,6 @@ namespace UnityEngine.UI
 	public class Text : MaskableGraphic
 	{
 		public string text = "";
-		public int fontSize = 14;
 	}
 
 	public class Image : MaskableGraphic
