@@ -23,8 +23,6 @@ public static class Hud
 
 	public static void Register ()
 	{
-		// The project's script execution order: the score listens before GameManager posts a level's score.
-		Host.ExecutionOrder [typeof(ScoreManager)] = -5;
 		var sounds = ScriptableObject.CreateInstance<SoundAssetsReference> ();
 		foreach (string s in Sounds.SelectMany (Expand)) {
 			float seconds = s.StartsWith ("OST") ? 120f : s.StartsWith ("v_") ? 2f : 0.5f;

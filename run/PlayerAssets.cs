@@ -97,8 +97,6 @@ public static class PlayerAssets
 	public static void Register ()
 	{
 		fx.Clear ();
-		// The project's script execution order: the view turns before the body copies its yaw.
-		Host.ExecutionOrder [typeof(Camera_Move)] = -10;
 		Gfx ();
 		GameObject impact = B.Effect ("ImpactBullet");
 		impact.AddComponent<DestroyEmitter> ();

@@ -20,6 +20,10 @@ public static class World
 			GameScene.Build ();
 			Hud.Build ();
 		});
+		// The project's script execution order: the view turns before the body copies its yaw, and the
+		// score listens before GameManager posts a level's score.
+		Host.ExecutionOrder [typeof(Camera_Move)] = -10;
+		Host.ExecutionOrder [typeof(ScoreManager)] = -5;
 		if (!assets)
 			Host.Build (() => {
 				PlayerAssets.Register ();
