@@ -8,7 +8,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public static partial class Host
+	public static class Host
 	{
 		internal class Invocation
 		{
@@ -100,7 +100,6 @@ namespace UnityEngine
 			QuitRequested = false;
 			Time.time = Time.timeSinceLevelLoad = 0f;
 			Time.timeScale = 1f;
-			Time.frameCount = 0;
 		}
 
 		public static void LoadScene (object indexOrName)
@@ -257,8 +256,6 @@ namespace UnityEngine
 			Time.unscaledDeltaTime = 0.02f;
 			Time.time += Time.deltaTime;
 			Time.timeSinceLevelLoad += Time.deltaTime;
-			Time.realtimeSinceStartup += 0.02f;
-			Time.frameCount++;
 			Each (null);
 			if (Time.timeScale > 0f) {
 				Each ("FixedUpdate");
@@ -307,7 +304,7 @@ namespace UnityEngine
 					continue;
 				object w = c.waiting;
 				bool ready = endOfFrame ? w is WaitForEndOfFrame
-					: w == null || w is WaitForFixedUpdate
+					: w == null
 					|| (w is WaitForSeconds && Time.time >= c.resumeAt)
 					|| (w is Coroutine && ((Coroutine)w).done);
 				if (ready)
@@ -361,10 +358,6 @@ namespace UnityEngine
 
 		public static float timeSinceLevelLoad { get; internal set; }
 
-		public static float realtimeSinceStartup { get; internal set; }
-
-		public static int frameCount { get; internal set; }
-
 		public static float timeScale = 1f;
 	}
 
@@ -399,10 +392,6 @@ namespace UnityEngine
 
 		public static bool GetMouseButton (int button) { return GetKey (KeyCode.Mouse0 + button); }
 
-		public static bool GetMouseButtonDown (int button) { return GetKeyDown (KeyCode.Mouse0 + button); }
-
-		public static bool GetMouseButtonUp (int button) { return GetKeyUp (KeyCode.Mouse0 + button); }
-
 		static float Pair (KeyCode minus, KeyCode plus) { return (GetKey (plus) ? 1f : 0f) - (GetKey (minus) ? 1f : 0f); }
 
 		public static float GetAxis (string name)
@@ -420,7 +409,6 @@ namespace UnityEngine
 			throw new ArgumentException ("Input Axis " + name + " is not setup.");
 		}
 
-		public static float GetAxisRaw (string name) { return GetAxis (name); }
 	}
 
 	public enum KeyCode
@@ -518,19 +506,11 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-	public struct Scene
-	{
-		public string name { get { return Host.SceneName; } }
-
-		public int buildIndex { get { return Host.SceneIndex; } }
-	}
-
 	public static class SceneManager
 	{
 		public static void LoadScene (int sceneBuildIndex) { Host.QueueScene (sceneBuildIndex); }
 
 		public static void LoadScene (string sceneName) { Host.QueueScene (sceneName); }
 
-		public static Scene GetActiveScene () { return new Scene (); }
 	}
 }

@@ -38,8 +38,6 @@ namespace UnityEngine
 
 		public override int GetHashCode () { return base.GetHashCode (); }
 
-		public int GetInstanceID () { return base.GetHashCode (); }
-
 		// ---- Instantiate ----
 		public static T Instantiate<T> (T original) where T : Object { return (T)Clone (original, null); }
 
@@ -288,8 +286,6 @@ namespace UnityEngine
 			return !destroyed;
 		}
 
-		public bool isStatic;
-
 		public void SetActive (bool value)
 		{
 			if (m_Active == value)
@@ -366,14 +362,6 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public T[] GetComponentsInParent<T> ()
-		{
-			var l = new List<T> ();
-			for (Transform t = transform; t != null; t = t.m_Parent)
-				l.AddRange (t.gameObject.GetComponents<T> ());
-			return l.ToArray ();
-		}
-
 		public void SendMessage (string methodName) { SendMessage (methodName, null, SendMessageOptions.RequireReceiver); }
 
 		public void SendMessage (string methodName, object value) { SendMessage (methodName, value, SendMessageOptions.RequireReceiver); }
@@ -387,12 +375,6 @@ namespace UnityEngine
 				Debug.LogError ("SendMessage " + methodName + " has no receiver!");
 		}
 
-		public void BroadcastMessage (string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			foreach (var t in transform.SelfAndDescendants ().ToList ())
-				t.gameObject.SendMessage (methodName, value, SendMessageOptions.DontRequireReceiver);
-		}
-
 		public static GameObject Find (string name)
 		{
 			if (name.Contains ("/"))
@@ -401,12 +383,6 @@ namespace UnityEngine
 					.FirstOrDefault (t => t != null && name.StartsWith (t.root.name + "/"))?.gameObject;
 			return live.FirstOrDefault (g => g.name == name && g.activeInHierarchy);
 		}
-
-		public static GameObject FindWithTag (string tag) { return live.FirstOrDefault (g => g.tag == tag && g.activeInHierarchy); }
-
-		public static GameObject FindGameObjectWithTag (string tag) { return FindWithTag (tag); }
-
-		public static GameObject[] FindGameObjectsWithTag (string tag) { return live.Where (g => g.tag == tag && g.activeInHierarchy).ToArray (); }
 
 		internal override void DestroyNow ()
 		{
@@ -466,8 +442,6 @@ namespace UnityEngine
 		}
 
 		public T GetComponentInParent<T> () { return gameObject.GetComponentInParent<T> (); }
-
-		public T[] GetComponentsInParent<T> () { return gameObject.GetComponentsInParent<T> (); }
 
 		public void SendMessage (string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
@@ -533,8 +507,6 @@ namespace UnityEngine
 
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
-
 	public class MonoBehaviour : Behaviour
 	{
 		internal bool awoken, started, isOn;
@@ -548,8 +520,6 @@ namespace UnityEngine
 		}
 		internal List<Coroutine> routines = new List<Coroutine> ();
 		internal List<Host.Invocation> invokes = new List<Host.Invocation> ();
-
-		public bool useGUILayout = true;
 
 		static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo> ();
 
@@ -595,40 +565,9 @@ namespace UnityEngine
 			return c;
 		}
 
-		public Coroutine StartCoroutine (string methodName) { return StartCoroutine ((IEnumerator)FindMethod (GetType (), methodName, 0).Invoke (this, null)); }
-
-		public void StopCoroutine (Coroutine routine)
-		{
-			if (routine != null) {
-				routine.done = true;
-				routines.Remove (routine);
-			}
-		}
-
-		public void StopCoroutine (IEnumerator routine)
-		{
-			foreach (var c in routines.Where (c => c.routine == routine).ToList ())
-				StopCoroutine (c);
-		}
-
-		public void StopAllCoroutines ()
-		{
-			foreach (var c in routines.ToList ())
-				StopCoroutine (c);
-		}
-
 		public void Invoke (string methodName, float time) { invokes.Add (new Host.Invocation { method = methodName, at = Time.time + time, repeat = -1 }); }
 
-		public void InvokeRepeating (string methodName, float time, float repeatRate)
-		{
-			invokes.Add (new Host.Invocation { method = methodName, at = Time.time + time, repeat = repeatRate });
-		}
-
 		public void CancelInvoke () { invokes.Clear (); }
-
-		public void CancelInvoke (string methodName) { invokes.RemoveAll (i => i.method == methodName); }
-
-		public bool IsInvoking (string methodName) { return invokes.Any (i => i.method == methodName); }
 
 		public static void print (object message) { Debug.Log (message); }
 	}

@@ -14,8 +14,6 @@ namespace UnityEngine
 		internal Quaternion m_LocalRotation = Quaternion.identity;
 		internal Vector3 m_LocalScale = Vector3.one;
 
-		public bool hasChanged { get; set; }
-
 		internal IEnumerable<Transform> SelfAndDescendants ()
 		{
 			yield return this;
@@ -33,28 +31,6 @@ namespace UnityEngine
 		public Transform GetChild (int index) { return children [index]; }
 
 		public IEnumerator GetEnumerator () { return children.ToArray ().GetEnumerator (); }
-
-		public int GetSiblingIndex () { return m_Parent == null ? 0 : m_Parent.children.IndexOf (this); }
-
-		public void SetAsFirstSibling () { SetSiblingIndex (0); }
-
-		public void SetAsLastSibling () { SetSiblingIndex (m_Parent == null ? 0 : m_Parent.children.Count - 1); }
-
-		public void SetSiblingIndex (int index)
-		{
-			if (m_Parent == null)
-				return;
-			m_Parent.children.Remove (this);
-			m_Parent.children.Insert (Mathf.Clamp (index, 0, m_Parent.children.Count), this);
-		}
-
-		public bool IsChildOf (Transform p)
-		{
-			for (Transform t = this; t != null; t = t.m_Parent)
-				if (t == p)
-					return true;
-			return false;
-		}
 
 		public Transform Find (string path)
 		{
@@ -101,12 +77,6 @@ namespace UnityEngine
 
 		static float Div (float a, float b) { return b == 0f ? a : a / b; }
 
-		public void DetachChildren ()
-		{
-			foreach (var c in children.ToArray ())
-				c.SetParent (null, true);
-		}
-
 		// ---- placement ----
 		public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
 
@@ -138,8 +108,6 @@ namespace UnityEngine
 
 		public Vector3 TransformPoint (Vector3 p) { return position + rotation * Vector3.Scale (lossyScale, p); }
 
-		public Vector3 TransformPoint (float x, float y, float z) { return TransformPoint (new Vector3 (x, y, z)); }
-
 		public Vector3 InverseTransformPoint (Vector3 p)
 		{
 			Vector3 s = lossyScale, v = Quaternion.Inverse (rotation) * (p - position);
@@ -149,22 +117,6 @@ namespace UnityEngine
 		public Vector3 TransformDirection (Vector3 d) { return rotation * d; }
 
 		public Vector3 InverseTransformDirection (Vector3 d) { return Quaternion.Inverse (rotation) * d; }
-
-		public Vector3 TransformVector (Vector3 v) { return rotation * Vector3.Scale (lossyScale, v); }
-
-		public Vector3 InverseTransformVector (Vector3 v)
-		{
-			Vector3 s = lossyScale, r = Quaternion.Inverse (rotation) * v;
-			return new Vector3 (Div (r.x, s.x), Div (r.y, s.y), Div (r.z, s.z));
-		}
-
-		public void Translate (Vector3 t) { Translate (t, Space.Self); }
-
-		public void Translate (Vector3 t, Space relativeTo) { position += relativeTo == Space.Self ? TransformDirection (t) : t; }
-
-		public void Translate (float x, float y, float z) { Translate (new Vector3 (x, y, z)); }
-
-		public void Translate (Vector3 t, Transform relativeTo) { position += relativeTo == null ? t : relativeTo.TransformDirection (t); }
 
 		public void Rotate (Vector3 eulers) { Rotate (eulers, Space.Self); }
 
