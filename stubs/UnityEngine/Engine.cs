@@ -13,7 +13,7 @@ namespace UnityEngine
 		internal class Invocation
 		{
 			public string method;
-			public float at, repeat;
+			public float at;
 		}
 
 		static readonly Dictionary<object, Action> scenes = new Dictionary<object, Action> ();
@@ -264,10 +264,7 @@ namespace UnityEngine
 			Each ("Update");
 			foreach (var b in GameObject.live.SelectMany (g => g.components.OfType<MonoBehaviour> ()).ToList ()) {
 				foreach (var inv in b.invokes.Where (i => i.at <= Time.time).ToList ()) {
-					if (inv.repeat < 0f)
-						b.invokes.Remove (inv);
-					else
-						inv.at += Mathf.Max (inv.repeat, 0.0001f);
+					b.invokes.Remove (inv);
 					if (!b.destroyed)
 						b.Call (inv.method);
 				}

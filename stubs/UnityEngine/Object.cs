@@ -565,9 +565,7 @@ namespace UnityEngine
 			return c;
 		}
 
-		public void Invoke (string methodName, float time) { invokes.Add (new Host.Invocation { method = methodName, at = Time.time + time, repeat = -1 }); }
-
-		public void CancelInvoke () { invokes.Clear (); }
+		public void Invoke (string methodName, float time) { invokes.Add (new Host.Invocation { method = methodName, at = Time.time + time }); }
 
 		public static void print (object message) { Debug.Log (message); }
 	}
