@@ -1,5 +1,5 @@
-// Stand-in of the engine, written for this program: colliders (Box, Sphere, Capsule, Mesh as its
-// bounds) in world space, and the plain geometry the physics step and the queries use.
+// Stand-in of the engine, written for this program: colliders (Box, Sphere, Capsule) in world space,
+// and the plain geometry the physics step and the queries use.
 using System;
 
 namespace UnityEngine
