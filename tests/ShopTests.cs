@@ -19,7 +19,7 @@ public class ShopTests
 	/// <summary>The shop room, entered, and its three modules.</summary>
 	static ShopModule[] Shop ()
 	{
-		RoomManager shop = GameObject.Find ("LevelContainer").GetComponentsInChildren<RoomManager> (true).First (r => r.name == "ShopRoom");
+		RoomManager shop = Room ("ShopRoom");
 		shop.ActiveRoom (true);
 		GameManager.player.transform.position = shop.transform.position + Vector3.up;
 		Host.Step (2);
@@ -29,10 +29,7 @@ public class ShopTests
 	static void Buy (ShopModule m)
 	{
 		PassiveTests.Face (m.transform.position + Vector3.down, 2);
-		Host.Press (KeyCode.E);
-		Host.Step ();
-		Host.Release (KeyCode.E);
-		Host.Step ();
+		Key (KeyCode.E);
 	}
 
 	[Fact]
