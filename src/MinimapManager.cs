@@ -55,6 +55,12 @@ public class MinimapManager : MonoBehaviour
             player = GameManager.gm.GetPlayer().transform;
         if (level == null)
             level = GameManager.gm.GetLevel();
+        // Tab switches between the minimap and the full map.
+        if (Input.GetKeyDown(KeyCode.Tab))
+        {
+            isMini = !isMini;
+            NotificationCenter.Instance.PostNotification(this, "OnMinimapSwitch", !isMini);
+        }
 
         if (isMini)
         {

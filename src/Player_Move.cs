@@ -172,8 +172,14 @@ public class Player_Move : Living {
             else { OnTheGround = false; }
             if (StatePlayer.activeState == null) { statePlayer.setState(isWaitingOrder); }
 
-            if (velocityAxis != Vector3.zero && OnTheGround && statePlayer.activeState != Slide) {
+            bool walking = velocityAxis != Vector3.zero && OnTheGround && statePlayer.activeState != Slide;
+            if (walking) {
                 UpdateWalkSFX();
+            }
+            // The HUD hears once when walking starts and once when it stops.
+            if (walking != isWalking) {
+                isWalking = walking;
+                NotificationCenter.Instance.PostNotification(this, walking ? "OnBeginMove" : "OnEndMove");
             }
 
             UpdateTestFallTimer();
@@ -956,6 +962,7 @@ public class Player_Move : Living {
     [SerializeField]
     float currentIntervalSFX;
     int curWalkIndice = 0;
+    bool isWalking;
 
     void InitWalkSFX()
     {

@@ -83,8 +83,7 @@ public class HudTests
 	[Fact]
 	public void EscapePausesAndResumesThenBackFadesToTheMenuAndQuitEnds ()
 	{
-		Play.ToLevel ();
-		Host.Step (40); // the fade into the level ends
+		Play.ToLevel (); // the fade into the level still runs
 		Player_Move p = GameManager.gm.GetPlayer ().GetComponent<Player_Move> ();
 		Transform cam = p.GetComponentInChildren<Camera_Move> ().transform;
 		GameObject crosshair = GameObject.Find ("Crosshair");
@@ -213,6 +212,30 @@ public class HudTests
 		Host.Step (15);
 		Host.Release (KeyCode.W);
 		Host.Step (2);
+	}
+
+	[Fact]
+	public void WalkingSwaysTheHudAndTabSwitchesToTheFullMapAndBack ()
+	{
+		Play.ToLevel ();
+		Animation frame = GameObject.Find ("Frame").GetComponent<Animation> ();
+		Host.Press (KeyCode.W);
+		Host.Step (5);
+		Assert.True (frame.IsPlaying ("ui_OnMove"));
+		Host.Release (KeyCode.W);
+		Host.Step (5);
+		Assert.True (frame.IsPlaying ("ui_OnIdle"));
+
+		GameObject mini = GameObject.Find ("Minimap"), full = mini.transform.parent.Find ("Minimap Full").gameObject;
+		Transform cam = GameObject.Find ("Minimap Camera").transform;
+		Level level = GameManager.gm.GetLevel ();
+		Play.Key (KeyCode.Tab);
+		Assert.True (full.activeSelf && !mini.activeSelf);
+		Assert.Equal (new Vector3 (level.gridSizeX * 4f, 100, -level.gridSizeY * 4f), cam.position);
+		Play.Key (KeyCode.Tab);
+		Assert.True (mini.activeSelf && !full.activeSelf);
+		Assert.Equal (GameManager.player.transform.position.x, cam.position.x);
+		Play.NoScriptError ();
 	}
 
 	[Fact]

@@ -25,6 +25,8 @@ public class LevelTests
 	{
 		Play.ToLevel ();
 		Player_Move pm = GameManager.player.GetComponent<Player_Move> ();
+		GameManager.player.transform.position = Find<Loot> ("Coin").transform.position;
+		Host.Step (3);
 		RoomManager end = EnterEndRoom ();
 		Monster zombie = end.GetComponentInChildren<Monster> ();
 		Assert.Equal (1f, zombie.CurrentStat.DamagePrimary.Factor);
@@ -58,6 +60,8 @@ public class LevelTests
 		Assert.Equal (12f, pm.armor);
 		Assert.Equal ("73", HudText ("Life"));
 		Assert.Equal ("12", HudText ("Armor"));
+		Assert.Equal ("5", HudText ("Money"));
+		Assert.Equal (((int)pm.GetComponentInChildren<Weapon_base> ().Primary_weap.ActualAmmo).ToString (), HudText ("Actual"));
 		Assert.Equal ("500", HudText ("Score"));
 		Assert.Contains ("Level 2", World.Screen ());
 

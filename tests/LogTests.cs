@@ -8,13 +8,13 @@ using Xunit;
 public class LogTests
 {
 	/// <summary>Runs the start with the seed, from the menu into level 1, then ends its input.</summary>
-	static void RunGame (string dir, int seed)
+	static void RunGame (string dir, int seed, string then = "")
 	{
 		var info = new ProcessStartInfo ("dotnet", "\"" + typeof(World).Assembly.Location + "\" --seed " + seed) {
 			WorkingDirectory = dir, RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false,
 		};
 		using (Process run = Process.Start (info)) {
-			run.StandardInput.Write ("click Play\nwait 60\nclick AssaultRifle\nclick RocketLauncher\nclick Play\nwait 60\n");
+			run.StandardInput.Write ("click Play\nwait 60\nclick AssaultRifle\nclick RocketLauncher\nclick Play\nwait 60\n" + then);
 			run.StandardInput.Close ();
 			string output = run.StandardOutput.ReadToEnd ();
 			Assert.True (run.WaitForExit (60000));
@@ -44,8 +44,8 @@ public class LogTests
 			Assert.EndsWith ("\n\tohmince\n\tsalutçavaaaa\n\tTest FATAL\n", log4.Replace ("\r\n", "\n"));
 			Assert.DoesNotContain ("[ERROR", log4);
 
-			// Five logs: the oldest (now Log0) is overwritten.
-			RunGame (dir, 7);
+			// Five logs: the oldest (now Log0) is overwritten, and keeps its lines when the run ends in the menu.
+			RunGame (dir, 7, "key Escape\nclick Back\nwait 80\n");
 			Assert.Equal (5, Directory.GetFiles (logs, "*.log").Length);
 			Assert.Matches (SeedLine (7), File.ReadAllText (Path.Combine (logs, "Log0.log")));
 			Assert.Equal ("old 1", File.ReadAllText (Path.Combine (logs, "Log1.log")));

@@ -95,9 +95,10 @@ namespace DorviLix{
 			}
 			
 			FileStream stream = new FileStream(filePath, FileMode.Create, FileAccess.Write);
-			// Lines reach disk only when the buffers fill or Close runs.
+			// AutoFlush sends each line through the buffers to disk at once.
 			BufferedStream bs = new BufferedStream(stream, 1024);
 			writer = new StreamWriter(bs);
+			writer.AutoFlush = true;
 		}
 
 		public static ILoggerFormatter Formatter

@@ -203,6 +203,10 @@ namespace Obtavik
                 p.armor = savedArmor;
                 p.OnlifeChanged(true);
                 p.OnArmorChanged(true);
+                // The new HUD also gets the kept gold (a pick-up of no coin posts it) and magazine.
+                p.GetComponent<PlayerPickUps>().PickUp(LootType.COIN, 0);
+                Primary_Weapon w = p.GetComponentInChildren<Weapon_base>().Primary_weap;
+                NotificationCenter.Instance.PostNotification(this, "OnReloadFinished", new object[] { (int)w.ActualAmmo, w.AmmoPerMagazine });
             }
             // UpdateCurrentRoom activates and triggers the start room.
             loadedRooms.Clear();

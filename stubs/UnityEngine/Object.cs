@@ -565,6 +565,13 @@ namespace UnityEngine
 			return c;
 		}
 
+		public void StopAllCoroutines ()
+		{
+			foreach (var c in routines)
+				c.done = true;
+			routines.Clear ();
+		}
+
 		public void Invoke (string methodName, float time) { invokes.Add (new Host.Invocation { method = methodName, at = Time.time + time }); }
 
 		public static void print (object message) { Debug.Log (message); }

@@ -32,11 +32,10 @@ namespace Prime31.TransitionKit
 			}
 		}
 
-		/// <summary>Starts the delegate's transition; a call made while one runs is ignored.</summary>
+		/// <summary>Starts the delegate's transition; one still running is stopped first.</summary>
 		public void transitionWithDelegate (TransitionKitDelegate transitionKitDelegate)
 		{
-			if (isTransitioning)
-				return;
+			StopAllCoroutines ();
 			StartCoroutine (transitionWithDelegateCoroutine (transitionKitDelegate));
 		}
 
