@@ -249,6 +249,7 @@ public class Primary_Weapon : MonoBehaviour
 	{
 		_liv.takeDamage(dammage, wp_base.Player, _info, isWeakness, true);
 		_liv.AddForce(_info.direction * knockBackFactor, ForceMode.Impulse);
+		isWeakHit = isWeakness;
 		wp_base.isHitShoot = true;
 	}
 

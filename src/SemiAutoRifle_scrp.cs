@@ -291,6 +291,7 @@ public class SemiAutoRifle_scrp : Primary_Weapon
             {
                 fActualAmmo = 0;
             }
+            NotificationCenter.Instance.PostNotification(this, "OnFire", new object[] { (int)fActualAmmo, factualDeviation });
         }
 
         fFireTimer = wp_base.Player.CurrentStat.FireRate.Value;

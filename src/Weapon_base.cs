@@ -135,12 +135,13 @@ public class Weapon_base : MonoBehaviour {
 				}
         }
 		// Becoming occupied while holding fire stops the firing state.
-		if(Input.GetButton("Fire1") && pM.IsOccuped()) {
+		if(Input.GetButton("Fire1") && pM.IsOccuped() && p_weapon.FireIsBegin) {
 			p_weapon.OnEndFire();
 		}
 		if(Input.GetButtonUp("Fire1") && p_weapon != null && p_weapon.FireTimer <= 0.0f&& p_weapon.ReloadingTimer <= 0.0f)
 		{
-			p_weapon.OnEndFire();
+			if(p_weapon.FireIsBegin)
+				p_weapon.OnEndFire();
 			if(p_weapon.ActualAmmo <=0  && p_weapon.type == Assets.ItemDictionary.TypePrimary_Weapon.SemiAutoRifle)
 				p_weapon.Reload_Begin();
 		}

@@ -50,13 +50,18 @@ public class WeaponTests
 		Play.NoScriptError ();
 	}
 
-	[Fact]
-	public void AShotOnTheWeaknessDoesDoubleDamageAndShowsTheCriticalHitMarker ()
+	[Theory]
+	[InlineData ("AssaultRifle", 1f)]
+	// A tap charges the rifle one frame: 1 + 0.02 x 2.
+	[InlineData ("SemiAutoRifle", 1.04f)]
+	public void AShotOnTheWeaknessDoesDoubleDamageAndShowsTheCriticalHitMarker (string name, float charge)
 	{
-		Play.ToLevel ();
+		Play.ToLevel (name);
 		var monster = PlayerTests.Bring<Dunkleosteus> (new Vector3 (0f, 0f, 6f));
 		var marker = Play.Find<Animation> ("Hit Marker");
-		float damage = Player.CurrentStat.FullComputeValue_DamagePrimary, factor = monster.CurrentStat.DamageTaken.Factor;
+		float damage = Player.CurrentStat.FullComputeValue_DamagePrimary * charge, factor = monster.CurrentStat.DamageTaken.Factor;
+		// Below the weakness, which the rifle's ray would pierce behind the body.
+		LookDown (3f);
 		float health = Health (monster);
 		Hold (KeyCode.Mouse0, 1);
 		Host.Step ();
@@ -66,7 +71,7 @@ public class WeaponTests
 		monster.transform.position = GameManager.player.transform.position + new Vector3 (0f, 0f, 6f);
 		monster.rb.velocity = Vector3.zero;
 		// Over the body, at the weakness on its top.
-		LookDown (-4.8f);
+		LookDown (-7.8f);
 		health = Health (monster);
 		Hold (KeyCode.Mouse0, 1);
 		Host.Step ();
@@ -104,6 +109,26 @@ public class WeaponTests
 		Assert.Equal (ammo - 5f, Weapons.Primary_weap.ActualAmmo, 2);
 		Assert.Equal (damage * 3f, one - Health (first), 2);
 		Assert.True (Health (second) < two);
+		Play.NoScriptError ();
+	}
+
+	[Fact]
+	public void APunchEndsTheRifleChargeInOneShotAndATapLeavesTheHudAtTheRiflesAmmo ()
+	{
+		Play.ToLevel ("SemiAutoRifle", "Bumper");
+		Primary_Weapon gun = Weapons.Primary_weap;
+		// Fire1 held from 0.3 s of charge (1.5 rounds) to the middle of a punch.
+		Host.Press (KeyCode.Mouse0);
+		Host.Step (15);
+		Key (KeyCode.F);
+		Host.Step (30);
+		Host.Release (KeyCode.Mouse0);
+		Host.Step (80);
+		Assert.Equal (18.5f, gun.ActualAmmo, 2);
+		// A tap spends its minimum of a round on release.
+		Hold (KeyCode.Mouse0, 1);
+		Assert.Equal (17.5f, gun.ActualAmmo, 2);
+		Assert.Equal ("17", HudAmmo);
 		Play.NoScriptError ();
 	}
 
