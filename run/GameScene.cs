@@ -29,7 +29,7 @@ public static class GameScene
 
 	static readonly Dictionary<string, Kind> kinds = new Dictionary<string, Kind> {
 		{ "Cancer2", K (typeof(Cancer2), MonsterType.CANCER, .5f, 40, 4.5f, 10, StartState.WANDER, typeof(SurfaceSteering)) },
-		{ "CancerDistance", K (typeof(CancerDistance), MonsterType.CANCER, .5f, 40, 3, 8, StartState.DO_NOTHING, typeof(Steering), typeof(ShootData)) },
+		{ "CancerDistance", K (typeof(CancerDistance), MonsterType.CANCER, .5f, 40, 3, 8, StartState.DO_NOTHING, typeof(Steering), typeof(ShootFoward)) },
 		{ "Dunkleosteus", K (typeof(Dunkleosteus), MonsterType.RUSHER, 1, 120, 15, 25, StartState.DO_NOTHING, fields: new object[] { "angleError", 10f }) },
 		{ "FlyingMonster", K (typeof(FlyingMonster), MonsterType.BOUNCER, .6f, 60, 4, 10, StartState.WANDER, typeof(FlyingSteering), typeof(ShootFoward), .5f) },
 		{ "Flyer", K (typeof(FlyingMonster), MonsterType.BOUNCER, .6f, 60, 4, 10, StartState.AUTO, typeof(FlyingState), typeof(ShootFoward)) },

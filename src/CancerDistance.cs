@@ -3,10 +3,11 @@ using UnityEngine;
 public class CancerDistance : Monster
 {
 	/// <summary>
-	/// Adds nothing to the base reset.
+	/// Shoots at the player from where it stands.
 	/// </summary>
 	public override void Reset ()
 	{
 		base.Reset();
+		SetAttackState(new Shoot(this, true));
 	}
 }

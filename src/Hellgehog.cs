@@ -46,6 +46,7 @@ public class Hellgehog : Monster
 
 		if(player != null)
 		{
+			DamagePlayer(player,coll.contacts[0].point,rb.velocity.normalized);
 		}
 	}
 

@@ -17,6 +17,12 @@ public class HellgehogShooter : Monster {
 
 	public void OnRandomJump()
 	{
+		RandomParabolicJump jump = mouvState as RandomParabolicJump;
+		if(jump != null && jump.IsOnGround && MonsterPhysics.HasALineOfSight(playerTr.position,center))
+		{
+			SetAttackState(new Shoot(this,true));
+			SetBrainState(OnShoot);
+		}
 	}
 	
 	public void OnShoot()
@@ -41,6 +47,7 @@ public class HellgehogShooter : Monster {
 
 		if(player != null)
 		{
+			DamagePlayer(player,coll.contacts[0].point,rb.velocity.normalized);
 		}
 	}
 }

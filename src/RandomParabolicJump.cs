@@ -88,7 +88,7 @@ public class RandomParabolicJump : State
         return base.ToString();
     }
 
-    bool IsOnGround
+    public bool IsOnGround
     {
         get
         {

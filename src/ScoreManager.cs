@@ -77,11 +77,11 @@ public class ScoreManager : MonoBehaviour
 
     void OnScoreChange(int v, bool verbose)
     {
-        // Animated path: the score eases to score+v over 0.25 s, while the text pulses larger and
-        // green for gains, or smaller and red for zero or losses.
+        // Animated path: the points are added at once, while the text pulses larger and green for
+        // gains, or smaller and red for zero or losses.
         if (verbose)
         {
-            new AniUtil(this, "score", score, score + v, 0.25f, ANIM_MODE.ONCE, Obtavik.Ease.EASE_TYPE.CIRC_OUT);
+            score += v;
             new AniUtil(text.transform, "localScale", Vector3.one, Vector3.one*(v>0 ? 1.15f : 0.85f) , 0.25f, ANIM_MODE.PING_PONG, Obtavik.Ease.EASE_TYPE.CIRC_OUT);
             new AniUtil(text, "color", Color.white, v > 0 ? Color.green : Color.red, 0.25f, ANIM_MODE.PING_PONG, Obtavik.Ease.EASE_TYPE.CIRC_OUT);
         }

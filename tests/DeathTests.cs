@@ -17,9 +17,9 @@ public class DeathTests
 		RoomManager room = Room ("CrabRoom");
 		Rooms.Enter (room, new Vector3 (0f, 1f, 4f));
 		Player_Move pm = Rooms.Move;
-		pm.armor = 12f;
+		pm.armor = 10f;
 		pm.life = 15f;
-		for (int i = 0; i < 300 && pm.armor == 12f; i++)
+		for (int i = 0; i < 300 && pm.armor == 10f; i++)
 			Host.Step ();
 		Assert.Equal (2f, pm.armor);
 		Assert.Equal (15f, pm.life);
@@ -29,8 +29,8 @@ public class DeathTests
 		for (int i = 0; i < 300 && pm.life == 15f; i++)
 			Host.Step ();
 		Assert.Equal (0f, pm.armor);
-		Assert.Equal (7f, pm.life);
-		Assert.Contains ("7", World.Screen ());
+		Assert.Equal (9f, pm.life);
+		Assert.Contains ("9", World.Screen ());
 		Assert.True (Camera.main.GetComponent<Shockwave> ().IsPlaying);
 
 		for (int i = 0; i < 400 && !pm.IsDeath (); i++)

@@ -15,7 +15,7 @@ public class MonsterTests
 	static List<T> Bullets<T> () where T : MonsterBullet { return Object.FindObjectsOfType<T> ().Where (b => b.GetType () == typeof(T)).ToList (); }
 
 	[Fact]
-	public void CrabsCrawlToThePlayerAndJumpOnItWhileCancerDistanceWakes ()
+	public void CrabsCrawlToThePlayerAndJumpOnItWhileCancerDistanceShootsFromItsPlace ()
 	{
 		Play.ToLevel ();
 		RoomManager room = Room ("CrabRoom");
@@ -23,15 +23,19 @@ public class MonsterTests
 		var crabs = Rooms.Monsters (room).OfType<Cancer2> ().ToList ();
 		Vector3 from = crabs [0].transform.position;
 		var seen = new HashSet<string> ();
-		for (int i = 0; i < 250 && Hurt == 0f; i++) {
+		var hits = new HashSet<float> ();
+		for (int i = 0; i < 250 && hits.Count < 2; i++) {
+			float was = Hurt;
 			Host.Step ();
 			seen.UnionWith (crabs.Select (c => c.mouvState.ToString ()));
+			if (Hurt > was)
+				hits.Add (Hurt - was);
 		}
 		Assert.Contains ("Void FollowPlayer()", seen);
 		Assert.Contains ("Void OnAttackJump()", seen);
 		Assert.True (Vector3.Distance (from, crabs [0].transform.position) > 2f);
-		Assert.Equal (10f, Hurt);
-		Assert.IsType<CancerDistance> (Rooms.Monsters (room).Single (m => m.mouvState == null));
+		// A crab's jump (10) and a forward bullet (8) of the CancerDistance, shot from where it stands.
+		Assert.Equal (new[] { 8f, 10f }, hits.OrderBy (h => h));
 		Play.NoScriptError ();
 	}
 
@@ -84,14 +88,16 @@ public class MonsterTests
 	}
 
 	[Fact]
-	public void HedgehogsJumpInArcsAndLand ()
+	public void HedgehogsJumpInArcsAndHurtOnContactAndTheShooterShootsArcsBetweenJumps ()
 	{
 		Play.ToLevel ();
 		RoomManager room = Room ("HedgehogRoom");
 		Rooms.Enter (room, new Vector3 (0f, 1f, -8f));
 		var hogs = new Monster[] { Only<Hellgehog> (room), Only<HellgehogShooter> (room) };
 		float[] top = { 0f, 0f }, landed = { 99f, 99f };
-		for (int i = 0; i < 200; i++) {
+		float sinceShot = 0f;
+		int shots = 0, arcs = 0;
+		for (int i = 0; i < 300; i++) {
 			Host.Step ();
 			for (int h = 0; h < 2; h++) {
 				float y = hogs [h].transform.position.y - room.transform.position.y;
@@ -99,11 +105,27 @@ public class MonsterTests
 				if (top [h] > 1.8f)
 					landed [h] = Mathf.Min (landed [h], y);
 			}
+			sinceShot = Mathf.Max (sinceShot, hogs [1].transform.position.y - room.transform.position.y);
+			// The shooter's brain holds the Shoot state for the one frame of its shot.
+			if (hogs [1].attackState != null) {
+				Assert.True (sinceShot > 1f, "a jump before each shot");
+				sinceShot = 0f;
+				shots++;
+			}
+			arcs = Mathf.Max (arcs, Bullets<MParabolicBullet> ().Count);
 		}
 		for (int h = 0; h < 2; h++) {
 			Assert.InRange (top [h], 1.8f, 10f);
 			Assert.True (landed [h] < .9f, hogs [h].name + " lands");
 			Assert.True (hogs [h].rb.useGravity);
+		}
+		Assert.True (shots >= 3 && arcs > 0);
+		Assert.True (Hurt > 0f && Hurt % hogs [1].CurrentStat.FullComputeValue_DamagePrimary == 0f, "hurt by its bullets");
+		foreach (Monster hog in hogs) {
+			float was = Hurt;
+			Rooms.Player.transform.position = hog.transform.position + Vector3.right * .9f;
+			Host.Step ();
+			Assert.Equal (was + hog.CurrentStat.FullComputeValue_DamagePrimary, Hurt);
 		}
 		Play.NoScriptError ();
 	}
@@ -147,7 +169,7 @@ public class MonsterTests
 	public void EachBulletKindDealsItsLaunchersDamageToThePlayer ()
 	{
 		Play.ToLevel ();
-		var kinds = new[] { ("TurretRoom", typeof(FlyingMonster)), ("HedgehogRoom", typeof(HellgehogShooter)), ("TurretRoom", typeof(Turret)), ("NestRoom", typeof(TurretEgg)) };
+		var kinds = new[] { ("TurretRoom", typeof(FlyingMonster)), ("TurretRoom", typeof(Turret)), ("NestRoom", typeof(TurretEgg)) };
 		foreach (var (name, type) in kinds) {
 			RoomManager room = Room (name);
 			Monster m = Rooms.Monsters (room).Single (x => x.GetType () == type);
@@ -258,6 +280,9 @@ public class MonsterTests
 		var seen = Rooms.Watch (400);
 		Assert.Contains (seen, t => t.StartsWith ("Kill Streak!") && t.Contains ("+ 5"));
 		Assert.Contains ("MultiKill : 5", seen);
+		// Each event's points once: five kills, the streak, the multi-kill and both rooms' speed points.
+		int speed = seen.Where (t => t.Contains ("speed pts")).Sum (t => int.Parse (t.Split ('+') [1].Split (' ') [1]));
+		Assert.Equal (5 * 100 + 500 + 300 + speed, score.score);
 		Play.NoScriptError ();
 	}
 
