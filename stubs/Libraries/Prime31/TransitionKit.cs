@@ -19,7 +19,6 @@ namespace Prime31.TransitionKit
 		public Shader shader;
 		public Mesh mesh;
 		public Texture2D texture;
-		public bool isTransitioning;
 
 		public static TransitionKit instance {
 			get {
@@ -41,7 +40,6 @@ namespace Prime31.TransitionKit
 
 		IEnumerator transitionWithDelegateCoroutine (TransitionKitDelegate transitionKitDelegate)
 		{
-			isTransitioning = true;
 			shader = transitionKitDelegate.shaderForTransition ();
 			mesh = transitionKitDelegate.meshForDisplay ();
 			texture = transitionKitDelegate.textureForDisplay ();
@@ -51,7 +49,6 @@ namespace Prime31.TransitionKit
 			shader = null;
 			mesh = null;
 			texture = null;
-			isTransitioning = false;
 		}
 
 		/// <summary>
