@@ -188,7 +188,7 @@ public class MonsterRoomManager : MonoBehaviour
         foreach (Transform t in transform)
         {
             Monster m = t.GetComponent<Monster>();
-            if (m.mouvState as StartImmobile == null)
+            if (m != null && m.mouvState as StartImmobile == null)
                 allImmobile = false;
         }
 
@@ -197,12 +197,12 @@ public class MonsterRoomManager : MonoBehaviour
             if (!keepPlayer.GetComponent<Player_Move>().IsDeath())
             {
                 if (allImmobile)
-                    Obtavik.GameManager.gm.SwitchBGM(true);
-                else
                     Obtavik.GameManager.gm.SwitchBGM(false);
+                else
+                    Obtavik.GameManager.gm.SwitchBGM(true);
             }
             else
-                Obtavik.GameManager.gm.SwitchBGM(true);
+                Obtavik.GameManager.gm.SwitchBGM(false);
         }
 
         return ret;

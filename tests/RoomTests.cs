@@ -22,12 +22,12 @@ static class Rooms
 		Host.Step ();
 	}
 
-	/// <summary>Stands in front of the door facing it and walks (W) into it, until teleported or 30 frames.</summary>
-	public static void WalkInto (Door door)
+	/// <summary>Stands in front of the door facing it (turned by yaw degrees) and walks (W) into it, until teleported or 30 frames.</summary>
+	public static void WalkInto (Door door, float yaw = 0f)
 	{
 		Vector3 from = door.transform.position + door.transform.forward * 3f - Vector3.up * 2f;
 		Player.transform.position = from;
-		Move.SetOrientation (Quaternion.LookRotation (-door.transform.forward).eulerAngles);
+		Move.SetOrientation (Quaternion.LookRotation (-door.transform.forward).eulerAngles + Vector3.up * yaw);
 		Host.Press (KeyCode.W);
 		for (int i = 0; i < 30 && Vector3.Distance (Player.transform.position, from) < 10f; i++)
 			Host.Step ();
@@ -67,10 +67,14 @@ public class RoomTests
 	{
 		Play.ToLevel ();
 		Door toCrabs = Room ("StartRoom").portes.First (d => d.target.parent.name == "CrabRoom");
-		Rooms.WalkInto (toCrabs);
 		RoomManager crabs = Room ("CrabRoom");
+		// An object that is no monster among the room's spawners.
+		new GameObject ("Marker").transform.SetParent (crabs.enemyContainer.transform);
+		// Entered turned 20 degrees to the left: the player leaves the linked door turned the same way.
+		Rooms.WalkInto (toCrabs, -20f);
 		Assert.True (crabs.isCurrent);
 		Assert.True (Vector3.Distance (Rooms.Player.transform.position, toCrabs.target.transform.position) < 4f);
+		Assert.Equal (-20f, (Camera.main.GetComponent<Camera_Move> ().CurrentRot.y - toCrabs.target.transform.eulerAngles.y + 540f) % 360f - 180f, 0);
 		Assert.All (crabs.portes, d => Assert.True (d.locked));
 		Assert.Equal (3, Rooms.Monsters (crabs).Length);
 		Host.Step (60);

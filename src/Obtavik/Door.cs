@@ -116,7 +116,7 @@ namespace Obtavik
                 player.position = target.transform.position + target.transform.forward * 1f - Vector3.up * 2;
                 player.GetComponent<Player_Move>().WhenPlayerIsTP();
                 // Keeps the player's angle relative to the door they entered through.
-                player.GetComponent<Player_Move>().SetOrientation(target.transform.eulerAngles + Vector3.up * Vector3.Angle(-transform.forward, player.transform.forward));
+                player.GetComponent<Player_Move>().SetOrientation(target.transform.eulerAngles + Vector3.up * Vector3.Angle(-transform.forward, player.transform.forward) * Mathf.Sign(Vector3.Cross(-transform.forward, player.transform.forward).y));
             }
         }
 

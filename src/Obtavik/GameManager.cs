@@ -48,7 +48,7 @@ namespace Obtavik
         public Level nextLevel;
         public Level toDelete;
         public LevelContainer lc;
-        bool isBattle = true;
+        bool isBattle = false;
 
         public static int levelIndex;
 
@@ -231,7 +231,7 @@ namespace Obtavik
             // full volume over about one second.
             if (soundLerp > 0)
             {
-                if(isBattle)
+                if(!isBattle)
                 {
                     bgmCalm.volume = 1 - Ease.sineIn(soundLerp);
                     bgmBattle.volume = Ease.sineIn(soundLerp);
