@@ -80,6 +80,10 @@ public class rTrap_Beam : MonoBehaviour
                     particles.transform.position = hit.point;
                     em.enabled = true;
                 }
+                else
+                {
+                    em.enabled = false;
+                }
 
                 if (hit.collider.GetComponent<Living>() != null)
                 {

@@ -164,6 +164,13 @@ public class EventTests
 		Host.Step (20);
 		Assert.True (line.enabled);
 		Assert.True (pm.armor < armor);
+		// Out of the beam, the player shoots the barrel in its path: the beam reaches its receiver, no more sparks.
+		ParticleSystem sparks = beam.transform.Find ("Particles").GetComponent<ParticleSystem> ();
+		Assert.True (sparks.emission.enabled);
+		PassiveTests.Face (room.GetComponentInChildren<rProp_ExplosiveBarrel> ().transform.position, 7);
+		Key (KeyCode.Mouse0);
+		Assert.True (line.enabled);
+		Assert.False (sparks.emission.enabled);
 		Play.NoScriptError ();
 	}
 
