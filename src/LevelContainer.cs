@@ -21,8 +21,11 @@ public class LevelContainer : MonoBehaviour
 
     public void Awake()
     {
-        // Awake replaces the dictionary, so anything added earlier through AddContainer is lost.
-        pools = new Dictionary<string, PoolContainer>();
+        // Keeps the containers added earlier through AddContainer.
+        if(pools == null)
+        {
+            pools = new Dictionary<string, PoolContainer>();
+        }
         pools["StartPool"] = transform.Find("StartPool").GetComponent<PoolContainer>();
         pools["EndPool"] = transform.Find("EndPool").GetComponent<PoolContainer>();
         pools["ShopPool"] = transform.Find("ShopPool").GetComponent<PoolContainer>();

@@ -4,8 +4,8 @@ using DorviLix;
 namespace Obtavik
 {
 	/// <summary>
-	/// Generation settings. pool and safePool are private with no SerializeField, so Unity does not
-	/// serialize them.
+	/// Generation settings. pool and safePool are private, serialized so they are set in the
+	/// inspector.
 	/// </summary>
 	[System.Serializable]
 	public class LevelDatas 
@@ -15,9 +15,9 @@ namespace Obtavik
 
 		#region PoolList
 
-		[Tooltip("Pool list to instantiate.")]
+		[SerializeField][Tooltip("Pool list to instantiate.")]
 		PrefabList pool;
-		[Tooltip("DON'T.")]
+		[SerializeField][Tooltip("DON'T.")]
 		SafeMegaList safePool;
 
 		#endregion

@@ -41,11 +41,12 @@ namespace Obtavik
       // Separation moves room bounds in place, so every later step sees the shifted positions.
       Room[,] grid = SeparateRectangles(roomsList, tileSize);
 
-      // A null grid means separation gave up after its try limit; the stamping loop below then
-      // indexes a null grid.
+      // A null grid means separation gave up after its try limit; the level is generated again
+      // from new random rooms.
       if (grid == null)
       {
         Debug.LogError("HEEEELP");
+        return GenerateLevel(ld);
       }
 
       List<Room> filteredRoomsList = FilterRoomsByMean(roomsList);
@@ -310,6 +311,13 @@ namespace Obtavik
           return null;
         }
       } while ((overlaps));
+
+      // Rooms that never overlapped were not moved and still count for the minimum corner.
+      foreach (Room room in roomList)
+      {
+        minX = Mathf.Min(minX, room.bounds.x);
+        minY = Mathf.Min(minY, room.bounds.y);
+      }
 
       //Reposition the complete Rog so that he rect of the top left is at 0
       for (int j = 0; j < roomList.Count; j++)

@@ -6,7 +6,7 @@ namespace Obtavik
 {
 	public static class MathsUtil
 	{
-		private static Random rng = new Random ();
+		private static System.Random rng = new System.Random ();
 
 		/// <summary>
 		/// Fisher–Yates shuffle in place. Range(i, count) excludes count, so r stays within [i,
