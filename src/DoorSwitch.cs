@@ -54,7 +54,8 @@ public class DoorSwitch : MonoBehaviour
 		if(linkedEvent != null)
 		{
 			for(int i = 0; i < linkedEvent.Doors.Length; i ++)
-				Gizmos.DrawLine(transform.position, linkedEvent.Doors[i].doorTarget.transform.position);
+				if(linkedEvent.Doors[i].doorTarget != null)
+					Gizmos.DrawLine(transform.position, linkedEvent.Doors[i].doorTarget.transform.position);
 		}
 	}
 }

@@ -10,22 +10,23 @@ public class SafeMegaList : ScriptableObject
 	public int tileSize = 8;
 
 	/// <summary>
-	/// Each call builds four new, empty lists with tile size 8, replacing the previous ones.
+	/// Each call builds four new, empty lists with the given tile size, replacing the previous ones.
 	/// </summary>
 	public void InitList(int _tileSize)
 	{
+		tileSize = _tileSize;
 		startingPrefabList = CreateInstance<PrefabList>();
-		startingPrefabList.InitList(8);
+		startingPrefabList.InitList(_tileSize);
 
 		shopPrefabList = CreateInstance<PrefabList>();
-		shopPrefabList.InitList(8);
+		shopPrefabList.InitList(_tileSize);
 
 
 		endPrefabList = CreateInstance<PrefabList>();
-		endPrefabList.InitList(8);
+		endPrefabList.InitList(_tileSize);
 
 
 		specialPrefabList = CreateInstance<PrefabList>();
-		specialPrefabList.InitList(8);
+		specialPrefabList.InitList(_tileSize);
 	}
 }

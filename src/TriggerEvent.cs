@@ -11,7 +11,7 @@ public class TriggerEvent : LinkEvent
 		linkedEvent = GetComponent<LinkEvent>();
 
 		// Fonctionnement dynamique des events
-		if(!forcedToExist)
+		if(!forcedToExist && Application.isPlaying)
 		{
 			int rnd = UnityEngine.Random.Range(0, 100);
 			if(rnd < 50) Destroy(gameObject);
