@@ -272,7 +272,7 @@ public class GFXManager : MonoBehaviour
             for (int i = 0; i < ajustementPartage; i++)
             {
                 // Choix de la variation.
-                int idVariation = (i / (ajustementPartage / bloodOnWorld.Length)) % bloodOnWorld.Length;
+                int idVariation = (i * bloodOnWorld.Length / ajustementPartage) % bloodOnWorld.Length;
                 // The bounds check always passes after the modulo; the null check skips unassigned
                 // prefab slots, so the pool can end up smaller than 20.
                 if (idVariation < bloodOnWorld.Length && bloodOnWorld[idVariation] != null)
@@ -430,9 +430,11 @@ public class GFXManager : MonoBehaviour
             else if (impactExplList != null && impactExplList.Count > 0)
             {
                 var dec = impactExplList[0];
-                // Unlike the weapon pool there is no check for a destroyed decal here, and the
-                // pool grows by 10 instead of 5 when its head is still showing.
-                if (dec.Timer > 0)
+                // A decal destroyed with the object it was stuck to is dropped and replaced as a
+                // busy one is; the pool grows by 10 instead of 5 when its head is still showing.
+                if (dec == null)
+                    impactExplList.RemoveAt(0);
+                if (dec == null || dec.Timer > 0)
                 {
                     int ajustementLenght = 10;
                     for (int i = 0; i < ajustementLenght; i++)
@@ -487,7 +489,7 @@ public class GFXManager : MonoBehaviour
                         for (int i = 0; i < ajustementLenght; i++)
                         {
                             // Choix de la variation.
-                            int idVariation = (i / (ajustementLenght / bloodOnWorld.Length)) % bloodOnWorld.Length;
+                            int idVariation = (i * bloodOnWorld.Length / ajustementLenght) % bloodOnWorld.Length;
                             if (idVariation < bloodOnWorld.Length && bloodOnWorld[idVariation] != null)
                             {
                                 //--- Ajout du prefab.
@@ -512,7 +514,7 @@ public class GFXManager : MonoBehaviour
                     for (int i = 0; i < ajustementLenght; i++)
                     {
                         // Choix de la variation.
-                        int idVariation = (i / (ajustementLenght / bloodOnWorld.Length)) % bloodOnWorld.Length;
+                        int idVariation = (i * bloodOnWorld.Length / ajustementLenght) % bloodOnWorld.Length;
                         if (idVariation < bloodOnWorld.Length && bloodOnWorld[idVariation] != null)
                         {
                             //--- Ajout du prefab.
@@ -533,15 +535,13 @@ public class GFXManager : MonoBehaviour
 
                 Vector3 sca = Vector3.one;
                 // The size comes from the decal's first child, so blood prefabs must keep their
-                // visual as child 0.
-                if (dec != null && dec.transform != null && dec.transform.childCount > 0)
-                    sca = dec.transform.GetChild(0).localScale;
+                // visual as child 0; its first size is kept, so a reuse does not scale it again.
+                if (dec != null && dec.transform != null && dec.transform.childCount > 0 && !bloodScale.TryGetValue(dec, out sca))
+                    sca = bloodScale[dec] = dec.transform.GetChild(0).localScale;
                 // Scales x and z independently between half and one and a half times, so splatters
                 // vary in size and shape; y, the depth along the normal, is untouched.
                 sca.x *= Random.Range(0.5f, 1.5f);
                 sca.z *= Random.Range(0.5f, 1.5f);
-                // Each reuse multiplies the current scale again, so a decal's size drifts with
-                // every reuse.
                 dec.transform.GetChild(0).localScale = sca;
 
                 dec.SetInWorld(newParent, _posInWorld, _LookAtPoint);
@@ -560,6 +560,7 @@ public class GFXManager : MonoBehaviour
     private List<DecalInfo> impactWeapList;
     private List<DecalInfo> impactExplList;
     private List<DecalInfo> impactBlooList;
+    private Dictionary<DecalInfo, Vector3> bloodScale = new Dictionary<DecalInfo, Vector3>();
 
     //--- decal sur les surface touchés par une arme.
     private GameObject[] wpDecal;
@@ -591,8 +592,7 @@ public class GFXManager : MonoBehaviour
         }
         else
         {
-            // With a parent, the effect spawns at the parent's position and rotation; _position
-            // and _rotation in the other overloads are not used, since they also spawn here.
+            // With a parent, the effect spawns at the parent's position and rotation.
             tmp = Instantiate(emit[(int)_emitterName], _parent.position, _parent.rotation, _parent);
         }
 
@@ -615,11 +615,11 @@ public class GFXManager : MonoBehaviour
         GameObject tmp;
         if (_parent == null)
         {
-            tmp = Instantiate(emit[(int)_emitterName]);
+            tmp = Instantiate(emit[(int)_emitterName], _position, emit[(int)_emitterName].transform.rotation);
         }
         else
         {
-            tmp = Instantiate(emit[(int)_emitterName], _parent.position, _parent.rotation, _parent);
+            tmp = Instantiate(emit[(int)_emitterName], _position, _parent.rotation, _parent);
         }
 
         return ParticleToInit(tmp, _emitterName);
@@ -641,11 +641,11 @@ public class GFXManager : MonoBehaviour
         GameObject tmp;
         if (_parent == null)
         {
-            tmp = Instantiate(emit[(int)_emitterName]);
+            tmp = Instantiate(emit[(int)_emitterName], _position, _rotation);
         }
         else
         {
-            tmp = Instantiate(emit[(int)_emitterName], _parent.position, _parent.rotation, _parent);
+            tmp = Instantiate(emit[(int)_emitterName], _position, _rotation, _parent);
         }
 
         return ParticleToInit(tmp, _emitterName);
@@ -918,10 +918,10 @@ public class GFXManager : MonoBehaviour
     {
         // The spawned object is renamed after its EmiterType.
         _emiter.name = _emitterName.ToString();
-        // An object with no ParticleSystem in its children returns null but is not destroyed, so
-        // it stays in the scene.
+        // An object with no ParticleSystem in its children is destroyed and null is returned.
         if (_emiter.GetComponentInChildren<ParticleSystem>() == null)
         {
+            Destroy(_emiter);
             return null;
         }
         return _emiter;
@@ -949,8 +949,8 @@ public class GFXManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Unlike InitParticleObject, this honours _position and _rotation even when a parent is given,
-    /// and returns nothing, so the caller cannot stop or destroy the effect.
+    /// Unlike InitParticleObject, this returns nothing, so the caller cannot stop or destroy the
+    /// effect.
     /// </summary>
     public void SpawnParticleEmitter(EmiterType _emitterName, Vector3 _position, Quaternion _rotation, GameObject _parent = null)
     {
@@ -1014,8 +1014,8 @@ public class GFXManager : MonoBehaviour
 
     private List<GameObject> elecTrailList;
     /// <summary>
-    /// Hands the head of the arc pool to the two Livings. The head is never moved to the back, so
-    /// the same arc is reused until its timer runs.
+    /// Hands the head of the arc pool to the two Livings and moves it to the back, so the oldest arc
+    /// is reused first.
     /// </summary>
     public void AddElecTrail(Living liv1, Living liv2)
     {
@@ -1057,16 +1057,16 @@ public class GFXManager : MonoBehaviour
                             trail.fTimer = 0;
                         }
 
-                        elecTrailList.Add(elecTrailLoop);
+                        elecTrailList.Insert(0, elecTrailLoop);
                         elecTrailLoop.SetActive(false);
                     }
-                    // The new arcs are added at the end, so this reads the same busy arc again and
-                    // Init is called on it.
                     particule = elecTrailList[0].GetComponent<TrailElec>();
                 }
                 if (particule != null)
                 {
                     particule.Init(liv1, liv2);
+                    elecTrailList.Remove(particule.gameObject);
+                    elecTrailList.Add(particule.gameObject);
                 }
             }
         }

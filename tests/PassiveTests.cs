@@ -152,6 +152,25 @@ public class PassiveTests
 	}
 
 	[Fact]
+	public void ShockRounds_ArcToEachMonsterBesideTheOneHit ()
+	{
+		Play.ToLevel ();
+		Monster z = Target ();
+		var beside = GameManager.gm.currentLevel.gridRoom.Cast<Room> ().Where (r => r != null && r.linkedRM != null && r.linkedRM.name != "EndRoom")
+			.SelectMany (r => r.linkedRM.GetComponentsInChildren<Monster> (true)).Take (2).ToList ();
+		for (int i = 0; i < 2; i++) {
+			beside [i].room = z.room;
+			beside [i].transform.SetParent (null);
+			beside [i].transform.position = z.transform.position + new Vector3 (i * 4 - 2, 0, 0);
+			beside [i].gameObject.SetActive (true);
+		}
+		Container ("Shock Rounds").GivePassif (Player);
+		// The electrified monsters spread it to each other, each spread with an arc of its own.
+		Assert.True (ShootUntil (z, () => UnityEngine.Object.FindObjectsOfType<TrailElec> ().Length > 1));
+		Play.NoScriptError ();
+	}
+
+	[Fact]
 	public void HookPassives_HealOnDeathBoostMovesAndShots ()
 	{
 		Play.ToLevel ();

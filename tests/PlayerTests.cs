@@ -109,6 +109,8 @@ public class PlayerTests
 		Host.Step (10);
 		Key (KeyCode.Space);
 		Assert.Equal (15f * 1.2f - 0.02f * 29.81f, body.velocity.y, 1);
+		// The double jump's smoke plays at the feet.
+		Assert.Equal (-1f, p.Find ("JUMP_SMOKE").localPosition.y, 2);
 		Host.Step (5);
 		float vy = body.velocity.y;
 		Key (KeyCode.Space);

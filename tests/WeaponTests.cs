@@ -175,6 +175,22 @@ public class WeaponTests
 	}
 
 	[Fact]
+	public void ABloodMarkReusedAfterItsTimeKeepsItsSize ()
+	{
+		Play.ToLevel ();
+		// A marks the wall ahead with blood; the pool's 20 marks are reused once their 20 s are over.
+		for (int i = 0; i < 40; i++) {
+			Key (KeyCode.A);
+			if (i == 19)
+				Host.Step (1000);
+		}
+		var marks = Object.FindObjectsOfType<DecalInfo> ().Where (d => d.name == "BloodDecal").Select (d => d.transform.GetChild (0).localScale).ToList ();
+		Assert.Equal (20, marks.Count);
+		Assert.All (marks, s => Assert.True (s.x >= 0.5f && s.x <= 1.5f && s.z >= 0.5f && s.z <= 1.5f, s.ToString ()));
+		Play.NoScriptError ();
+	}
+
+	[Fact]
 	public void ShotsPushAPropAndLeaveTheirMarkOnIt ()
 	{
 		Play.ToLevel ("Machinegun", "Bumper");
