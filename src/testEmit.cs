@@ -39,7 +39,7 @@ public class testEmit : MonoBehaviour
         }
 
         fTimer += Time.deltaTime;
-        if (fTimer > 1.0f)
+        if (fTimer > 1.0f && emitDefault != null)
         {
             ParticleSystem[] ps = emitDefault.GetComponentsInChildren<ParticleSystem>();
             for (int i = 0; i < ps.Length; i++)
