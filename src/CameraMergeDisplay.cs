@@ -35,6 +35,11 @@ public class CameraMergeDisplay : MonoBehaviour
         mergeMat.SetTexture("_WeaponTex", weaponRt);
         mergeMat.SetTexture("_WeaponAlphaTex", weaponAlphaRt);
         
-        Graphics.Blit(destination, mergeMat);
+        Graphics.Blit(source, destination, mergeMat);
+    }
+
+    void OnDestroy()
+    {
+        Destroy(mergeMat);
     }
 }

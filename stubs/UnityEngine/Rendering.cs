@@ -676,6 +676,8 @@ namespace UnityEngine
 		public static void Blit (Texture source, RenderTexture dest) { }
 
 		public static void Blit (Texture source, Material mat) { }
+
+		public static void Blit (Texture source, RenderTexture dest, Material mat) { }
 	}
 
 	public static class DynamicGI
