@@ -19,15 +19,20 @@ public class SoundPlayer : MonoBehaviour
     {
         autodestruction = autoDestruction;
         SoundAsset s = SoundLibraryRuntime.GetSound(name);
+        if (s == null)
+        {
+            Delete();
+            return;
+        }
         source.volume = (volume == -1) ? s.volume : volume;
         source.pitch = (pitch == -1) ? s.pitch : pitch;
         source.clip = s.asset;
         source.Play();
         played = true;
         
-        // After the clip length, Delete either removes the whole object or only this player and
-        // its source.
-        Invoke("Delete", s.asset.length);
+        // After the clip length at the source's pitch, Delete either removes the whole object or
+        // only this player and its source.
+        Invoke("Delete", s.asset.length / Mathf.Abs(source.pitch));
     }
 
     public void Delete()
