@@ -63,9 +63,7 @@ public class ControlScreenFade : MonoBehaviour
                     nbGlitch++;
                 }
 
-                // When timer reaches timeUp (0.25) and timeDown is 0.15, 1 - timer / timeDown is
-                // below zero, so the ease input can go out of the 0 to 1 range.
-                Color newColor = emissionColor * Ease.Evaluate(lightDownEase, 1 - (timer / timeDown));
+                Color newColor = emissionColor * Ease.Evaluate(lightDownEase, 1 - (timer / timeUp));
                 meshrenderer.material.SetColor("_EmissionColor", newColor);
                 DynamicGI.SetEmissive(meshrenderer, newColor);
             }
