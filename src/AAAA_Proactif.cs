@@ -6,6 +6,7 @@ using UnityEngine;
 /// </summary>
 class AAAA_Proactif : Passif_Proactif
 {
+	[SerializeField]
 	Continue_EffectStat effectContinue;
 
 	public override bool AddToLiving(Living _liv)

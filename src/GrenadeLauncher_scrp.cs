@@ -29,9 +29,7 @@ public class GrenadeLauncher_scrp : Secondary_Weapon {
             if (Physics.Raycast(ray, out hit))
             {
                 Projectile.transform.LookAt(hit.point);
-                // The velocity uses this weapon's forward, not the projectile's new aim toward the
-                // hit point.
-                Projectile.GetComponent<Rigidbody>().velocity = transform.forward * fBulletSpeed;
+                Projectile.GetComponent<Rigidbody>().velocity = Projectile.transform.forward * fBulletSpeed;
             }
             else
             {

@@ -304,11 +304,19 @@ public class WeaponTests
 	}
 
 	[Fact]
-	public void TheGrenadeBouncesThenExplodesAfterItsFuseAndTheRocketOnTheWallItHits ()
+	public void TheGrenadeFliesAtTheCrosshairBouncesThenExplodesAfterItsFuseAndTheRocketOnTheWallItHits ()
 	{
 		Play.ToLevel ("AssaultRifle", "GrenadeLauncher");
-		Hold (KeyCode.Mouse1, 1);
+		Transform eye = Camera.main.transform;
+		RaycastHit aim;
+		Assert.True (Physics.Raycast (eye.position, eye.forward, out aim));
+		Host.Press (KeyCode.Mouse1);
+		Host.Step ();
 		Rigidbody grenade = Object.FindObjectOfType<bounce_Bullet> ().GetComponent<Rigidbody> ();
+		// It flies from the muzzle to the point under the crosshair.
+		Assert.True (Vector3.Angle (grenade.velocity, aim.point - grenade.position) < 0.1f);
+		Host.Release (KeyCode.Mouse1);
+		Host.Step ();
 		float rise = 0f;
 		int frames = 0;
 		for (; grenade != null && frames < 200; frames++) {
