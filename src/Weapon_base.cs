@@ -161,7 +161,7 @@ public class Weapon_base : MonoBehaviour {
 			p_weapon.Reload_Begin();
 		}
 		// Debug key: places a blood decal where the main camera points.
-		if(Input.GetKeyDown(KeyCode.A))
+		if(Input.GetKeyDown(KeyCode.B))
 		{
 			Ray ray = new Ray(Camera.main.transform.position, Camera.main.transform.forward);
 			RaycastHit r;

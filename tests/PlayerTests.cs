@@ -155,6 +155,8 @@ public class PlayerTests
 		Assert.False (Player.torchLight.activeSelf);
 		Key (KeyCode.A);
 		Assert.Single (Playing ().Split (','), s => s.StartsWith ("v_taunt"));
+		// The taunt leaves no mark where the view points.
+		Assert.DoesNotContain (Object.FindObjectsOfType<DecalInfo> (), d => d.Timer > 0f);
 		// Another taunt waits for the first one's second.
 		Key (KeyCode.A);
 		Assert.Single (Playing ().Split (','), s => s.StartsWith ("v_taunt"));
