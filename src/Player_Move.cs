@@ -337,8 +337,9 @@ public class Player_Move : Living {
             // (0.707,0,0.707).
             velocityAxis.Normalize();
             // Time.deltaTime inside FixedUpdate is the fixed step. A MoveSpeed of 1500 (150 scaled
-            // by 10 in Start) at 0.02 s gives 30 units per second.
-            velocityAxis *= (CurrentStat.MoveSpeed.Value * Time.deltaTime);
+            // by 10 in Start) at 0.02 s gives 30 units per second. currentSpeed over the base speed
+            // scales it for the state, so a crouch (800) walks at 16.
+            velocityAxis *= (CurrentStat.MoveSpeed.Value * currentSpeed / m_statBase.MoveSpeed.Value * Time.deltaTime);
             // The current vertical velocity is kept so that jumps and the extra fall force
             // survive. The push is added on top of the input speed.
             rigid.velocity = new Vector3(velocityAxis.x, rigid.velocity.y, velocityAxis.z) + velocityPush;
@@ -1313,13 +1314,15 @@ public class Player_Move : Living {
 
     void DeblockPlayer()
     {
-        // N forces the movement state back to idle and clears all motion and the dash flag.
+        // N forces the movement state back to idle and clears all motion, the dash flag and the
+        // dash speed.
         if(Input.GetKeyDown(KeyCode.N))
         {
             statePlayer.setState(isWaitingOrder);
             velocityAxis = Vector3.zero;
             velocityPush = Vector3.zero;
             isDash = false;
+            currentSpeed = m_statBase.MoveSpeed.Value;
         }
     }
 }

@@ -144,6 +144,10 @@ public class PlayerTests
 		Host.Step (30);
 		Assert.Equal (1f, capsule.height);
 		Assert.Equal (-0.2f, cam.position.y - p.position.y, 2);
+		// Crouched, it walks at the crouch speed: 80, scaled by 10, times the step: 16 units a second.
+		Vector3 from = p.position;
+		Key (KeyCode.S, 25);
+		Assert.Equal (from.z - 25 * 0.02f * 16f, p.position.z, 1);
 		Host.Release (KeyCode.LeftControl);
 		Host.Step (30);
 		Assert.Equal (2f, capsule.height);
