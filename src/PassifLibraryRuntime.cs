@@ -7,7 +7,8 @@ public class PassifLibraryRuntime:MonoBehaviour
   static List<PassifContainer> available;
   static List<PassifContainer> availableTechnologic;
   /// <summary>
-  /// Loads the passive list and refills the pick pool; returns false when the resource is missing.
+  /// Loads the passive list and refills the corrupted and the technologic pick pools; returns false
+  /// when the resource is missing.
   /// </summary>
   public static bool InitLibrary()
   {
@@ -16,13 +17,14 @@ public class PassifLibraryRuntime:MonoBehaviour
     {
       return false;
     }
-    available = new List<PassifContainer>(library.containers);
+    available = library.containers.FindAll(c => c.isCorrupted);
+    availableTechnologic = library.containers.FindAll(c => !c.isCorrupted);
     return library != null;
   }
 
   /// <summary>
-  /// Removes and returns a random entry; when the list runs empty the shared pool is refilled from
-  /// the library. Returns null for null or empty input.
+  /// Removes and returns a random entry; when the list runs empty it is refilled with the library's
+  /// containers of the same kind. Returns null for null or empty input.
   /// </summary>
   static PassifContainer PullRandomIn(List<PassifContainer> list)
   {
@@ -32,7 +34,7 @@ public class PassifLibraryRuntime:MonoBehaviour
       list.Remove(passif);
       if (list.Count == 0)
       {
-        available = new List<PassifContainer>(library.containers);
+        list.AddRange(library.containers.FindAll(c => c.isCorrupted == passif.isCorrupted));
       }
       return passif;
     }
@@ -48,7 +50,7 @@ public class PassifLibraryRuntime:MonoBehaviour
 
   public static PassifContainer GetRandomTechnologic()
   {
-    return PullRandomIn(available);
+    return PullRandomIn(availableTechnologic);
   }
 
 }

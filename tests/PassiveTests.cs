@@ -70,6 +70,19 @@ public class PassiveTests
 	}
 
 	[Fact]
+	public void PassiveObject_NotCorrupted_GivesATechnologicPassive ()
+	{
+		Play.ToLevel ();
+		PassifObject po = UnityEngine.Object.FindObjectsOfType<PassifObject> ().First (o => o.transform.parent.parent.name == "StartRoom");
+		Face (po.transform.position, 3);
+		Key (KeyCode.E);
+		Host.Step (150);
+		string obtained = World.Screen ().First (t => t.Contains ("\" obtained"));
+		Assert.False (Container (obtained.Split ('"') [1]).isCorrupted, obtained);
+		Play.NoScriptError ();
+	}
+
+	[Fact]
 	public void PassiveObject_OffersOnlyWhenLookedAtWithinReach ()
 	{
 		Play.ToLevel ();
