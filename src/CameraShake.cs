@@ -47,10 +47,14 @@ public class CameraShake : MonoBehaviour
 
             // A decreaseFactor above 1 ends the shake sooner; for example, 2 halves the time.
             shakeDuration -= Time.deltaTime * decreaseFactor;
+            // The camera goes back to originalPos when the shake ends.
+            if (shakeDuration <= 0)
+            {
+                camTarget.localPosition = originalPos;
+            }
         }
         else
         {
-            // The camera is not moved back to originalPos when the shake ends.
             shakeDuration = 0f;
         }
     }
@@ -62,9 +66,12 @@ public class CameraShake : MonoBehaviour
     /// <param name="_amount"> the amount of shake. </param>
     public void SetNewShake(float _duration, float _amount)
     {
-        // Sets the resting point from the current position, so a call made during a shake keeps
-        // the current offset.
-        originalPos = camTarget.localPosition;
+        // Sets the resting point from the current position; a call made during a shake keeps the
+        // resting point rather than the current offset.
+        if (shakeDuration <= 0)
+        {
+            originalPos = camTarget.localPosition;
+        }
         shakeDuration = _duration;
         shakeAmount = _amount;
     }

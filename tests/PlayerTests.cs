@@ -210,6 +210,30 @@ public class PlayerTests
 	}
 
 	[Fact]
+	public void APunchLandingWhileTheBrokenShieldShakesTheViewShakesItAroundItsRestingPlace ()
+	{
+		Play.ToLevel ();
+		Player_Move pm = Player;
+		CameraShake shake = pm.GetComponent<CameraShake> ();
+		Vector3 rest = Camera.main.transform.localPosition;
+		Key (KeyCode.F);
+		Host.Step (15);
+		// The broken shield shakes the view by 1; the punch lands during that shake and shakes it by 0.5.
+		pm.armor = 1f;
+		pm.takeDamage (5f, null);
+		int punchFrames = 0;
+		for (int i = 0; i < 30; i++) {
+			Host.Step ();
+			if (shake.shakeAmount == 0.5f && shake.shakeDuration > 0f) {
+				punchFrames++;
+				Assert.InRange ((Camera.main.transform.localPosition - rest).magnitude, 0f, 0.5f);
+			}
+		}
+		Assert.True (punchFrames > 3);
+		Play.NoScriptError ();
+	}
+
+	[Fact]
 	public void APunchMissesWhatIsOutOfItsBoxAndBlocksTheGunUntilTheArmIsBack ()
 	{
 		Play.ToLevel ();
