@@ -39,7 +39,11 @@ public class PassifObject : MonoBehaviour {
         coll.isTrigger = true;
         coll.radius = 5;
 
-        // Start always rolls a random container, replacing a container set earlier by Init.
+        // A container set earlier by Init is kept; otherwise Start rolls a random one.
+        if (passif != null)
+        {
+            return;
+        }
         if (isCorrupted)
         {
 			Init(PassifLibraryRuntime.GetRandomCorrupted());
