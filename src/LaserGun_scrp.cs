@@ -394,7 +394,7 @@ public class LaserGun_scrp : Primary_Weapon
 			foreach (Hit_Info hitStruct in hit_info_lst)
 			{
 				Living liv = hitStruct.info.impacted.GetComponent<Living>();
-				GiveDamage_ToLiving(liv, true, info, hitStruct.isWeakness);
+				GiveDamage_ToLiving(liv, true, hitStruct.info, hitStruct.isWeakness);
 
 			}
 

@@ -226,7 +226,7 @@ public class Living : MonoBehaviour
                     GameObject emiter = bloodEmiterLocat.transform.GetChild(UnityEngine.Random.Range(0, bloodEmiterLocat.transform.childCount)).gameObject;
                     if (emiter != null)
                     {
-                        emiter.transform.LookAt(impactinfo.Value.normal);
+                        emiter.transform.LookAt(emiter.transform.position + impactinfo.Value.normal);
                         ParticleSystem[] array = emiter.GetComponentsInChildren<ParticleSystem>();
                         foreach (ParticleSystem child in array)
                         {

@@ -44,9 +44,9 @@ public class ModelUpdater : MonoBehaviour
 			anim.Play ();
 		}
 		mf.mesh = meshList [id];
-		// The materials getter returns a copy, so changes only apply once the array is assigned
-		// back.
-		Material[] temp = mr.materials;
+		// The shared materials are read, since every slot below is replaced; changes only apply
+		// once the array is assigned back.
+		Material[] temp = mr.sharedMaterials;
 
 		for (int i = 0; i < 5; i++) {
 			if (isWireframe) {
@@ -67,7 +67,7 @@ public class ModelUpdater : MonoBehaviour
 			anim [gameObject.name + "Preview_open"].time = 0;
 			anim.Play ();
 		}
-		Material[] temp = mr.materials;
+		Material[] temp = mr.sharedMaterials;
 
 		if (type == ListedItem.WeaponType.Primary) {
 			{

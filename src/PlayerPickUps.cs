@@ -8,8 +8,8 @@ public class PlayerPickUps : MonoBehaviour
 	Player_Move pm;
 	private void Update()
 	{
-		// The Player_Move is looked up lazily, so a PickUp before the first Update would find pm
-		// null.
+		// The Player_Move is looked up lazily; PickUp looks it up too when it comes before the
+		// first Update.
 		if (pm == null)
 		{
 			pm = FindObjectOfType<Player_Move>();
@@ -22,6 +22,7 @@ public class PlayerPickUps : MonoBehaviour
 	/// <param name="value">Value.</param>
 	public bool PickUp(LootType type, uint value)
 	{
+		Update();
 		switch (type)
 		{
 			case LootType.LIFE:

@@ -517,6 +517,7 @@ public class Player_Move : Living {
         if (Input.GetKeyDown(KeyCode.LeftShift) && CanDash()) {
             isDash = true;
             statePlayer.setState(SlideBegin);
+            return;
         }
 
         statePlayer.setState(isWaitingOrder);

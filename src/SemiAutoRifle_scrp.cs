@@ -54,10 +54,8 @@ public class SemiAutoRifle_scrp : Primary_Weapon
         duringCharge.transform.localRotation = Quaternion.identity;
 
         holdCharge = gl.InitParticleObject(Assets.ItemDictionary.TypePrimary_Weapon.SemiAutoRifle, GFXManager.EmiterType.CANON_CHARGED, cannon[0]);
-        // This resets duringCharge a second time; holdCharge keeps whatever local pose
-        // InitParticleObject gave it.
-        duringCharge.transform.localPosition = Vector3.zero;
-        duringCharge.transform.localRotation = Quaternion.identity;
+        holdCharge.transform.localPosition = Vector3.zero;
+        holdCharge.transform.localRotation = Quaternion.identity;
 
         ParticleSystem[] particleChild = duringCharge.GetComponentsInChildren<ParticleSystem>();
         foreach (ParticleSystem child in particleChild)
@@ -245,10 +243,9 @@ public class SemiAutoRifle_scrp : Primary_Weapon
                             if (Childitem.name == "ps_bullet")
                             {
                                 var main = Childitem.main;
-                                // The trail lifetime is set so the particle stops at the farthest
-                                // hit in the raycast list, computed as distance divided by start
-                                // speed.
-                                main.startLifetime = (OrderByDistRaycastHittab[OrderByDistRaycastHittab.Length - 1].point - cannon[0].position).magnitude / main.startSpeed.constant;
+                                // The trail lifetime is set so the particle stops at this hit,
+                                // computed as distance divided by start speed.
+                                main.startLifetime = (impact_.posInWorld - cannon[0].position).magnitude / main.startSpeed.constant;
                                 Childitem.Emit(1);
                                 break;
                             }
