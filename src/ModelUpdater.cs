@@ -44,8 +44,8 @@ public class ModelUpdater : MonoBehaviour
 			anim.Play ();
 		}
 		mf.mesh = meshList [id];
-		// The shared materials are read, since every slot below is replaced; changes only apply
-		// once the array is assigned back.
+		// The shared materials are read, as the slots below are replaced rather than edited;
+		// changes only apply once the array is assigned back.
 		Material[] temp = mr.sharedMaterials;
 
 		for (int i = 0; i < 5; i++) {
