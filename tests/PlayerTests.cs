@@ -146,6 +146,10 @@ public class PlayerTests
 		Host.Step (30);
 		Assert.Equal (1f, capsule.height);
 		Assert.Equal (-0.2f, cam.position.y - p.position.y, 2);
+		// Crouched, it walks at the crouch speed: 80, scaled by 10, times the step: 16 units a second.
+		Vector3 from = p.position;
+		Key (KeyCode.S, 25);
+		Assert.Equal (from.z - 25 * 0.02f * 16f, p.position.z, 1);
 		Host.Release (KeyCode.LeftControl);
 		Host.Step (30);
 		Assert.Equal (2f, capsule.height);
@@ -157,6 +161,8 @@ public class PlayerTests
 		Assert.False (Player.torchLight.activeSelf);
 		Key (KeyCode.A);
 		Assert.Single (Playing ().Split (','), s => s.StartsWith ("v_taunt"));
+		// The taunt leaves no mark where the view points.
+		Assert.DoesNotContain (Object.FindObjectsOfType<DecalInfo> (), d => d.Timer > 0f);
 		// Another taunt waits for the first one's second.
 		Key (KeyCode.A);
 		Assert.Single (Playing ().Split (','), s => s.StartsWith ("v_taunt"));
@@ -202,6 +208,30 @@ public class PlayerTests
 		Assert.True (monster.transform.position.z > z + 1f);
 		Assert.Equal (1, impacts);
 		Assert.Equal (1, contacts);
+		Play.NoScriptError ();
+	}
+
+	[Fact]
+	public void APunchLandingWhileTheBrokenShieldShakesTheViewShakesItAroundItsRestingPlace ()
+	{
+		Play.ToLevel ();
+		Player_Move pm = Player;
+		CameraShake shake = pm.GetComponent<CameraShake> ();
+		Vector3 rest = Camera.main.transform.localPosition;
+		Key (KeyCode.F);
+		Host.Step (15);
+		// The broken shield shakes the view by 1; the punch lands during that shake and shakes it by 0.5.
+		pm.armor = 1f;
+		pm.takeDamage (5f, null);
+		int punchFrames = 0;
+		for (int i = 0; i < 30; i++) {
+			Host.Step ();
+			if (shake.shakeAmount == 0.5f && shake.shakeDuration > 0f) {
+				punchFrames++;
+				Assert.InRange ((Camera.main.transform.localPosition - rest).magnitude, 0f, 0.5f);
+			}
+		}
+		Assert.True (punchFrames > 3);
 		Play.NoScriptError ();
 	}
 
