@@ -178,9 +178,9 @@ public class WeaponTests
 	public void ABloodMarkReusedAfterItsTimeKeepsItsSize ()
 	{
 		Play.ToLevel ();
-		// A marks the wall ahead with blood; the pool's 20 marks are reused once their 20 s are over.
+		// B (the debug key) marks the wall ahead with blood; the pool's 20 marks are reused once their 20 s are over.
 		for (int i = 0; i < 40; i++) {
-			Key (KeyCode.A);
+			Key (KeyCode.B);
 			if (i == 19)
 				Host.Step (1000);
 		}
