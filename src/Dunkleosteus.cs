@@ -53,6 +53,8 @@ public class Dunkleosteus : Monster
 	{
 		SetMouvState(null);
 		directionChoosen = MonsterPhysics.RandVecRotAxis(VecToPlayer.normalized,Vector3.up,angleError).normalized;
+		rotSave = transform.rotation;
+		timer = 0;
 		animator.Play("Nothing");
 		SetBrainState(Turning);
 	}
@@ -105,12 +107,11 @@ public class Dunkleosteus : Monster
 
 		transform.rotation =  Quaternion.LookRotation(rb.velocity);
 
-		if(impulseSave != m_statBase.MoveSpeed.Value)
+		if(impulseSave != CurrentStat.MoveSpeed.Value)
 		{
-			float factor = impulseSave / m_statBase.MoveSpeed.Value;
-			// ClampMagnitude can only shorten, so this slows the rush and never speeds it up.
-			rb.velocity = Vector3.ClampMagnitude(rb.velocity, rb.velocity.magnitude * factor );
-			impulseSave = m_statBase.MoveSpeed.Value;
+			float factor = CurrentStat.MoveSpeed.Value / impulseSave;
+			rb.velocity = rb.velocity * factor;
+			impulseSave = CurrentStat.MoveSpeed.Value;
 		}
 
 		timer += Time.deltaTime;
@@ -119,6 +120,7 @@ public class Dunkleosteus : Monster
 		{
 			timer = 0;
 			rb.velocity = Vector3.zero;
+			velSave = Vector3.zero;
 			rotSave = transform.rotation;
 			Vector3 vec = playerTr.position - transform.position;
 			vec.y = 0;
@@ -139,6 +141,7 @@ public class Dunkleosteus : Monster
 		if(player != null  && !hasDoneDamage && brain == OnRush)
 		{
 			DamagePlayer(player,coll.contacts[0].point,rb.velocity.normalized);
+			hasDoneDamage = true;
 
 		}
 		else if (liv != null)

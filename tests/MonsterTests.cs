@@ -64,6 +64,39 @@ public class MonsterTests
 	}
 
 	[Fact]
+	public void TheSlowSharkTurnsGraduallyKeepsItsRushSpeedHurtsOncePerRushAndStaysPutWhenTouchedAfter ()
+	{
+		Play.ToLevel (seed: 7);
+		RoomManager room = Room ("SharkRoom");
+		Dunkleosteus shark = Only<Dunkleosteus> (room);
+		Assert.Equal (MPassifType.LIFE, shark.mutationType);
+		Rooms.Enter (room, shark.transform.position - room.transform.position + new Vector3 (8f, 0f, -2f));
+		Aim (shark.center.position);
+		Host.Step (10);
+		Vector3 toPlayer = Rooms.Player.transform.position - shark.transform.position;
+		toPlayer.y = 0f;
+		Assert.True (Vector3.Angle (shark.transform.forward, toPlayer) > 45f, "still turning");
+		float speed = 0f;
+		for (int i = 0; i < 250 && Hurt == 0f; i++) {
+			speed = shark.rb.velocity.magnitude;
+			Host.Step ();
+		}
+		// The rush keeps the slowed mutant's own speed up to the hit.
+		Assert.InRange (speed, 10f, shark.CurrentStat.MoveSpeed.Value);
+		// Bounced off the player, it is put in the shark's way again during the same rush.
+		Host.Step (10);
+		Rooms.Player.transform.position = shark.transform.position + shark.rb.velocity.normalized * 1.6f;
+		Host.Step (5);
+		Assert.Equal (25f, Hurt);
+		for (int i = 0; i < 250 && shark.rb.velocity != Vector3.zero; i++)
+			Host.Step ();
+		Rooms.Player.transform.position = shark.transform.position + Vector3.right * 1.4f;
+		Host.Step (3);
+		Assert.True (shark.rb.velocity.magnitude < .1f, "stays put");
+		Play.NoScriptError ();
+	}
+
+	[Fact]
 	public void TheFlyerHoversAndShootsForwardAndTheTurretTurnsAndShootsCurves ()
 	{
 		Play.ToLevel ();
