@@ -456,8 +456,7 @@ public abstract class Monster : Living {
     /// <returns></returns>
     public bool BeginState(StartState startState)
     {
-        // The switch reads levelDesignData.startState, not the startState argument.
-        switch (levelDesignData.startState)
+        switch (startState)
         {
             case StartState.WANDER:
                 // Wandering needs a Steering component; without one no state is set and false is

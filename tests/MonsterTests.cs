@@ -199,6 +199,18 @@ public class MonsterTests
 	}
 
 	[Fact]
+	public void ARandomStartStateGivesTheMonstersADrawnStartState ()
+	{
+		Play.ToLevel ();
+		RoomManager room = Room ("CrabRoom");
+		foreach (Monster m in Rooms.Monsters (room))
+			m.levelDesignData.startState = StartState.RANDOM;
+		Rooms.Enter (room, new Vector3 (11f, 1f, 17f));
+		Assert.Contains (Rooms.Monsters (room), m => m.mouvState is StartWander || m.mouvState is StartImmobile);
+		Play.NoScriptError ();
+	}
+
+	[Fact]
 	public void EachBulletKindDealsItsLaunchersDamageToThePlayer ()
 	{
 		Play.ToLevel ();
