@@ -107,11 +107,11 @@ public class MonsterBullet : MonoBehaviour
         {
             if(laucher == null)
             {
-                DestroyBullet(coll.ClosestPoint(transform.position));
+                DestroyBullet(coll.ClosestPoint(transform.position), coll);
             }
             else if (coll.gameObject != laucher.gameObject)
             {
-                DestroyBullet(coll.ClosestPoint(transform.position));
+                DestroyBullet(coll.ClosestPoint(transform.position), coll);
             }
         }
     }

@@ -199,6 +199,23 @@ public class MonsterTests
 	}
 
 	[Fact]
+	public void ABulletThatHitsABarrelInFrontOfThePlayerBlowsItUp ()
+	{
+		Play.ToLevel ();
+		RoomManager room = Room ("CrabRoom");
+		CancerDistance m = Only<CancerDistance> (room);
+		var barrel = room.GetComponentInChildren<rProp_ExplosiveBarrel> ();
+		Vector3 behind = barrel.transform.position - m.transform.position;
+		behind.y = 0f;
+		Rooms.Enter (room, barrel.transform.position + behind.normalized * 1.5f - room.transform.position + Vector3.up * .5f);
+		Aim (m.center.position);
+		for (int i = 0; i < 150 && barrel; i++)
+			Host.Step ();
+		Assert.False (barrel);
+		Play.NoScriptError ();
+	}
+
+	[Fact]
 	public void ARandomStartStateGivesTheMonstersADrawnStartState ()
 	{
 		Play.ToLevel ();
