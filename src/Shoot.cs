@@ -147,13 +147,16 @@ public class Shoot : State
 	}
 	/// <summary>
 	/// Destroys a bullet that was created but never fired, for example when the state is left while
-	/// charging.
+	/// charging; a charge left this way also gives the animator back its normal speed.
 	/// </summary>
 	public override void OnQuit()
 	{
 		base.OnQuit();
 		if (chargedBullet != null) {
 			GameObject.Destroy(chargedBullet.gameObject); 
+		}
+		if (isCharging() && monster.animator != null) {
+			monster.animator.speed = 1;
 		}
 		
 	}

@@ -121,6 +121,24 @@ public class MonsterTests
 	}
 
 	[Fact]
+	public void AFlyerLeftMidChargeByThePlayersDeathPlaysItsAnimationsAtNormalSpeedAgain ()
+	{
+		Play.ToLevel ();
+		RoomManager room = Room ("TurretRoom");
+		FlyingMonster flyer = Only<FlyingMonster> (room);
+		flyer.GetComponent<ShootData> ().chargeTime = .25f;
+		Rooms.Enter (room, new Vector3 (6f, 1f, -4f));
+		for (int i = 0; i < 100 && flyer.animator.speed == 1f; i++)
+			Host.Step ();
+		Assert.Equal (2f, flyer.animator.speed);
+		Rooms.Move.takeDamage (200f, flyer);
+		Host.Step (2);
+		Assert.IsType<StartWander> (flyer.mouvState);
+		Assert.Equal (1f, flyer.animator.speed);
+		Play.NoScriptError ();
+	}
+
+	[Fact]
 	public void HedgehogsJumpInArcsAndHurtOnContactAndTheShooterShootsArcsBetweenJumps ()
 	{
 		Play.ToLevel ();
