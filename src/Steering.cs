@@ -72,8 +72,8 @@ public class Steering : MonoBehaviour
 	{
 		Vector3 desiredVelocity = getDvOnPlan (target, OnPlanNormal);
 
-		float distance = desiredVelocity.magnitude;
-		if (desiredVelocity.magnitude < slowingRadius)
+		float distance = MonsterPhysics.getPlanDirection (target - mTr.position, OnPlanNormal).magnitude;
+		if (distance < slowingRadius)
 			desiredVelocity *= distance / slowingRadius;
         else
         {
