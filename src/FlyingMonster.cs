@@ -57,7 +57,7 @@ public class FlyingMonster : Monster
 		float forceUp = 5;
 		if(levelDesignData != null && levelDesignData.followPlayerHeight)
 		{
-			heightFly = playerRb.position.y + 1;
+			heightFly = playerRb.position.y - room.transform.position.y + 1;
 		}
 		// Height is measured from the room. There is a ±1 dead band: for heightFly 4, it pushes up
 		// below 3 and down above 5.
