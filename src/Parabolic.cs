@@ -95,14 +95,14 @@ internal class Parabolic
             Vector3 newTargetDir = transform.gameObject.GetComponent<Rigidbody>().velocity.normalized;
 
 
-            // A zero velocity, or one that is purely vertical after y is removed, falls back to
-            // Vector3.one so the rotation still has a direction to work on.
+            // A zero velocity, or one that is purely vertical after y is removed, falls back to a
+            // diagonal so the rotation still has a direction to work on; it is then made unit length.
             if (newTargetDir.magnitude == 0) newTargetDir = Vector3.one;
             newTargetDir.y = 0;
 
-            if (newTargetDir.magnitude == 0) newTargetDir = Vector3.one;
+            if (newTargetDir.magnitude == 0) newTargetDir = new Vector3(1, 0, 1);
 
-            newTargetDir = Quaternion.AngleAxis(angle, Vector3.up) * newTargetDir * randomDist;
+            newTargetDir = Quaternion.AngleAxis(angle, Vector3.up) * newTargetDir.normalized * randomDist;
 
             Vector3 newTarget = transform.position + newTargetDir;
             // The sample is flattened to y 0 before the bounds test, so the room bounds have to
