@@ -62,14 +62,13 @@ public class ShootData : MonoBehaviour
         {
             Vector3 newTarget = PositionError(target.position);
             LauchBullet(laucher, bullet, newTarget, targetVelocity);
-            // With sfxNb above 1 a number is appended; Random.Range with ints excludes the top, so
-            // suffixes run from 1 to sfxNb - 1.
+            // With sfxNb above 1 a number from 1 to sfxNb is appended.
             if(sfxName != string.Empty)
             {
                 string sfx = sfxName;
                 if(sfxNb > 1)
                 {
-                    int randomId = Random.Range(1, sfxNb);
+                    int randomId = Random.Range(1, sfxNb + 1);
                     sfx += randomId.ToString();
                 }
                 GameManager.gm.PlaySoundOnTarget(sfx, laucher.gameObject);
