@@ -144,6 +144,7 @@ public class CancerState : State
 		// stuck.
 		if (compteurDegueulasse > 3)
 		{
+			compteurDegueulasse = 0;
 			SetState(null, OnFleeJump);
 		}
 
