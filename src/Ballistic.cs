@@ -27,7 +27,7 @@ public class Ballistic
 
 		float t1 = (-b + Mathf.Sqrt(b * b - 4 * a * c)) / (2 * a);
 		float t2 = (-b - Mathf.Sqrt(b * b - 4 * a * c)) / (2 * a);
-		// Picks the earliest positive, non-NaN root. A negative discriminant makes both roots NaN,
+		// Picks the earliest positive, finite root. A negative discriminant makes both roots NaN,
 		// so the result is null.
 		float? t = smallestWhichIsntNegativeOrNan(t1, t2);
 		if (t.HasValue) {
@@ -67,13 +67,13 @@ public class Ballistic
 
 	static float? smallestWhichIsntNegativeOrNan(float t1, float t2) {
 
-		if (!float.IsNaN(t1) && t1 > 0) {
-			if (!float.IsNaN(t2) && t2 > 0) {
+		if (!float.IsNaN(t1) && !float.IsInfinity(t1) && t1 > 0) {
+			if (!float.IsNaN(t2) && !float.IsInfinity(t2) && t2 > 0) {
 				return t1 < t2 ? t1 : t2;
 			}
 			return t1;
 		}
-		if (!float.IsNaN(t2) && t2 > 0) {
+		if (!float.IsNaN(t2) && !float.IsInfinity(t2) && t2 > 0) {
 			return t2;
 		}
 		return null;
