@@ -23,7 +23,7 @@ public class ShootCurveData : ShootData
         if (targetVelocity != null)
         {
             Vector3 targetVelocityV = (Vector3)targetVelocity;
-            Vector3? impactPoint = Ballistic.impactInterception(target.position, targetVelocityV, spawnPos.position, speed);
+            Vector3? impactPoint = Ballistic.impactInterception(targetPos, targetVelocityV, spawnPos.position, speed);
             if (impactPoint!=null)
             {
                 dir = (Vector3)impactPoint - spawnPos.position;
