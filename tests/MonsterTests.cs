@@ -64,6 +64,39 @@ public class MonsterTests
 	}
 
 	[Fact]
+	public void TheSlowSharkTurnsGraduallyKeepsItsRushSpeedHurtsOncePerRushAndStaysPutWhenTouchedAfter ()
+	{
+		Play.ToLevel (seed: 7);
+		RoomManager room = Room ("SharkRoom");
+		Dunkleosteus shark = Only<Dunkleosteus> (room);
+		Assert.Equal (MPassifType.LIFE, shark.mutationType);
+		Rooms.Enter (room, shark.transform.position - room.transform.position + new Vector3 (8f, 0f, -2f));
+		Aim (shark.center.position);
+		Host.Step (10);
+		Vector3 toPlayer = Rooms.Player.transform.position - shark.transform.position;
+		toPlayer.y = 0f;
+		Assert.True (Vector3.Angle (shark.transform.forward, toPlayer) > 45f, "still turning");
+		float speed = 0f;
+		for (int i = 0; i < 250 && Hurt == 0f; i++) {
+			speed = shark.rb.velocity.magnitude;
+			Host.Step ();
+		}
+		// The rush keeps the slowed mutant's own speed up to the hit.
+		Assert.InRange (speed, 10f, shark.CurrentStat.MoveSpeed.Value);
+		// Bounced off the player, it is put in the shark's way again during the same rush.
+		Host.Step (10);
+		Rooms.Player.transform.position = shark.transform.position + shark.rb.velocity.normalized * 1.6f;
+		Host.Step (5);
+		Assert.Equal (25f, Hurt);
+		for (int i = 0; i < 250 && shark.rb.velocity != Vector3.zero; i++)
+			Host.Step ();
+		Rooms.Player.transform.position = shark.transform.position + Vector3.right * 1.4f;
+		Host.Step (3);
+		Assert.True (shark.rb.velocity.magnitude < .1f, "stays put");
+		Play.NoScriptError ();
+	}
+
+	[Fact]
 	public void TheFlyerHoversAndShootsForwardAndTheTurretTurnsAndShootsCurves ()
 	{
 		Play.ToLevel ();
@@ -84,6 +117,24 @@ public class MonsterTests
 		toPlayer.y = 0f;
 		Assert.True (Vector3.Angle (toPlayer, turret.transform.forward) < 10f);
 		Assert.True (Hurt > 0f);
+		Play.NoScriptError ();
+	}
+
+	[Fact]
+	public void AFlyerLeftMidChargeByThePlayersDeathPlaysItsAnimationsAtNormalSpeedAgain ()
+	{
+		Play.ToLevel ();
+		RoomManager room = Room ("TurretRoom");
+		FlyingMonster flyer = Only<FlyingMonster> (room);
+		flyer.GetComponent<ShootData> ().chargeTime = .25f;
+		Rooms.Enter (room, new Vector3 (6f, 1f, -4f));
+		for (int i = 0; i < 100 && flyer.animator.speed == 1f; i++)
+			Host.Step ();
+		Assert.Equal (2f, flyer.animator.speed);
+		Rooms.Move.takeDamage (200f, flyer);
+		Host.Step (2);
+		Assert.IsType<StartWander> (flyer.mouvState);
+		Assert.Equal (1f, flyer.animator.speed);
 		Play.NoScriptError ();
 	}
 
@@ -162,6 +213,35 @@ public class MonsterTests
 		Aim (m.center.position);
 		Host.Step (2);
 		Assert.Null (m.mouvState);
+		Play.NoScriptError ();
+	}
+
+	[Fact]
+	public void ABulletThatHitsABarrelInFrontOfThePlayerBlowsItUp ()
+	{
+		Play.ToLevel ();
+		RoomManager room = Room ("CrabRoom");
+		CancerDistance m = Only<CancerDistance> (room);
+		var barrel = room.GetComponentInChildren<rProp_ExplosiveBarrel> ();
+		Vector3 behind = barrel.transform.position - m.transform.position;
+		behind.y = 0f;
+		Rooms.Enter (room, barrel.transform.position + behind.normalized * 1.5f - room.transform.position + Vector3.up * .5f);
+		Aim (m.center.position);
+		for (int i = 0; i < 150 && barrel; i++)
+			Host.Step ();
+		Assert.False (barrel);
+		Play.NoScriptError ();
+	}
+
+	[Fact]
+	public void ARandomStartStateGivesTheMonstersADrawnStartState ()
+	{
+		Play.ToLevel ();
+		RoomManager room = Room ("CrabRoom");
+		foreach (Monster m in Rooms.Monsters (room))
+			m.levelDesignData.startState = StartState.RANDOM;
+		Rooms.Enter (room, new Vector3 (11f, 1f, 17f));
+		Assert.Contains (Rooms.Monsters (room), m => m.mouvState is StartWander || m.mouvState is StartImmobile);
 		Play.NoScriptError ();
 	}
 
