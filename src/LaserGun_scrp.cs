@@ -190,8 +190,8 @@ public class LaserGun_scrp : Primary_Weapon
         // Any positive value keeps the base Update calling Reload_Gestion until the pool is full.
         fReloadingTimer = 0.1f;
 
-        PassifDelegateContainer midos = PassifDelegateContainer.Instance;
-        midos.OnActive_Action(midos.OnRealoading);
+        PassifDelegateContainer passif = PassifDelegateContainer.Instance;
+        passif.OnActive_Action(passif.OnRealoading);
 
         NotificationCenter.Instance.PostNotification(this, "OnReload", manReloadTime);
 
@@ -468,8 +468,8 @@ public class LaserGun_scrp : Primary_Weapon
 				}
 			}
 
-			PassifDelegateContainer midos = PassifDelegateContainer.Instance;
-			midos.OnActive_Action(midos.OnFire_Primary);
+			PassifDelegateContainer passif = PassifDelegateContainer.Instance;
+			passif.OnActive_Action(passif.OnFire_Primary);
 
 			// Auto-reload pause scales with how empty the pool is, e.g. 0.8 s delay with 30 of 100
 			// left gives 0.8 * 0.7 = 0.56 s before refill starts.

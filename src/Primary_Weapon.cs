@@ -186,8 +186,8 @@ public class Primary_Weapon : MonoBehaviour
 			indiceCanon = (indiceCanon + 1) % onFireParticulTab.Length; 
 		}
 
-		PassifDelegateContainer	midos = PassifDelegateContainer.Instance;
-		midos.OnActive_Action(midos.OnFire_Primary);
+		PassifDelegateContainer	passif = PassifDelegateContainer.Instance;
+		passif.OnActive_Action(passif.OnFire_Primary);
 
 		if (wp_base.isHitShoot)
 		{
@@ -221,8 +221,8 @@ public class Primary_Weapon : MonoBehaviour
 
 		fReloadingTimer = wp_base.Player.CurrentStat.ReloadingTime.Value;
 
-		PassifDelegateContainer	midos = PassifDelegateContainer.Instance;
-		midos.OnActive_Action(midos.OnRealoading);
+		PassifDelegateContainer	passif = PassifDelegateContainer.Instance;
+		passif.OnActive_Action(passif.OnRealoading);
 
 		NotificationCenter.Instance.PostNotification(this, "OnReload", fReloadingTimer);
 	}
@@ -255,8 +255,8 @@ public class Primary_Weapon : MonoBehaviour
 
 	protected TypeEffect[] call_OnImpact(Impact_Info _info)
 	{
-		PassifDelegateContainer	midos = PassifDelegateContainer.Instance;
-		return midos.OnActive_Action(midos.OnImpacte, _info);
+		PassifDelegateContainer	passif = PassifDelegateContainer.Instance;
+		return passif.OnActive_Action(passif.OnImpacte, _info);
 	}
 
 	/// <summary>
