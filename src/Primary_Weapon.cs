@@ -147,7 +147,7 @@ public class Primary_Weapon : MonoBehaviour
 			{
 				// Spread is an eased curve of shot count over MaxShotDev, scaled to
 				// maxDeviationRate.
-				factualDeviation = Ease.Evaluate(EasDevType, (float)actualDevNbShot / (float)MaxShotDev) * maxDeviationRate;
+				factualDeviation = Ease.Evaluate(EasDevType, actualDevNbShot / (float)MaxShotDev) * maxDeviationRate;
 			}
 		}
 
@@ -176,7 +176,7 @@ public class Primary_Weapon : MonoBehaviour
 
 				if (factualDeviation < maxDeviationRate)
 				{
-					factualDeviation = Ease.Evaluate(EasDevType, (float)actualDevNbShot / (float)MaxShotDev) * maxDeviationRate;
+					factualDeviation = Ease.Evaluate(EasDevType, actualDevNbShot / (float)MaxShotDev) * maxDeviationRate;
 				}
 			}
 
