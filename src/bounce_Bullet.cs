@@ -50,11 +50,11 @@ public class bounce_Bullet : MonoBehaviour
     {
         if ((LayerMask.GetMask(LayerMask.LayerToName(col.gameObject.layer)) & weaponMother.wp_base.maskImpactable) != 0)
         {
-            Living player = col.gameObject.GetComponent(typeof(Living)) as Living;
+            Living liv = col.gameObject.GetComponent(typeof(Living)) as Living;
 
             // A direct hit on a Living explodes at once. Any other impactable surface only starts
             // the fuse, so the grenade keeps bouncing.
-            if (player != null)
+            if (liv != null)
             {
                 Explosion();
             }
