@@ -32,15 +32,15 @@ public class PlayerPickUps : MonoBehaviour
 				}
 				break;
 			case LootType.COIN:
-				bool max = false;
+				bool isGain = false;
 				// Tells listeners whether the sum grew, as the notification's second value.
 				if (gold + value > gold)
 				{
-					max = true;
+					isGain = true;
 				}
 				// The uint is cast to int before adding.
 				gold += (int)value;
-				NotificationCenter.Instance.PostNotification(this, "OnMoneyChanged", new object[] { (float)gold, max });
+				NotificationCenter.Instance.PostNotification(this, "OnMoneyChanged", new object[] { (float)gold, isGain });
 				return true;
 			case LootType.ARMOR:
                 if (pm.Gain_Armor_Instant((int)value))
