@@ -235,10 +235,10 @@ public class SemiAutoRifle_scrp : Primary_Weapon
                     if ((j == 0 && typeEffect[j] == TypeEffect.None) || typeEffect[j] != TypeEffect.None)
                     {
                         //get le particulSystems
-                        var componentInParent = bulletControler[(int)typeEffect[j]].GetComponentsInChildren<ParticleSystem>();
+                        var particleSystems = bulletControler[(int)typeEffect[j]].GetComponentsInChildren<ParticleSystem>();
                         bulletControler[(int)typeEffect[j]].transform.LookAt(OrderByDistRaycastHittab[0].point);
                         //on set le bullet
-                        foreach (var Childitem in componentInParent)
+                        foreach (var Childitem in particleSystems)
                         {
                             if (Childitem.name == "ps_bullet")
                             {

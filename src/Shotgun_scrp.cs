@@ -131,11 +131,11 @@ public class Shotgun_scrp : Primary_Weapon
                         if ((i == 0 && typeEffect[i] == TypeEffect.None) || typeEffect[i] != TypeEffect.None)
                         {
                             //get le particulSystems
-                            var componentInParent = bulletControler[(int)typeEffect[i]].GetComponentsInChildren<ParticleSystem>();
+                            var particleSystems = bulletControler[(int)typeEffect[i]].GetComponentsInChildren<ParticleSystem>();
 
                             bulletControler[(int)typeEffect[i]].transform.LookAt(hit.point);
                             //on set le bullet
-                            foreach (var Childitem in componentInParent)
+                            foreach (var Childitem in particleSystems)
                             {
                                 if (Childitem.name == "ps_bullet")
                                 {
