@@ -47,11 +47,11 @@ public class AssaultRifle_scrp : Primary_Weapon
             // Deflecting by up to the deviation about the camera's up axis, then rolling by a
             // random angle about forward, scatters shots inside a cone. The int Range gives a roll
             // of 0..359.
-            float randN = UnityEngine.Random.Range(-factualDeviation, factualDeviation);
-            float randN2 = UnityEngine.Random.Range(0, 360);
+            float deviationAngle = UnityEngine.Random.Range(-factualDeviation, factualDeviation);
+            float rollAngle = UnityEngine.Random.Range(0, 360);
 
-            dir = Quaternion.AngleAxis(randN, Camera.main.transform.up) * dir;
-            dir = Quaternion.AngleAxis(randN2, Camera.main.transform.forward) * dir;
+            dir = Quaternion.AngleAxis(deviationAngle, Camera.main.transform.up) * dir;
+            dir = Quaternion.AngleAxis(rollAngle, Camera.main.transform.forward) * dir;
 
             RaycastHit rayHit;
             Ray r = new Ray(Camera.main.transform.position, dir);

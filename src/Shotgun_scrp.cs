@@ -59,9 +59,9 @@ public class Shotgun_scrp : Primary_Weapon
                 // A yaw of up to maxDeviationRate, then a random roll around the view axis,
                 // spreads the pellets over a disc instead of a horizontal line.
                 float halfhorAngle = Random.Range(-maxDeviationRate, maxDeviationRate);
-                float halfveticalAngle = Random.Range(0, 360);
+                float rollAngle = Random.Range(0, 360);
                 dir = Quaternion.AngleAxis(halfhorAngle, Camera.main.transform.up) * dir;
-                dir = Quaternion.AngleAxis(halfveticalAngle, Camera.main.transform.forward) * dir;
+                dir = Quaternion.AngleAxis(rollAngle, Camera.main.transform.forward) * dir;
 
 
                 //Cast the bullet ray
