@@ -62,11 +62,11 @@ public class FlameThrower_scrp : Secondary_Weapon {
                 foreach (var particul in onFireParticulTab)
                 {
                     Camera fpCam = Camera.main;
-                    Camera TPCam = wp_base.GetComponentInParent<Camera>();
+                    Camera weaponCam = wp_base.GetComponentInParent<Camera>();
 
                     // Moves the flame effect from the weapon camera's view into the main camera's
                     // world at the same screen spot, so it lines up with the damage capsule.
-                    Vector3 screenPos = TPCam.WorldToScreenPoint(particul.transform.position);
+                    Vector3 screenPos = weaponCam.WorldToScreenPoint(particul.transform.position);
                     particul.transform.position = fpCam.ScreenToWorldPoint(screenPos);
 
                     var particulSystems = particul.GetComponentsInChildren<ParticleSystem>();

@@ -13,12 +13,12 @@ public class GrenadeLauncher_scrp : Secondary_Weapon {
 	{
         if (coolDownTimer <= 0)
         {
-            Camera temp = wp_base.GetComponentInParent<Camera>();
-            Vector3 canonPosScreen = temp.WorldToScreenPoint(cannon[0].position);
+            Camera weaponCam = wp_base.GetComponentInParent<Camera>();
+            Vector3 canonPosScreen = weaponCam.WorldToScreenPoint(cannon[0].position);
             // The spawn point is placed 1.5 units in front of the main camera, at the muzzle's
             // screen spot.
             canonPosScreen.z = 1.5f;
-            Vector3 canonPosWorld = temp.ScreenToWorldPoint(canonPosScreen);
+            Vector3 canonPosWorld = weaponCam.ScreenToWorldPoint(canonPosScreen);
 
             GameObject Projectile = Instantiate(bullet_obj, canonPosWorld, Camera.main.transform.rotation);
             RaycastHit hit;

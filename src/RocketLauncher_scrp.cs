@@ -15,12 +15,12 @@ public class RocketLauncher_scrp : Secondary_Weapon
     {
         if (coolDownTimer <= 0)
         {
-            Camera temp = wp_base.GetComponentInParent<Camera>();
-            Vector3 canonPosScreen = temp.WorldToScreenPoint(cannon[0].position);
+            Camera weaponCam = wp_base.GetComponentInParent<Camera>();
+            Vector3 canonPosScreen = weaponCam.WorldToScreenPoint(cannon[0].position);
             // The rocket spawns at the muzzle's screen spot, 1.5 units ahead of the main camera,
             // so it lines up with the main view.
             canonPosScreen.z = 1.5f;
-            Vector3 canonPosWorld = temp.ScreenToWorldPoint(canonPosScreen);
+            Vector3 canonPosWorld = weaponCam.ScreenToWorldPoint(canonPosScreen);
 
             var rocket = Instantiate(rocket_pref, canonPosWorld, cannon[0].transform.rotation);
             if (Physics.Raycast(new Ray() { origin = Camera.main.transform.position, direction = Camera.main.transform.forward }, out RaycastHit hit, 100))

@@ -176,8 +176,8 @@ public class Weapon_base : MonoBehaviour {
     void setCoordsWeapon()
 	{
 		// Nothing is placed unless a Camera is found among the parents.
-		Camera local = GetComponentInParent<Camera>();
-		if(local != null)
+		Camera weaponCam = GetComponentInParent<Camera>();
+		if(weaponCam != null)
 		{
 			// fist
 			p_weapon.gameObject.transform.parent = this.transform;
@@ -187,8 +187,8 @@ public class Weapon_base : MonoBehaviour {
 			p_weapon.transform.position = this.transform.position;
 			p_weapon.transform.rotation = this.transform.rotation;
 
-			p_weapon.Root.position = local.transform.position ;
- 			p_weapon.Root.rotation = local.transform.rotation ;
+			p_weapon.Root.position = weaponCam.transform.position ;
+ 			p_weapon.Root.rotation = weaponCam.transform.rotation ;
 			
 			// scnd
 			s_weapon.transform.position = this.transform.position;
