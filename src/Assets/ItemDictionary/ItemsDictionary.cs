@@ -69,13 +69,13 @@ namespace Assets.ItemDictionary
             {
                 if (GlobalDict.ContainsKey(Type_Item))
                 {
-                    ItemType_Dict tmp;
-                    GlobalDict.TryGetValue(Type_Item, out tmp);
-                    if (tmp.Items.ContainsKey(Indice_Item))
+                    ItemType_Dict category;
+                    GlobalDict.TryGetValue(Type_Item, out category);
+                    if (category.Items.ContainsKey(Indice_Item))
                     {
-                        Item Itmp;
-                        tmp.Items.TryGetValue(Indice_Item, out Itmp);
-                        return Itmp;
+                        Item item;
+                        category.Items.TryGetValue(Indice_Item, out item);
+                        return item;
 
                     }
                 }
