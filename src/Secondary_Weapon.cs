@@ -89,23 +89,23 @@ public class Secondary_Weapon : MonoBehaviour {
 		atach_weapon = FindChildByName("B_atch_weap", transform);
 
 		// cannon search (X canon) with "B_canon" as naming convention
-		var tmp = new System.Collections.Generic.List<Transform>();
+		var lstCanon = new System.Collections.Generic.List<Transform>();
 		Transform current;
 		int i = 0;
 		// Canon children must be numbered from B_canon_0 with no gaps; the search stops at the
 		// first missing index, so B_canon_0 and B_canon_2 give one cannon.
 		while((current = FindChildByName("B_canon_" + i,transform)) != null)
 		{
-			tmp.Add(current);
+			lstCanon.Add(current);
 			++i;
 		}
 
 		// With no canon found, cannon stays null and no fire particles are created.
-		if(tmp.Count > 0)
+		if(lstCanon.Count > 0)
 		{
-			cannon = new Transform[tmp.Count];
+			cannon = new Transform[lstCanon.Count];
 			for(int j = 0 ; j < cannon.Length; ++j)
-				cannon[j] = tmp[j];
+				cannon[j] = lstCanon[j];
 		}
 
 		if(onFireParticule != null && cannon != null && cannon.Length > 0)
