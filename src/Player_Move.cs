@@ -1134,8 +1134,7 @@ public class Player_Move : Living {
         // created on first use.
         if (listProactif.Find(
             (a) => {
-                bool t = true;
-                return a.Equals(_passif) == t;
+                return a.Equals(_passif);
             }
         ) == null) {
             listProactif.Add(_passif);
