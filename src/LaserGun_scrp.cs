@@ -319,9 +319,9 @@ public class LaserGun_scrp : Primary_Weapon
                     if (liv.transform.tag != "Player")
                     {
                         Hit_Info	knownHit = hit_info_lst.Find(
-							delegate (Hit_Info a)
+							delegate (Hit_Info entry)
 							{
-								return (a.info.impacted == liv.gameObject);
+								return (entry.info.impacted == liv.gameObject);
 							});
 
 						// Find returns a default struct with a null impacted when nothing matches,
