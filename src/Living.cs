@@ -256,12 +256,12 @@ public class Living : MonoBehaviour
                     // If there is no usable normal, ten random directions from the monster centre
                     // are used. Only Monster has that centre, so any other Living casts no decals
                     // here.
-                    Monster emiter = this as Monster;
-                    if (emiter != null)
+                    Monster monster = this as Monster;
+                    if (monster != null)
                     {
                         for (int i = 0; i < 10; i++)
                         {
-                            BloodOnWorld(emiter.center.position, new Vector3(UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(-1f, 1f)).normalized);
+                            BloodOnWorld(monster.center.position, new Vector3(UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(-1f, 1f)).normalized);
                         }
                     }
                 }
@@ -281,12 +281,12 @@ public class Living : MonoBehaviour
                     }
                 }
 
-                Monster emiter = this as Monster;
-                if (emiter != null)
+                Monster monster = this as Monster;
+                if (monster != null)
                 {
                     for (int i = 0; i < 10; i++)
                     {
-                        BloodOnWorld(emiter.center.position, new Vector3(UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(-1f, 1f)).normalized);
+                        BloodOnWorld(monster.center.position, new Vector3(UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(-1f, 1f)).normalized);
                     }
                 }
             }
