@@ -62,7 +62,7 @@ public static class PassifUtility
         // radius.
         Rigidbody[] AllRigidbody = GameObject.FindObjectsOfType<Rigidbody>();
         Living liv;
-        bool friendlyFire = false;
+        bool hitNonPlayer = false;
         foreach (Rigidbody rigid in AllRigidbody) //Parcourt tous les objets qui ont un rigidbody dans la scene
         {
             Vector3 direction = rigid.transform.position - _center;
@@ -93,7 +93,7 @@ public static class PassifUtility
                     // Any hit Living not tagged "Player" sets the return value to true.
                     if (liv.transform.tag != "Player") //Si ce n'est pas le joueur qui est touché
                     {
-                        friendlyFire = true;
+                        hitNonPlayer = true;
                     }
                 }
                 // Props take their own push and damage; only bodies without a Prop get the
@@ -124,7 +124,7 @@ public static class PassifUtility
         Obtavik.GameManager.gm.PlaySoundAtPosition(str, _center, -1f, -1f);
 
         // True when at least one non-player Living was inside the radius.
-        return (friendlyFire);
+        return (hitNonPlayer);
     }
     /// <summary>
     /// Moves the spawned emitter's lifetime, size and first burst toward the template in emit[1],
