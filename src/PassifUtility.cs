@@ -16,7 +16,7 @@ public static class PassifUtility
     /// </summary>
     public static bool Init()
     {
-        GameObject curGo = GFXManager.Instance.GetRefParticleObject(GFXManager.EmiterType.EXPLOSION) as GameObject;
+        GameObject curGo = GFXManager.Instance.GetRefParticleObject(GFXManager.EmiterType.EXPLOSION);
         if (curGo != null)
         {
             if (curGo.transform.childCount >= 2)
