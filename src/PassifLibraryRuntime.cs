@@ -4,7 +4,7 @@ using System.Collections.Generic;
 public class PassifLibraryRuntime:MonoBehaviour
 {
   static PassifContainerList library;
-  static List<PassifContainer> available;
+  static List<PassifContainer> availableCorrupted;
   static List<PassifContainer> availableTechnologic;
   /// <summary>
   /// Loads the passive list and refills the corrupted and the technologic pick pools; returns false
@@ -17,7 +17,7 @@ public class PassifLibraryRuntime:MonoBehaviour
     {
       return false;
     }
-    available = library.containers.FindAll(c => c.isCorrupted);
+    availableCorrupted = library.containers.FindAll(c => c.isCorrupted);
     availableTechnologic = library.containers.FindAll(c => !c.isCorrupted);
     return library != null;
   }
@@ -45,7 +45,7 @@ public class PassifLibraryRuntime:MonoBehaviour
 
   public static PassifContainer GetRandomCorrupted()
   {
-    return PullRandomIn(available);
+    return PullRandomIn(availableCorrupted);
   }
 
   public static PassifContainer GetRandomTechnologic()
