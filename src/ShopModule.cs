@@ -45,9 +45,9 @@ public class ShopModule : MonoBehaviour
         {
             // GetValues returns the values sorted 1..8. Next(Length - 1) yields 0..6, so EMPTY
             // (the last one) is never drawn.
-            var rndNumber = Enum.GetValues(typeof(Product_Type));
+            var productTypes = Enum.GetValues(typeof(Product_Type));
             var rnd = new System.Random();
-            productType = (Product_Type)rndNumber.GetValue(rnd.Next(rndNumber.Length - 1));
+            productType = (Product_Type)productTypes.GetValue(rnd.Next(productTypes.Length - 1));
 
             if (productType == Product_Type.PASSIVE)
             {
