@@ -117,7 +117,7 @@ public class Living : MonoBehaviour
     {
         GFXManager gfx = GFXManager.Instance;
 
-        fx_statEffect = new GameObject[4];
+        fx_statEffect = new GameObject[(int)TypeEffect.maxType];
         fx_statEffect[(int)TypeEffect.Burning] = gfx.InitParticleObject(GFXManager.EmiterType.BURNING_LIVING, transform);
         fx_statEffect[(int)TypeEffect.Fonzen] = gfx.InitParticleObject(GFXManager.EmiterType.FROZEN_LIVING, transform);
         fx_statEffect[(int)TypeEffect.Electrify] = gfx.InitParticleObject(GFXManager.EmiterType.ELECTRIFI_LIVING, transform);
@@ -157,7 +157,7 @@ public class Living : MonoBehaviour
 
         // All visuals start hidden and centred on this object. AddPassif and RemovePassif toggle
         // them.
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < (int)TypeEffect.maxType; i++)
         {
             if (fx_statEffect[i] != null)
             {
