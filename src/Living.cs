@@ -117,7 +117,7 @@ public class Living : MonoBehaviour
     {
         GFXManager gfx = GFXManager.Instance;
 
-        fx_statEffect = new GameObject[4];
+        fx_statEffect = new GameObject[(int)TypeEffect.maxType];
         fx_statEffect[(int)TypeEffect.Burning] = gfx.InitParticleObject(GFXManager.EmiterType.BURNING_LIVING, transform);
         fx_statEffect[(int)TypeEffect.Fonzen] = gfx.InitParticleObject(GFXManager.EmiterType.FROZEN_LIVING, transform);
         fx_statEffect[(int)TypeEffect.Electrify] = gfx.InitParticleObject(GFXManager.EmiterType.ELECTRIFI_LIVING, transform);
@@ -157,7 +157,7 @@ public class Living : MonoBehaviour
 
         // All visuals start hidden and centred on this object. AddPassif and RemovePassif toggle
         // them.
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < (int)TypeEffect.maxType; i++)
         {
             if (fx_statEffect[i] != null)
             {
@@ -256,12 +256,12 @@ public class Living : MonoBehaviour
                     // If there is no usable normal, ten random directions from the monster centre
                     // are used. Only Monster has that centre, so any other Living casts no decals
                     // here.
-                    Monster emiter = this as Monster;
-                    if (emiter != null)
+                    Monster monster = this as Monster;
+                    if (monster != null)
                     {
                         for (int i = 0; i < 10; i++)
                         {
-                            BloodOnWorld(emiter.center.position, new Vector3(UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(-1f, 1f)).normalized);
+                            BloodOnWorld(monster.center.position, new Vector3(UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(-1f, 1f)).normalized);
                         }
                     }
                 }
@@ -281,12 +281,12 @@ public class Living : MonoBehaviour
                     }
                 }
 
-                Monster emiter = this as Monster;
-                if (emiter != null)
+                Monster monster = this as Monster;
+                if (monster != null)
                 {
                     for (int i = 0; i < 10; i++)
                     {
-                        BloodOnWorld(emiter.center.position, new Vector3(UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(-1f, 1f)).normalized);
+                        BloodOnWorld(monster.center.position, new Vector3(UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(-1f, 1f)).normalized);
                     }
                 }
             }
