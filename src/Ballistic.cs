@@ -111,9 +111,9 @@ public class Ballistic
 		fire_velocity = diffXZ.normalized * lateral_speed;
 
 		// Save variables for convenience:
-		float p_y = (float) proj_pos.y;
+		float p_y = proj_pos.y;
 		float t_max = max_height;
-		float y = (float) target_pos.y;
+		float y = target_pos.y;
 
 		// Set-up a system of linear equations and solve for G:
 		gravity = -4.0f * (p_y - 2.0f * t_max + y) / (time_to_target * time_to_target);
