@@ -31,8 +31,7 @@ public class Ballistic
 		// so the result is null.
 		float? t = smallestWhichIsntNegativeOrNan(t1, t2);
 		if (t.HasValue) {
-			Vector3 p = p0 + v0 * t.Value;
-			return p;
+			return p0 + v0 * t.Value;
 		}
 		return null;
 	}
@@ -59,8 +58,7 @@ public class Ballistic
 			Vector3 p = p0 + v0 * t.Value;
 			Vector3 diffPos = p - p1;
 			// Dividing by t times s1 turns the offset into a unit firing direction from p1.
-			Vector3 dir = (p - p1) / (t.Value * s1);
-			return dir;
+			return (p - p1) / (t.Value * s1);
 		}
 		return null;
 	}
