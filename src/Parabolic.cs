@@ -25,8 +25,7 @@ internal class Parabolic
 
         // calculate the velocity magnitude
         float vel = Mathf.Sqrt(dist * Physics.gravity.magnitude / Mathf.Sin(2 * a));
-        Vector3 vecnormalized = vel * dir.normalized;
-        return vecnormalized;
+        return vel * dir.normalized;
 	}
     
 
