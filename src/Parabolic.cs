@@ -85,7 +85,7 @@ internal class Parabolic
         bool validTarget = false;
 
         RaycastHit hitInfo = new RaycastHit();
-        int a = 0;
+        int attempts = 0;
 
         while (!validTarget)
         {
@@ -121,7 +121,7 @@ internal class Parabolic
                     validTarget = (horVecToTarget.magnitude >= Mathf.Abs(y));
                 }
             }
-            if (a++ > 20)
+            if (attempts++ > 20)
             {
                 return null;
             }
