@@ -12,8 +12,7 @@ public class ShootCurveData : ShootData
     }
     public override MonsterBullet instantiateBullet(Living laucher)
     {
-        MonsterBullet baseBullet = MonsterBulletManager.CreateBullet(MBulletType.Curve, spawnPos.position, null, Quaternion.identity, laucher);
-        return baseBullet;
+        return MonsterBulletManager.CreateBullet(MBulletType.Curve, spawnPos.position, null, Quaternion.identity, laucher);
     }
     public override bool LauchBullet(Living laucher, MonsterBullet bullet, Vector3 targetPos, Vector3? targetVelocity = null)
     {

@@ -79,8 +79,7 @@ public class ShootData : MonoBehaviour
 
     public virtual MonsterBullet instantiateBullet(Living laucher)
     {
-        MonsterBullet baseBullet = MonsterBulletManager.CreateBullet(MBulletType.Foward, spawnPos.position, null, Quaternion.identity, laucher);
-        return baseBullet;
+        return MonsterBulletManager.CreateBullet(MBulletType.Foward, spawnPos.position, null, Quaternion.identity, laucher);
     }
 
     /// <returns>position of target with a defere in his surface</returns>

@@ -6,8 +6,7 @@ public class ShootFoward : ShootData
     {
         // Covers a request made before Start has found the spawn point.
         if (spawnPos == null) Start();
-        MonsterBullet baseBullet = MonsterBulletManager.CreateBullet(MBulletType.Foward, spawnPos.position, null, Quaternion.identity, laucher);
-        return baseBullet;
+        return MonsterBulletManager.CreateBullet(MBulletType.Foward, spawnPos.position, null, Quaternion.identity, laucher);
     }
 
     public override bool LauchBullet(Living laucher, MonsterBullet bullet, Vector3 targetPos, Vector3? targetVelocity = null)

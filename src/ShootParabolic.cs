@@ -13,8 +13,7 @@ public class ShootParabolic : ShootData
 
     public override MonsterBullet instantiateBullet(Living laucher)
     {
-        MonsterBullet baseBullet = MonsterBulletManager.CreateBullet(MBulletType.Parabolic, spawnPos.position, null, Quaternion.identity, laucher);
-        return baseBullet;
+        return MonsterBulletManager.CreateBullet(MBulletType.Parabolic, spawnPos.position, null, Quaternion.identity, laucher);
     }
 
     public override bool LauchBullet(Living laucher, MonsterBullet bullet, Vector3 targetPos, Vector3? targetVelocity = null)

@@ -7,8 +7,7 @@ public class ShootParabolicEgg : ShootParabolic
 {
     public override MonsterBullet instantiateBullet(Living laucher)
     {
-        MonsterBullet baseBullet = MonsterBulletManager.CreateBullet(MBulletType.Egg, spawnPos.position, null, Quaternion.identity, laucher);
-        return baseBullet;
+        return MonsterBulletManager.CreateBullet(MBulletType.Egg, spawnPos.position, null, Quaternion.identity, laucher);
     }
 
 
