@@ -46,12 +46,12 @@ internal class MonsterPhysics
 		Vector3 dirToTarget = target - origin.position;
 
 
-		RaycastHit tt;
+		RaycastHit hit;
 		bool see = true;
 		bool fieldOfView = true;
-		if (Physics.Raycast(origin.position, dirToTarget, out tt))
+		if (Physics.Raycast(origin.position, dirToTarget, out hit))
 		{
-			if (tt.collider.CompareTag("Player"))
+			if (hit.collider.CompareTag("Player"))
 			{
 				see = false;
 			}
@@ -74,12 +74,12 @@ internal class MonsterPhysics
 		Vector3 dirToTarget = target- targetPos;
 
 
-		RaycastHit tt;
+		RaycastHit hit;
 		bool see = true;
 		bool fieldOfView = true;
-		if (Physics.Raycast(targetPos, dirToTarget, out tt,100,playerSeeMonsterMask))
+		if (Physics.Raycast(targetPos, dirToTarget, out hit,100,playerSeeMonsterMask))
 		{
-			if (tt.transform.gameObject == mySefl)
+			if (hit.transform.gameObject == mySefl)
 			{
 				see = false;
 			}
