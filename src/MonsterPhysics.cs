@@ -70,14 +70,14 @@ internal class MonsterPhysics
 	/// </summary>
 	public static bool PlayerSeeTarget(Vector3 target, float angleView, Transform player,GameObject mySefl) {
 
-		var targetPos = player.position + Vector3.up * 1f;
-		Vector3 dirToTarget = target- targetPos;
+		var rayOrigin = player.position + Vector3.up * 1f;
+		Vector3 dirToTarget = target- rayOrigin;
 
 
 		RaycastHit hit;
 		bool see = true;
 		bool fieldOfView = true;
-		if (Physics.Raycast(targetPos, dirToTarget, out hit,100,playerSeeMonsterMask))
+		if (Physics.Raycast(rayOrigin, dirToTarget, out hit,100,playerSeeMonsterMask))
 		{
 			if (hit.transform.gameObject == mySefl)
 			{
