@@ -65,18 +65,18 @@ public class Shoot : State
 
 	private void ChargingDecision() {
 		if (monster.animator != null) {
-			float clipToPlay = 0;
+			float windUpLength = 0;
 
 			foreach (var a in monster.animator.GetCurrentAnimatorClipInfo(0)) {
 				if (a.clip.name == "WindUp") {
-					clipToPlay = a.clip.length;
+					windUpLength = a.clip.length;
 				}
 			}
 
-			if (clipToPlay != 0 ) {
+			if (windUpLength != 0 ) {
 				// Scales the WindUp clip so it plays over exactly chargeTime; for example a
 				// 2-second clip and a 1-second charge play at double speed.
-				monster.animator.speed = clipToPlay / shootData.chargeTime  ;
+				monster.animator.speed = windUpLength / shootData.chargeTime  ;
 			}
 
 
