@@ -67,9 +67,9 @@ public class Shoot : State
 		if (monster.animator != null) {
 			float windUpLength = 0;
 
-			foreach (var a in monster.animator.GetCurrentAnimatorClipInfo(0)) {
-				if (a.clip.name == "WindUp") {
-					windUpLength = a.clip.length;
+			foreach (var clipInfo in monster.animator.GetCurrentAnimatorClipInfo(0)) {
+				if (clipInfo.clip.name == "WindUp") {
+					windUpLength = clipInfo.clip.length;
 				}
 			}
 
