@@ -16,7 +16,7 @@ public class ShootCurveData : ShootData
     }
     public override bool LauchBullet(Living laucher, MonsterBullet bullet, Vector3 targetPos, Vector3? targetVelocity = null)
     {
-        MCurveBullet fowardB = bullet as MCurveBullet;
+        MCurveBullet curveB = bullet as MCurveBullet;
         Vector3 dirInit = targetPos - spawnPos.position;
         Vector3 dir;
         if (targetVelocity != null)
@@ -44,12 +44,12 @@ public class ShootCurveData : ShootData
         Vector3 deviation_orthogo = Vector3.Cross(dir.normalized, spawnPos.right);
         Vector3 deviation_orthogo2 = Vector3.Cross(dir.normalized, deviation_orthogo);
 
-        fowardB.Init(laucher,curve, dir, spawnPos,deviation_orthogo2, speed, laucher.CurrentStat.FullComputeValue_DamagePrimary);
+        curveB.Init(laucher,curve, dir, spawnPos,deviation_orthogo2, speed, laucher.CurrentStat.FullComputeValue_DamagePrimary);
 
         // A second bullet is made on the other side of the same line, so one shot fires a mirrored
         // pair.
-        MCurveBullet fowardB2 = MonsterBulletManager.CreateBullet(MBulletType.Curve, spawnPos.position, null, Quaternion.identity, laucher)as MCurveBullet;
-        fowardB2.Init(laucher, curve, dir, spawnPos, -deviation_orthogo2, speed, laucher.CurrentStat.FullComputeValue_DamagePrimary);
+        MCurveBullet curveB2 = MonsterBulletManager.CreateBullet(MBulletType.Curve, spawnPos.position, null, Quaternion.identity, laucher)as MCurveBullet;
+        curveB2.Init(laucher, curve, dir, spawnPos, -deviation_orthogo2, speed, laucher.CurrentStat.FullComputeValue_DamagePrimary);
 
 
         return true;
