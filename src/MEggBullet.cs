@@ -23,12 +23,12 @@ public class MEggBullet : MParabolicBullet
 
         // The spawned creature is pushed horizontally away from the launcher at speed 13, whatever
         // the bullet's own speed.
-        var deviation_orthogo = (transform.position - laucher.transform.position);
-        deviation_orthogo.y = 0f;
-        deviation_orthogo = deviation_orthogo.normalized * 13;
+        var pushVelocity = (transform.position - laucher.transform.position);
+        pushVelocity.y = 0f;
+        pushVelocity = pushVelocity.normalized * 13;
         // The launcher is cast to Monster to pick the room, so this expects a Monster launcher.
         var cancer = pop.PopCancer((laucher as Monster).room);
-        cancer.rb.velocity = deviation_orthogo;
+        cancer.rb.velocity = pushVelocity;
         cancer.transform.position = ImpactPoint;
         base.DestroyBullet();
     }
