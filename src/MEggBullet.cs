@@ -64,22 +64,22 @@ public class MEggBullet : MParabolicBullet
         if (destroyCalled) return;
         if (isCharging) return;
 
-        Player_Move m1 = coll.gameObject.GetComponent<Player_Move>();
-        Monster m2 = coll.gameObject.GetComponent<Monster>();
+        Player_Move player = coll.gameObject.GetComponent<Player_Move>();
+        Monster monster = coll.gameObject.GetComponent<Monster>();
         var lp = LastPosition;
         // The direction points from the current position back toward the extrapolated previous
         // one.
         Impact_Info info = new Impact_Info {impacted = coll.gameObject, direction = lp - transform.position, posInWorld = lp};
-        if (m1 != null)
+        if (player != null)
         {
-            m1.takeDamage(damage, null, info);
-            m1.AddForce(damage / 2f * (transform.position - this.LastPosition).normalized, ForceMode.Impulse);
+            player.takeDamage(damage, null, info);
+            player.AddForce(damage / 2f * (transform.position - this.LastPosition).normalized, ForceMode.Impulse);
         }
 
-        if (m2 != null && friendlyFire)
+        if (monster != null && friendlyFire)
         {
-            m2.takeDamage(damage, null, info);
-            m2.AddForce(damage / 2f * (transform.position - this.LastPosition).normalized, ForceMode.Impulse);
+            monster.takeDamage(damage, null, info);
+            monster.AddForce(damage / 2f * (transform.position - this.LastPosition).normalized, ForceMode.Impulse);
         }
 
         // The first contact point is where the creature appears.

@@ -82,25 +82,25 @@ public class MonsterBullet : MonoBehaviour
     {
         if (destroyCalled) return;
         if (isCharging) return;
-        Player_Move m1 = coll.gameObject.GetComponent<Player_Move>();
-        Monster m2     = coll.gameObject.GetComponent<Monster>();
+        Player_Move player = coll.gameObject.GetComponent<Player_Move>();
+        Monster monster    = coll.gameObject.GetComponent<Monster>();
         var name = coll.gameObject.name;
         var lp = LastPosition;
         // LastPosition is one second back along the path, so the impact point is behind the
         // bullet.
         Impact_Info info = new Impact_Info { impacted = coll.gameObject, direction = lp - transform.position, posInWorld = lp };
-        if (m1 != null)
+        if (player != null)
         {
-            m1.takeDamage(damage, laucher, info);
-            m1.AddForce(damage / 2f * (transform.position - this.LastPosition).normalized, ForceMode.Impulse);
+            player.takeDamage(damage, laucher, info);
+            player.AddForce(damage / 2f * (transform.position - this.LastPosition).normalized, ForceMode.Impulse);
         }
 
         // Other monsters only take damage once friendly fire is on; otherwise they count as a
         // plain solid hit below.
-        if (m2 != null && friendlyFire)
+        if (monster != null && friendlyFire)
         {
-            m2.takeDamage(damage, laucher, info);
-            m2.AddForce(damage / 2f * (transform.position - LastPosition).normalized, ForceMode.Impulse);
+            monster.takeDamage(damage, laucher, info);
+            monster.AddForce(damage / 2f * (transform.position - LastPosition).normalized, ForceMode.Impulse);
             DestroyBullet(coll.ClosestPoint(transform.position));
         }
         else if (!coll.isTrigger)
