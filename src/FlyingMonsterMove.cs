@@ -59,7 +59,6 @@ public class FlyingMonsterMove : State
 		Vector3 cp = Vector3.Cross(monster.VecToPlayer, monster.transform.right);
 		Quaternion lookRot = Quaternion.LookRotation(monster.VecToPlayer, Vector3.up);	
 		// Turns at most angleSpeed degrees per second, e.g. 100 at 60 fps ≈ 1.7° per frame.
-		Quaternion quanternSlerp = Quaternion.RotateTowards(fm.transform.rotation,lookRot,angleSpeed* Time.deltaTime );
-		monster.transform.rotation = quanternSlerp;
+		monster.transform.rotation = Quaternion.RotateTowards(fm.transform.rotation,lookRot,angleSpeed* Time.deltaTime );
 	}
 }

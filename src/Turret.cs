@@ -121,8 +121,6 @@ public class Turret : Monster
     {
         Quaternion rot = Quaternion.LookRotation(direction.normalized, head.up);
         // Turns at most turnSpeed degrees per second toward the target.
-        Quaternion rotTemp = Quaternion.RotateTowards(head.rotation, rot, turnSpeed * Time.deltaTime);
-
-        head.rotation = rotTemp;
+        head.rotation = Quaternion.RotateTowards(head.rotation, rot, turnSpeed * Time.deltaTime);
     }
 }
