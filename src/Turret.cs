@@ -113,8 +113,8 @@ public class Turret : Monster
     void HeadRotateTowardTarget(Vector3 target)
     {
         // Aiming is flat: height is dropped so the head only yaws.
-        Vector3 Target = target - head.position; Target.y = 0.0f;
-        HeadTowardDirection(Target);
+        Vector3 vecToTarget = target - head.position; vecToTarget.y = 0.0f;
+        HeadTowardDirection(vecToTarget);
     }
 
     void HeadTowardDirection(Vector3 direction)
