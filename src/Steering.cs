@@ -265,11 +265,11 @@ public class Steering : MonoBehaviour
 
 	public virtual void StayWithinWalls()
 	{
-        Vector3 tmpExtent = new Vector3(2f, 0, 2f);
+        Vector3 wallMargin = new Vector3(2f, 0, 2f);
 
         // Keeps a 2-unit margin inside the room on X and Z. Only one axis pushes per step, and X
         // is checked first.
-        Vector3 extent = monster.room.roomBounds.extents - tmpExtent;
+        Vector3 extent = monster.room.roomBounds.extents - wallMargin;
         Vector3 center = monster.room.roomBounds.center + monster.room.gameObject.transform.position;
 
 
