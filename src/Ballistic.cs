@@ -31,8 +31,7 @@ public class Ballistic
 		// so the result is null.
 		float? t = smallestWhichIsntNegativeOrNan(t1, t2);
 		if (t.HasValue) {
-			Vector3 p = p0 + v0 * t.Value;
-			return p;
+			return p0 + v0 * t.Value;
 		}
 		return null;
 	}
@@ -59,8 +58,7 @@ public class Ballistic
 			Vector3 p = p0 + v0 * t.Value;
 			Vector3 diffPos = p - p1;
 			// Dividing by t times s1 turns the offset into a unit firing direction from p1.
-			Vector3 dir = (p - p1) / (t.Value * s1);
-			return dir;
+			return (p - p1) / (t.Value * s1);
 		}
 		return null;
 	}
@@ -111,9 +109,9 @@ public class Ballistic
 		fire_velocity = diffXZ.normalized * lateral_speed;
 
 		// Save variables for convenience:
-		float p_y = (float) proj_pos.y;
+		float p_y = proj_pos.y;
 		float t_max = max_height;
-		float y = (float) target_pos.y;
+		float y = target_pos.y;
 
 		// Set-up a system of linear equations and solve for G:
 		gravity = -4.0f * (p_y - 2.0f * t_max + y) / (time_to_target * time_to_target);

@@ -23,12 +23,12 @@ public class MEggBullet : MParabolicBullet
 
         // The spawned creature is pushed horizontally away from the launcher at speed 13, whatever
         // the bullet's own speed.
-        var deviation_orthogo = (transform.position - laucher.transform.position);
-        deviation_orthogo.y = 0f;
-        deviation_orthogo = deviation_orthogo.normalized * 13;
+        var pushVelocity = (transform.position - laucher.transform.position);
+        pushVelocity.y = 0f;
+        pushVelocity = pushVelocity.normalized * 13;
         // The launcher is cast to Monster to pick the room, so this expects a Monster launcher.
         var cancer = pop.PopCancer((laucher as Monster).room);
-        cancer.rb.velocity = deviation_orthogo;
+        cancer.rb.velocity = pushVelocity;
         cancer.transform.position = ImpactPoint;
         base.DestroyBullet();
     }
@@ -64,22 +64,22 @@ public class MEggBullet : MParabolicBullet
         if (destroyCalled) return;
         if (isCharging) return;
 
-        Player_Move m1 = coll.gameObject.GetComponent<Player_Move>();
-        Monster m2 = coll.gameObject.GetComponent<Monster>();
+        Player_Move player = coll.gameObject.GetComponent<Player_Move>();
+        Monster monster = coll.gameObject.GetComponent<Monster>();
         var lp = LastPosition;
         // The direction points from the current position back toward the extrapolated previous
         // one.
         Impact_Info info = new Impact_Info {impacted = coll.gameObject, direction = lp - transform.position, posInWorld = lp};
-        if (m1 != null)
+        if (player != null)
         {
-            m1.takeDamage(damage, null, info);
-            m1.AddForce(damage / 2f * (transform.position - this.LastPosition).normalized, ForceMode.Impulse);
+            player.takeDamage(damage, null, info);
+            player.AddForce(damage / 2f * (transform.position - this.LastPosition).normalized, ForceMode.Impulse);
         }
 
-        if (m2 != null && friendlyFire)
+        if (monster != null && friendlyFire)
         {
-            m2.takeDamage(damage, null, info);
-            m2.AddForce(damage / 2f * (transform.position - this.LastPosition).normalized, ForceMode.Impulse);
+            monster.takeDamage(damage, null, info);
+            monster.AddForce(damage / 2f * (transform.position - this.LastPosition).normalized, ForceMode.Impulse);
         }
 
         // The first contact point is where the creature appears.

@@ -46,12 +46,12 @@ internal class MonsterPhysics
 		Vector3 dirToTarget = target - origin.position;
 
 
-		RaycastHit tt;
+		RaycastHit hit;
 		bool see = true;
 		bool fieldOfView = true;
-		if (Physics.Raycast(origin.position, dirToTarget, out tt))
+		if (Physics.Raycast(origin.position, dirToTarget, out hit))
 		{
-			if (tt.collider.CompareTag("Player"))
+			if (hit.collider.CompareTag("Player"))
 			{
 				see = false;
 			}
@@ -70,16 +70,16 @@ internal class MonsterPhysics
 	/// </summary>
 	public static bool PlayerSeeTarget(Vector3 target, float angleView, Transform player,GameObject mySefl) {
 
-		var targetPos = player.position + Vector3.up * 1f;
-		Vector3 dirToTarget = target- targetPos;
+		var rayOrigin = player.position + Vector3.up * 1f;
+		Vector3 dirToTarget = target- rayOrigin;
 
 
-		RaycastHit tt;
+		RaycastHit hit;
 		bool see = true;
 		bool fieldOfView = true;
-		if (Physics.Raycast(targetPos, dirToTarget, out tt,100,playerSeeMonsterMask))
+		if (Physics.Raycast(rayOrigin, dirToTarget, out hit,100,playerSeeMonsterMask))
 		{
-			if (tt.transform.gameObject == mySefl)
+			if (hit.transform.gameObject == mySefl)
 			{
 				see = false;
 			}

@@ -25,8 +25,7 @@ internal class Parabolic
 
         // calculate the velocity magnitude
         float vel = Mathf.Sqrt(dist * Physics.gravity.magnitude / Mathf.Sin(2 * a));
-        Vector3 vecnormalized = vel * dir.normalized;
-        return vecnormalized;
+        return vel * dir.normalized;
 	}
     
 
@@ -86,7 +85,7 @@ internal class Parabolic
         bool validTarget = false;
 
         RaycastHit hitInfo = new RaycastHit();
-        int a = 0;
+        int attempts = 0;
 
         while (!validTarget)
         {
@@ -122,7 +121,7 @@ internal class Parabolic
                     validTarget = (horVecToTarget.magnitude >= Mathf.Abs(y));
                 }
             }
-            if (a++ > 20)
+            if (attempts++ > 20)
             {
                 return null;
             }

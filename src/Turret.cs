@@ -113,16 +113,14 @@ public class Turret : Monster
     void HeadRotateTowardTarget(Vector3 target)
     {
         // Aiming is flat: height is dropped so the head only yaws.
-        Vector3 Target = target - head.position; Target.y = 0.0f;
-        HeadTowardDirection(Target);
+        Vector3 vecToTarget = target - head.position; vecToTarget.y = 0.0f;
+        HeadTowardDirection(vecToTarget);
     }
 
     void HeadTowardDirection(Vector3 direction)
     {
         Quaternion rot = Quaternion.LookRotation(direction.normalized, head.up);
         // Turns at most turnSpeed degrees per second toward the target.
-        Quaternion rotTemp = Quaternion.RotateTowards(head.rotation, rot, turnSpeed * Time.deltaTime);
-
-        head.rotation = rotTemp;
+        head.rotation = Quaternion.RotateTowards(head.rotation, rot, turnSpeed * Time.deltaTime);
     }
 }
