@@ -188,7 +188,7 @@ namespace Obtavik
             // start room.
             if (player == null)
             {
-                player = GameObject.Instantiate(Resources.Load("Player") as GameObject, r.linkedRM.transform.position + Vector3.up * 1f + Vector3.left * 10 + Vector3.back * 2, Quaternion.identity) as GameObject;
+                player = GameObject.Instantiate(Resources.Load("Player") as GameObject, r.linkedRM.transform.position + Vector3.up * 1f + Vector3.left * 10 + Vector3.back * 2, Quaternion.identity);
                 GameObject.DontDestroyOnLoad(player);
             }
             else

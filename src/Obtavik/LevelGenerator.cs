@@ -63,7 +63,7 @@ namespace Obtavik
           {
             // Rooms reaching past the computed grid edge are clipped rather than throwing out of
             // range.
-            if (y >= 0 && y < (int)tmpGridSizeY && x >= 0 && x < (int)tmpGridSizeX)
+            if (y >= 0 && y < tmpGridSizeY && x >= 0 && x < tmpGridSizeX)
             {
               grid[y, x] = room;
             }
@@ -342,8 +342,8 @@ namespace Obtavik
 
       // Truncating division drops a partial last tile, e.g. maxX 100 with tileSize 8 gives 12
       // columns.
-      tmpGridSizeX = (int)((float)maxX / (float)tileSize);
-      tmpGridSizeY = (int)((float)maxY / (float)tileSize);
+      tmpGridSizeX = (int)(maxX / (float)tileSize);
+      tmpGridSizeY = (int)(maxY / (float)tileSize);
 
       Room[,] tmpGrid = new Room[tmpGridSizeY, tmpGridSizeX];
 
