@@ -345,9 +345,7 @@ namespace Obtavik
       tmpGridSizeX = (int)(maxX / (float)tileSize);
       tmpGridSizeY = (int)(maxY / (float)tileSize);
 
-      Room[,] tmpGrid = new Room[tmpGridSizeY, tmpGridSizeX];
-
-      return tmpGrid;
+      return new Room[tmpGridSizeY, tmpGridSizeX];
     }
 
     /// <summary>
