@@ -49,7 +49,7 @@ namespace Obtavik
         return GenerateLevel(ld);
       }
 
-      List<Room> filteredRoomsList = FilterRoomsByMean(roomsList);
+      List<Room> filteredRoomsList = FilterRoomsByInstance(roomsList);
 
       foreach (Room room in filteredRoomsList)
       {
@@ -351,7 +351,7 @@ namespace Obtavik
     /// <summary>
     /// Keeps rooms without a prefab, and rooms whose prefab has a live instance.
     /// </summary>
-    static List<Room> FilterRoomsByMean(List<Room> roomsList)
+    static List<Room> FilterRoomsByInstance(List<Room> roomsList)
     {
       List<Room> filteredList = new List<Room>();
 
