@@ -288,7 +288,7 @@ namespace Obtavik
         /// Adds a RoomManager to each distinct room that has a GameObject; a room spanning several
         /// cells is handled only once thanks to the Contains check.
         /// </summary>
-        private List<Room> InstantiateRoomsObjects(Room[,] theList)
+        private List<Room> InstantiateRoomsObjects(Room[,] grid)
         {
             List<GameObject> gos = new List<GameObject>();
             List<Room> listRoom = new List<Room>();
@@ -296,7 +296,6 @@ namespace Obtavik
 
             //Instance des gameObjects de la level
             Room currentRoom;
-            Room[,] grid = theList;
             int x = grid.GetLength(0);
             int y = grid.GetLength(1);
 
