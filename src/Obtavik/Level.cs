@@ -304,11 +304,11 @@ namespace Obtavik
                 for (int j = 0; j < y; j++)
                 {
                     currentRoom = grid[i, j];
-                    GameObject tmp = null;
+                    GameObject roomGo = null;
                     if (currentRoom != null && !listRoom.Contains(currentRoom) && currentRoom.go != null)
                     {
-                        tmp = currentRoom.go;
-                        Transform lights = tmp.transform.Find("Lights");
+                        roomGo = currentRoom.go;
+                        Transform lights = roomGo.transform.Find("Lights");
 
                         //Destroy static lights
                         if (lights != null)
@@ -321,13 +321,13 @@ namespace Obtavik
                                 UnityEngine.Object.Destroy(staticL.gameObject);
                             }
                         }
-                        RoomManager rm = tmp.AddComponent<RoomManager>();
+                        RoomManager rm = roomGo.AddComponent<RoomManager>();
                         LinkRoomToRM(currentRoom, rm);
                         listRMGo.Add(rm);
                         listRoom.Add(currentRoom);
                     }//check if not already instantiated, if not instantiate it
-                    if (tmp != null)
-                        gos.Add(tmp);
+                    if (roomGo != null)
+                        gos.Add(roomGo);
                 }
             }
             return listRoom;
