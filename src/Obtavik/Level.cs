@@ -174,16 +174,16 @@ namespace Obtavik
             {
                 switch (dir)
                 {
-                    case 2:
+                    case LevelDirection.NORTH:
                         return ((y - 1) >= 0) ? gridRoom[y - 1, x] : null;
 
-                    case 0:
+                    case LevelDirection.SOUTH:
                         return ((y + 1) < gridSizeY) ? gridRoom[y + 1, x] : null;
 
-                    case 1:
+                    case LevelDirection.WEST:
                         return ((x - 1) >= 0) ? gridRoom[y, x - 1] : null;
 
-                    case 3:
+                    case LevelDirection.EAST:
                         return ((x + 1) < gridSizeX) ? gridRoom[y, x + 1] : null;
                 }
             }

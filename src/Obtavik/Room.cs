@@ -71,19 +71,19 @@ namespace Obtavik
             int index = 0;
             switch (from)
             {
-                case 0:
+                case LevelDirection.SOUTH:
                     parent = wallContainerParent.Find("WallContainerSouth");
                     index = (int)rectPos.x;
                     break;
-                case 1:
+                case LevelDirection.WEST:
                     parent = wallContainerParent.Find("WallContainerWest");
                     index = (int)rectPos.y;
                     break;
-                case 2:
+                case LevelDirection.NORTH:
                     parent = wallContainerParent.Find("WallContainerNorth");
                     index = (int)(rectSize.x - rectPos.x) - 1;
                     break;
-                case 3:
+                case LevelDirection.EAST:
                     parent = wallContainerParent.Find("WallContainerEast");
                     index = (int)(rectSize.y - rectPos.y) - 1;
                     break;
