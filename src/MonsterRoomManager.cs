@@ -65,7 +65,7 @@ public class MonsterRoomManager : MonoBehaviour
 
     int trueMonsterCount;
 
-    public int IsTrueMonsterRoom
+    public int TrueMonsterCount
     {
         get
         {

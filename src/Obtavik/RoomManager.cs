@@ -48,7 +48,7 @@ namespace Obtavik
         door.locked = false;
       }
 
-      if (enemyManager.IsTrueMonsterRoom > 0)
+      if (enemyManager.TrueMonsterCount > 0)
       {
         GameManager.gm.PlayFeedback("RoomClear");
         NotificationCenter.Instance.PostNotification(this, "OnGameEvent", new object[] { "Room Cleared !", "+ " + ((int)(100 * ScoreManager.enemyRoomTimer)).ToString() + " speed pts" });
@@ -335,7 +335,7 @@ namespace Obtavik
         {
           enemyManager.ActiveRoom(player);
           // Speed bonus timer is four times the monster room value.
-          ScoreManager.enemyRoomTimer = 4 * enemyManager.IsTrueMonsterRoom;
+          ScoreManager.enemyRoomTimer = 4 * enemyManager.TrueMonsterCount;
         }
 
         foreach (Door d in portes)
