@@ -9,8 +9,8 @@ public class rTrap_FlameThrower_Cone : MonoBehaviour
         if(gameObject.activeInHierarchy && collider.GetComponent<Living>() != null)
         {
             // A new effect object is built for every hit.
-            Duration_EffectStat test1 = new Duration_EffectStat(StatIdentifier.DOT, EffectAddMod.Add, TypeEffect.Burning, 4, 5.0f);
-            collider.GetComponent<Living>().AddPassif(test1);
+            Duration_EffectStat burning = new Duration_EffectStat(StatIdentifier.DOT, EffectAddMod.Add, TypeEffect.Burning, 4, 5.0f);
+            collider.GetComponent<Living>().AddPassif(burning);
         }
     }
 }
