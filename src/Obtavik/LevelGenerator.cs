@@ -109,9 +109,9 @@ namespace Obtavik
       //Create main rooms
       for (int i = 0; i < nbRooms; i++)
       {
-        int count = UnityEngine.Random.Range(0, levelPrefabs.Count);
+        int index = UnityEngine.Random.Range(0, levelPrefabs.Count);
         LevelPrefab lp;
-        lp = levelPrefabs[count];
+        lp = levelPrefabs[index];
         if (ld.MILESTONE_MODE)
         {
           levelPrefabs.Remove(lp);
@@ -163,8 +163,8 @@ namespace Obtavik
       //Shops
       for(int i = 0; i < shopsCount; i++)
       {
-        int count = UnityEngine.Random.Range(0, shopPool.levelPrefabs.Count);
-        Vector2 size = new Vector2(shopPool.levelPrefabs[count].size.x, shopPool.levelPrefabs[count].size.z);
+        int index = UnityEngine.Random.Range(0, shopPool.levelPrefabs.Count);
+        Vector2 size = new Vector2(shopPool.levelPrefabs[index].size.x, shopPool.levelPrefabs[index].size.z);
         //get a random position inside eclipse, with x and y next to a multiple of 8
         Vector2 pos = MathsUtil.GetRandomPointInEllipse(w / 3, h / 3, 8, w / 2, h / 2);
 
@@ -179,15 +179,15 @@ namespace Obtavik
           rect.height++;
         }
 
-        Room shopRoom = new Room(rect, shopPool.levelPrefabs[count], shopPool.GetRoomObject(shopPool.levelPrefabs[count]), RoomType.SHOP_ROOM);
+        Room shopRoom = new Room(rect, shopPool.levelPrefabs[index], shopPool.GetRoomObject(shopPool.levelPrefabs[index]), RoomType.SHOP_ROOM);
         roomList.Add(shopRoom);
         shops.Add(shopRoom);
       }
 
       // Shuffle before adding start and end so only those two keep fixed positions in the list.
       MathsUtil.Shuffle(roomList);
-      int endCount = UnityEngine.Random.Range(0, endPool.levelPrefabs.Count);
-      Vector2 endSize = new Vector2(endPool.levelPrefabs[endCount].size.x, endPool.levelPrefabs[endCount].size.z);
+      int endIndex = UnityEngine.Random.Range(0, endPool.levelPrefabs.Count);
+      Vector2 endSize = new Vector2(endPool.levelPrefabs[endIndex].size.x, endPool.levelPrefabs[endIndex].size.z);
       //get a random position inside eclipse, with x and y next to a multiple of 8
       Vector2 endPos = MathsUtil.GetRandomPointInEllipse(w / 2, h / 2, 8, 0, 0);
       Rect endRect = new Rect(endPos, endSize);
@@ -202,10 +202,10 @@ namespace Obtavik
         endRect.height++;
       }
 
-      roomList.Add(new Room(endRect, endPool.levelPrefabs[endCount], endPool.GetRoomObject(endPool.levelPrefabs[endCount]), RoomType.END_ROOM));
+      roomList.Add(new Room(endRect, endPool.levelPrefabs[endIndex], endPool.GetRoomObject(endPool.levelPrefabs[endIndex]), RoomType.END_ROOM));
 
-      int startCount = UnityEngine.Random.Range(0, startPool.levelPrefabs.Count);
-      Vector2 startSize = new Vector2(startPool.levelPrefabs[startCount].size.x, startPool.levelPrefabs[startCount].size.z);
+      int startIndex = UnityEngine.Random.Range(0, startPool.levelPrefabs.Count);
+      Vector2 startSize = new Vector2(startPool.levelPrefabs[startIndex].size.x, startPool.levelPrefabs[startIndex].size.z);
       //get a random position inside eclipse, with x and y next to a multiple of 8
       Vector2 startPos = MathsUtil.GetRandomPointInEllipse(w / 2, h / 2, 8, 0, 0);
       Rect startRect = new Rect(startPos, startSize);
@@ -220,7 +220,7 @@ namespace Obtavik
         startRect.height++;
       }
 
-      roomList.Add(new Room(startRect, startPool.levelPrefabs[startCount], startPool.GetRoomObject(startPool.levelPrefabs[startCount]), RoomType.START_ROOM));
+      roomList.Add(new Room(startRect, startPool.levelPrefabs[startIndex], startPool.GetRoomObject(startPool.levelPrefabs[startIndex]), RoomType.START_ROOM));
 
       return roomList;
     }

@@ -244,10 +244,10 @@ namespace Obtavik
     {
       foreach (Door lockedDoor in specialPortes)
       {
-        int count = Random.Range(0, specialPool.Count);
-        GameObject specialRoom = GameManager.gm.lc.pools["BonusPool"].GetRoomObject(specialPool[count]);
+        int index = Random.Range(0, specialPool.Count);
+        GameObject specialRoom = GameManager.gm.lc.pools["BonusPool"].GetRoomObject(specialPool[index]);
         RoomManager specialRoomManager = specialRoom.AddComponent<RoomManager>();
-        specialRoomManager.Init(RoomType.SPECIAL_ROOM, specialPool[count]);
+        specialRoomManager.Init(RoomType.SPECIAL_ROOM, specialPool[index]);
 
         //set position
         Door d = specialRoomManager.GetNonTargetedDoor();
@@ -262,7 +262,7 @@ namespace Obtavik
           specialRoomManager.alreadyConnected.Add(this);
         }
 
-        specialPool.Remove(specialPool[count]);
+        specialPool.Remove(specialPool[index]);
 
         portes.Add(lockedDoor);
       }
