@@ -20,21 +20,21 @@ namespace DorviLix{
 		{
 			string f = "[{0}]{1}\n{2}";
 			// msg is a format string, so literal braces must be doubled or string.Format throws.
-			string search = string.Format(msg, args);
+			string message = string.Format(msg, args);
 			string[] stringSeparators = new string[] { "\n" };
 
 
 			// Splits on "\n" only, so any "\r" stays in the text.
-			string[] tabs = search.Split(stringSeparators,StringSplitOptions.None);
+			string[] tabs = message.Split(stringSeparators,StringSplitOptions.None);
 			for(int i = 0; i < tabs.Length; i++)
 			{
 				tabs[i] = "\t" + tabs[i];
 			}
 
-			search = string.Join("\n",tabs);
+			message = string.Join("\n",tabs);
 
 
-			return string.Format(f, level.ToString().PadRight(7), time.ToString("yyyy-MM-dd HH:mm:ss"), search);
+			return string.Format(f, level.ToString().PadRight(7), time.ToString("yyyy-MM-dd HH:mm:ss"), message);
 		}
 	}
 
@@ -48,8 +48,8 @@ namespace DorviLix{
 		public string Format(LogLevel level, System.DateTime time, string msg, params object[] args)
 		{
 			string f = "{0} [{1}] {2}";
-			string search = string.Format(msg, args);
-			return string.Format(f, time.ToString("yyyy-MM-dd HH:mm:ss"), level.ToString(), search);
+			string message = string.Format(msg, args);
+			return string.Format(f, time.ToString("yyyy-MM-dd HH:mm:ss"), level.ToString(), message);
 		}
 	}
 
