@@ -28,14 +28,14 @@ namespace Obtavik
 		/// for the low side: [0,10] and [5,20] give -5. Disjoint ranges give 0.
 		/// </summary>
 		public static int rangeIntersect(int low1, int high1, int low2, int high2) {
-			var a = Mathf.Min (low1, high1);
-			var b = Mathf.Max (low1, high1);
-			var x = Mathf.Min (low2, high2);
-			var y = Mathf.Max (low2, high2);
+			var min1 = Mathf.Min (low1, high1);
+			var max1 = Mathf.Max (low1, high1);
+			var min2 = Mathf.Min (low2, high2);
+			var max2 = Mathf.Max (low2, high2);
 			
-			if (b >= x && a <= y) {
-				int l1 = y - a;
-				int l2 = b - x;
+			if (max1 >= min2 && min1 <= max2) {
+				int l1 = max2 - min1;
+				int l2 = max1 - min2;
 				if(l2 < l1) {
 					return l2 * -1;
 				}
