@@ -96,11 +96,11 @@ namespace Obtavik
                 for (int i = rooms.Count - 1; i >= 0; i--)
                 {
                     var r = rooms[i];
-                    RoomManager n = r.InstantiateCorridors(corridorPools, GameManager.gm.lc.transform);
-                    if (n != null)
+                    RoomManager corridor = r.InstantiateCorridors(corridorPools, GameManager.gm.lc.transform);
+                    if (corridor != null)
                     {
                         stop = false;
-                        rooms.Add(n);
+                        rooms.Add(corridor);
                     }
                 }
                 counter++;
