@@ -387,33 +387,33 @@ namespace Obtavik
 
     static List<Room> GetIntersectedRooms(List<Room> roomsList, LineSegment ls, bool final, int tileSize)
     {
-      List<Room> tmpList = new List<Room>();
-      Rect tmpR;
+      List<Room> intersectedRooms = new List<Room>();
+      Rect strip;
 
       //x
       if (ls.p0.Value.x == ls.p1.Value.x)
       {
         // Builds a tileSize-thick strip along the segment; the other dimension can be negative
         // when p1 lies before p0.
-        tmpR = new Rect(ls.p0.Value, new Vector2(tileSize, ls.p1.Value.y - ls.p0.Value.y));
+        strip = new Rect(ls.p0.Value, new Vector2(tileSize, ls.p1.Value.y - ls.p0.Value.y));
       }
       else
       {
-        tmpR = new Rect(ls.p0.Value, new Vector2(ls.p1.Value.x - ls.p0.Value.x, tileSize));
+        strip = new Rect(ls.p0.Value, new Vector2(ls.p1.Value.x - ls.p0.Value.x, tileSize));
       }
 
       foreach (Room room in roomsList)
       {
-        Rect tmpRRm = room.bounds;
+        Rect grownBounds = room.bounds;
         // Grows each room by one unit so a strip just touching its edge still counts as a hit.
-        tmpRRm.size += Vector2.one;
-        if (tmpR.Overlaps(tmpRRm, true))
+        grownBounds.size += Vector2.one;
+        if (strip.Overlaps(grownBounds, true))
         {
-          tmpList.Add(room);
+          intersectedRooms.Add(room);
         }
       }
 
-      return tmpList;
+      return intersectedRooms;
     }
 
     static int CheckLShape(List<Room> roomsList, LineSegment ls1, LineSegment ls2, Room r1, Room r2, int tileSize)
