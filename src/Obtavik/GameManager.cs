@@ -141,11 +141,11 @@ namespace Obtavik
         /// <summary>
         /// Starts a one second cross-fade only when the state actually changes.
         /// </summary>
-        public void SwitchBGM(bool b)
+        public void SwitchBGM(bool battle)
         {
-            if (isBattle != b)
+            if (isBattle != battle)
             {
-                isBattle = b;
+                isBattle = battle;
                 soundLerp = 1f;
             }
         }
