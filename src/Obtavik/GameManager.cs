@@ -141,11 +141,11 @@ namespace Obtavik
         /// <summary>
         /// Starts a one second cross-fade only when the state actually changes.
         /// </summary>
-        public void SwitchBGM(bool b)
+        public void SwitchBGM(bool battle)
         {
-            if (isBattle != b)
+            if (isBattle != battle)
             {
-                isBattle = b;
+                isBattle = battle;
                 soundLerp = 1f;
             }
         }
@@ -188,7 +188,7 @@ namespace Obtavik
             // start room.
             if (player == null)
             {
-                player = GameObject.Instantiate(Resources.Load("Player") as GameObject, r.linkedRM.transform.position + Vector3.up * 1f + Vector3.left * 10 + Vector3.back * 2, Quaternion.identity) as GameObject;
+                player = GameObject.Instantiate(Resources.Load("Player") as GameObject, r.linkedRM.transform.position + Vector3.up * 1f + Vector3.left * 10 + Vector3.back * 2, Quaternion.identity);
                 GameObject.DontDestroyOnLoad(player);
             }
             else

@@ -96,11 +96,11 @@ namespace Obtavik
                 for (int i = rooms.Count - 1; i >= 0; i--)
                 {
                     var r = rooms[i];
-                    RoomManager n = r.InstantiateCorridors(corridorPools, GameManager.gm.lc.transform);
-                    if (n != null)
+                    RoomManager corridor = r.InstantiateCorridors(corridorPools, GameManager.gm.lc.transform);
+                    if (corridor != null)
                     {
                         stop = false;
-                        rooms.Add(n);
+                        rooms.Add(corridor);
                     }
                 }
                 counter++;
@@ -174,16 +174,16 @@ namespace Obtavik
             {
                 switch (dir)
                 {
-                    case 2:
+                    case LevelDirection.NORTH:
                         return ((y - 1) >= 0) ? gridRoom[y - 1, x] : null;
 
-                    case 0:
+                    case LevelDirection.SOUTH:
                         return ((y + 1) < gridSizeY) ? gridRoom[y + 1, x] : null;
 
-                    case 1:
+                    case LevelDirection.WEST:
                         return ((x - 1) >= 0) ? gridRoom[y, x - 1] : null;
 
-                    case 3:
+                    case LevelDirection.EAST:
                         return ((x + 1) < gridSizeX) ? gridRoom[y, x + 1] : null;
                 }
             }
@@ -288,7 +288,7 @@ namespace Obtavik
         /// Adds a RoomManager to each distinct room that has a GameObject; a room spanning several
         /// cells is handled only once thanks to the Contains check.
         /// </summary>
-        private List<Room> InstantiateRoomsObjects(Room[,] theList)
+        private List<Room> InstantiateRoomsObjects(Room[,] grid)
         {
             List<GameObject> gos = new List<GameObject>();
             List<Room> listRoom = new List<Room>();
@@ -296,7 +296,6 @@ namespace Obtavik
 
             //Instance des gameObjects de la level
             Room currentRoom;
-            Room[,] grid = theList;
             int x = grid.GetLength(0);
             int y = grid.GetLength(1);
 
@@ -305,11 +304,11 @@ namespace Obtavik
                 for (int j = 0; j < y; j++)
                 {
                     currentRoom = grid[i, j];
-                    GameObject tmp = null;
+                    GameObject roomGo = null;
                     if (currentRoom != null && !listRoom.Contains(currentRoom) && currentRoom.go != null)
                     {
-                        tmp = currentRoom.go;
-                        Transform lights = tmp.transform.Find("Lights");
+                        roomGo = currentRoom.go;
+                        Transform lights = roomGo.transform.Find("Lights");
 
                         //Destroy static lights
                         if (lights != null)
@@ -322,13 +321,13 @@ namespace Obtavik
                                 UnityEngine.Object.Destroy(staticL.gameObject);
                             }
                         }
-                        RoomManager rm = tmp.AddComponent<RoomManager>();
+                        RoomManager rm = roomGo.AddComponent<RoomManager>();
                         LinkRoomToRM(currentRoom, rm);
                         listRMGo.Add(rm);
                         listRoom.Add(currentRoom);
                     }//check if not already instantiated, if not instantiate it
-                    if (tmp != null)
-                        gos.Add(tmp);
+                    if (roomGo != null)
+                        gos.Add(roomGo);
                 }
             }
             return listRoom;

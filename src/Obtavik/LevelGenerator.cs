@@ -49,7 +49,7 @@ namespace Obtavik
         return GenerateLevel(ld);
       }
 
-      List<Room> filteredRoomsList = FilterRoomsByMean(roomsList);
+      List<Room> filteredRoomsList = FilterRoomsByInstance(roomsList);
 
       foreach (Room room in filteredRoomsList)
       {
@@ -63,7 +63,7 @@ namespace Obtavik
           {
             // Rooms reaching past the computed grid edge are clipped rather than throwing out of
             // range.
-            if (y >= 0 && y < (int)tmpGridSizeY && x >= 0 && x < (int)tmpGridSizeX)
+            if (y >= 0 && y < tmpGridSizeY && x >= 0 && x < tmpGridSizeX)
             {
               grid[y, x] = room;
             }
@@ -109,9 +109,9 @@ namespace Obtavik
       //Create main rooms
       for (int i = 0; i < nbRooms; i++)
       {
-        int count = UnityEngine.Random.Range(0, levelPrefabs.Count);
+        int index = UnityEngine.Random.Range(0, levelPrefabs.Count);
         LevelPrefab lp;
-        lp = levelPrefabs[count];
+        lp = levelPrefabs[index];
         if (ld.MILESTONE_MODE)
         {
           levelPrefabs.Remove(lp);
@@ -163,8 +163,8 @@ namespace Obtavik
       //Shops
       for(int i = 0; i < shopsCount; i++)
       {
-        int count = UnityEngine.Random.Range(0, shopPool.levelPrefabs.Count);
-        Vector2 size = new Vector2(shopPool.levelPrefabs[count].size.x, shopPool.levelPrefabs[count].size.z);
+        int index = UnityEngine.Random.Range(0, shopPool.levelPrefabs.Count);
+        Vector2 size = new Vector2(shopPool.levelPrefabs[index].size.x, shopPool.levelPrefabs[index].size.z);
         //get a random position inside eclipse, with x and y next to a multiple of 8
         Vector2 pos = MathsUtil.GetRandomPointInEllipse(w / 3, h / 3, 8, w / 2, h / 2);
 
@@ -179,15 +179,15 @@ namespace Obtavik
           rect.height++;
         }
 
-        Room shopRoom = new Room(rect, shopPool.levelPrefabs[count], shopPool.GetRoomObject(shopPool.levelPrefabs[count]), RoomType.SHOP_ROOM);
+        Room shopRoom = new Room(rect, shopPool.levelPrefabs[index], shopPool.GetRoomObject(shopPool.levelPrefabs[index]), RoomType.SHOP_ROOM);
         roomList.Add(shopRoom);
         shops.Add(shopRoom);
       }
 
       // Shuffle before adding start and end so only those two keep fixed positions in the list.
       MathsUtil.Shuffle(roomList);
-      int endCount = UnityEngine.Random.Range(0, endPool.levelPrefabs.Count);
-      Vector2 endSize = new Vector2(endPool.levelPrefabs[endCount].size.x, endPool.levelPrefabs[endCount].size.z);
+      int endIndex = UnityEngine.Random.Range(0, endPool.levelPrefabs.Count);
+      Vector2 endSize = new Vector2(endPool.levelPrefabs[endIndex].size.x, endPool.levelPrefabs[endIndex].size.z);
       //get a random position inside eclipse, with x and y next to a multiple of 8
       Vector2 endPos = MathsUtil.GetRandomPointInEllipse(w / 2, h / 2, 8, 0, 0);
       Rect endRect = new Rect(endPos, endSize);
@@ -202,10 +202,10 @@ namespace Obtavik
         endRect.height++;
       }
 
-      roomList.Add(new Room(endRect, endPool.levelPrefabs[endCount], endPool.GetRoomObject(endPool.levelPrefabs[endCount]), RoomType.END_ROOM));
+      roomList.Add(new Room(endRect, endPool.levelPrefabs[endIndex], endPool.GetRoomObject(endPool.levelPrefabs[endIndex]), RoomType.END_ROOM));
 
-      int startCount = UnityEngine.Random.Range(0, startPool.levelPrefabs.Count);
-      Vector2 startSize = new Vector2(startPool.levelPrefabs[startCount].size.x, startPool.levelPrefabs[startCount].size.z);
+      int startIndex = UnityEngine.Random.Range(0, startPool.levelPrefabs.Count);
+      Vector2 startSize = new Vector2(startPool.levelPrefabs[startIndex].size.x, startPool.levelPrefabs[startIndex].size.z);
       //get a random position inside eclipse, with x and y next to a multiple of 8
       Vector2 startPos = MathsUtil.GetRandomPointInEllipse(w / 2, h / 2, 8, 0, 0);
       Rect startRect = new Rect(startPos, startSize);
@@ -220,7 +220,7 @@ namespace Obtavik
         startRect.height++;
       }
 
-      roomList.Add(new Room(startRect, startPool.levelPrefabs[startCount], startPool.GetRoomObject(startPool.levelPrefabs[startCount]), RoomType.START_ROOM));
+      roomList.Add(new Room(startRect, startPool.levelPrefabs[startIndex], startPool.GetRoomObject(startPool.levelPrefabs[startIndex]), RoomType.START_ROOM));
 
       return roomList;
     }
@@ -342,18 +342,16 @@ namespace Obtavik
 
       // Truncating division drops a partial last tile, e.g. maxX 100 with tileSize 8 gives 12
       // columns.
-      tmpGridSizeX = (int)((float)maxX / (float)tileSize);
-      tmpGridSizeY = (int)((float)maxY / (float)tileSize);
+      tmpGridSizeX = (int)(maxX / (float)tileSize);
+      tmpGridSizeY = (int)(maxY / (float)tileSize);
 
-      Room[,] tmpGrid = new Room[tmpGridSizeY, tmpGridSizeX];
-
-      return tmpGrid;
+      return new Room[tmpGridSizeY, tmpGridSizeX];
     }
 
     /// <summary>
     /// Keeps rooms without a prefab, and rooms whose prefab has a live instance.
     /// </summary>
-    static List<Room> FilterRoomsByMean(List<Room> roomsList)
+    static List<Room> FilterRoomsByInstance(List<Room> roomsList)
     {
       List<Room> filteredList = new List<Room>();
 
@@ -389,33 +387,33 @@ namespace Obtavik
 
     static List<Room> GetIntersectedRooms(List<Room> roomsList, LineSegment ls, bool final, int tileSize)
     {
-      List<Room> tmpList = new List<Room>();
-      Rect tmpR;
+      List<Room> intersectedRooms = new List<Room>();
+      Rect strip;
 
       //x
       if (ls.p0.Value.x == ls.p1.Value.x)
       {
         // Builds a tileSize-thick strip along the segment; the other dimension can be negative
         // when p1 lies before p0.
-        tmpR = new Rect(ls.p0.Value, new Vector2(tileSize, ls.p1.Value.y - ls.p0.Value.y));
+        strip = new Rect(ls.p0.Value, new Vector2(tileSize, ls.p1.Value.y - ls.p0.Value.y));
       }
       else
       {
-        tmpR = new Rect(ls.p0.Value, new Vector2(ls.p1.Value.x - ls.p0.Value.x, tileSize));
+        strip = new Rect(ls.p0.Value, new Vector2(ls.p1.Value.x - ls.p0.Value.x, tileSize));
       }
 
       foreach (Room room in roomsList)
       {
-        Rect tmpRRm = room.bounds;
+        Rect grownBounds = room.bounds;
         // Grows each room by one unit so a strip just touching its edge still counts as a hit.
-        tmpRRm.size += Vector2.one;
-        if (tmpR.Overlaps(tmpRRm, true))
+        grownBounds.size += Vector2.one;
+        if (strip.Overlaps(grownBounds, true))
         {
-          tmpList.Add(room);
+          intersectedRooms.Add(room);
         }
       }
 
-      return tmpList;
+      return intersectedRooms;
     }
 
     static int CheckLShape(List<Room> roomsList, LineSegment ls1, LineSegment ls2, Room r1, Room r2, int tileSize)
