@@ -164,7 +164,7 @@ namespace Obtavik {
         /// not.
         /// </summary>
         void Update() {
-            // ISSUE 1 -- Camera is going away, making the ENTIRE component not camera-oriented (making the UI move across world space)
+            // Camera is going away, making the ENTIRE component not camera-oriented (making the UI move across world space)
             if(player != null && GetComponent<Canvas>().worldCamera == null) {
                 GetComponent<Canvas>().worldCamera = Camera.main;
             }
