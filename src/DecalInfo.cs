@@ -66,8 +66,7 @@ public class DecalInfo : MonoBehaviour {
 			if(mat != null)
 			{
 				// The ratio runs from 1 down to 0, so the decal fades out over Duration.
-				float val = Obtavik.Ease.quadInOut(timer/Duration);
-				mat.SetFloat("indiceAlpha",val);
+				mat.SetFloat("indiceAlpha",Obtavik.Ease.quadInOut(timer/Duration));
 			}
 
 			if(timer <= 0)

@@ -38,8 +38,7 @@ public class SmoothIllumin : MonoBehaviour {
 
 		if (randomColor)
 		{
-			Color v = new Color(Random.value, Random.value, Random.value, 1.0f);
-			illuminColor = v;
+			illuminColor = new Color(Random.value, Random.value, Random.value, 1.0f);
 		}
 		// A material's own emission colour overrides both the inspector colour and the random one;
 		// with both renderers present the MeshRenderer wins.
