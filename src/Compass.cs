@@ -53,12 +53,12 @@ public class Compass : MonoBehaviour
             positions[i] = currentRoom.portes[i].transform.position;
         }
 
-        Image[] tmp = GetComponentsInChildren<Image>();
+        Image[] existingIcons = GetComponentsInChildren<Image>();
         List<Image> toDelete = new List<Image>();
 
-        if (tmp.Length < currentRoom.portes.Count)
+        if (existingIcons.Length < currentRoom.portes.Count)
         {
-            for (int i = 0; i < currentRoom.portes.Count - tmp.Length; i++)
+            for (int i = 0; i < currentRoom.portes.Count - existingIcons.Length; i++)
             {
                 GameObject go = new GameObject("icon", typeof(Image));
                 go.transform.SetParent(this.transform);
@@ -66,7 +66,7 @@ public class Compass : MonoBehaviour
         }
         else
         {
-            for (int i = 0; i < tmp.Length - currentRoom.portes.Count; i++)
+            for (int i = 0; i < existingIcons.Length - currentRoom.portes.Count; i++)
             {
                 toDelete.Add(transform.GetChild(i).GetComponent<Image>());
                 // Destroy is deferred to the end of the frame, so these images are still found by
