@@ -585,18 +585,18 @@ public class GFXManager : MonoBehaviour
             return null;
         }
 
-        GameObject tmp;
+        GameObject particleObject;
         if (_parent == null)
         {
-            tmp = Instantiate(emit[(int)_emitterName]);
+            particleObject = Instantiate(emit[(int)_emitterName]);
         }
         else
         {
             // With a parent, the effect spawns at the parent's position and rotation.
-            tmp = Instantiate(emit[(int)_emitterName], _parent.position, _parent.rotation, _parent);
+            particleObject = Instantiate(emit[(int)_emitterName], _parent.position, _parent.rotation, _parent);
         }
 
-        return ParticleToInit(tmp, _emitterName);
+        return ParticleToInit(particleObject, _emitterName);
     }
     /// <summary>
     /// Retourne un particleSystem en jeux, prêt à être utilisé.
@@ -612,17 +612,17 @@ public class GFXManager : MonoBehaviour
             return null;
         }
 
-        GameObject tmp;
+        GameObject particleObject;
         if (_parent == null)
         {
-            tmp = Instantiate(emit[(int)_emitterName], _position, emit[(int)_emitterName].transform.rotation);
+            particleObject = Instantiate(emit[(int)_emitterName], _position, emit[(int)_emitterName].transform.rotation);
         }
         else
         {
-            tmp = Instantiate(emit[(int)_emitterName], _position, _parent.rotation, _parent);
+            particleObject = Instantiate(emit[(int)_emitterName], _position, _parent.rotation, _parent);
         }
 
-        return ParticleToInit(tmp, _emitterName);
+        return ParticleToInit(particleObject, _emitterName);
     }
     /// <summary>
     /// Retourne un particleSystem en jeux, prêt à être utilisé.
@@ -638,17 +638,17 @@ public class GFXManager : MonoBehaviour
             return null;
         }
 
-        GameObject tmp;
+        GameObject particleObject;
         if (_parent == null)
         {
-            tmp = Instantiate(emit[(int)_emitterName], _position, _rotation);
+            particleObject = Instantiate(emit[(int)_emitterName], _position, _rotation);
         }
         else
         {
-            tmp = Instantiate(emit[(int)_emitterName], _position, _rotation, _parent);
+            particleObject = Instantiate(emit[(int)_emitterName], _position, _rotation, _parent);
         }
 
-        return ParticleToInit(tmp, _emitterName);
+        return ParticleToInit(particleObject, _emitterName);
     }
 
     /// <summary>
@@ -814,17 +814,17 @@ public class GFXManager : MonoBehaviour
         }
 
         // No null check on the slot here, unlike the EmiterType-only overloads.
-        GameObject tmp;
+        GameObject particleObject;
         if (_parent == null)
         {
-            tmp = Instantiate(emit[(int)_emitterName]);
+            particleObject = Instantiate(emit[(int)_emitterName]);
         }
         else
         {
-            tmp = Instantiate(emit[(int)_emitterName], _parent.position, _parent.rotation, _parent);
+            particleObject = Instantiate(emit[(int)_emitterName], _parent.position, _parent.rotation, _parent);
         }
 
-        return ParticleToInit(tmp, _emitterName);
+        return ParticleToInit(particleObject, _emitterName);
     }
 
     /// <summary>
@@ -864,17 +864,17 @@ public class GFXManager : MonoBehaviour
         }
 
 
-        GameObject tmp;
+        GameObject particleObject;
         if (_parent == null)
         {
-            tmp = Instantiate(emit[(int)_emitterName]);
+            particleObject = Instantiate(emit[(int)_emitterName]);
         }
         else
         {
-            tmp = Instantiate(emit[(int)_emitterName], _parent.position, _parent.rotation, _parent);
+            particleObject = Instantiate(emit[(int)_emitterName], _parent.position, _parent.rotation, _parent);
         }
 
-        return ParticleToInit(tmp, _emitterName);
+        return ParticleToInit(particleObject, _emitterName);
     }
 
     /// <summary>
@@ -886,17 +886,17 @@ public class GFXManager : MonoBehaviour
     public GameObject InitParticleObject(MonsterType _monsterType, EmiterType _emitterName, Transform _parent)
     {
         // The monster type does not change which prefab is used.
-        GameObject tmp;
+        GameObject particleObject;
         if (_parent == null)
         {
-            tmp = Instantiate(emit[(int)_emitterName]);
+            particleObject = Instantiate(emit[(int)_emitterName]);
         }
         else
         {
-            tmp = Instantiate(emit[(int)_emitterName], _parent.position, _parent.rotation, _parent);
+            particleObject = Instantiate(emit[(int)_emitterName], _parent.position, _parent.rotation, _parent);
         }
 
-        return ParticleToInit(tmp, _emitterName);
+        return ParticleToInit(particleObject, _emitterName);
     }
 
     bool ProtecEmitContainer(EmiterType _emitterName)
@@ -959,17 +959,17 @@ public class GFXManager : MonoBehaviour
             return;
         }
 
-        GameObject tmp;
+        GameObject particleObject;
         if (_parent == null)
         {
-            tmp = Instantiate(emit[(int)_emitterName], _position, _rotation, null);
+            particleObject = Instantiate(emit[(int)_emitterName], _position, _rotation, null);
         }
         else
         {
-            tmp = Instantiate(emit[(int)_emitterName], _position, _rotation, _parent.transform);
+            particleObject = Instantiate(emit[(int)_emitterName], _position, _rotation, _parent.transform);
         }
 
-        if (tmp.GetComponentInChildren<ParticleSystem>() == null)
+        if (particleObject.GetComponentInChildren<ParticleSystem>() == null)
         {
             return;
         }
