@@ -12,15 +12,15 @@ public class AniUtil
 {
 	protected static List<AniUtil> list;
 
-	private object o;
-	private string v = string.Empty;
+	private object target;
+	private string memberName = string.Empty;
 
-	private object s = 0f;
-	private object e = 0f;
-	private float t;
-	private float d;
-	private ANIM_MODE m;
-	private Ease.EASE_TYPE f;
+	private object startValue = 0f;
+	private object endValue = 0f;
+	private float elapsedTime;
+	private float totalTime;
+	private ANIM_MODE animMode;
+	private Ease.EASE_TYPE easeType;
 	private fallBackFunction endDelegate;
 	private System.Type type;
 
@@ -32,13 +32,13 @@ public class AniUtil
 		if ((type != typeof (Vector3) && type != typeof (Vector2) && type != typeof (float) && type != typeof (Color) && type != typeof (int)) || start.GetType () != end.GetType ())
 			return;
 
-		o = obj;
-		v = varName;
-		s = start;
-		e = end;
-		d = duration;
-		f = easeFunction;
-		m = mode;
+		target = obj;
+		memberName = varName;
+		startValue = start;
+		endValue = end;
+		totalTime = duration;
+		easeType = easeFunction;
+		animMode = mode;
 
 		endDelegate = fallback;
 		if (list == null) {
@@ -54,40 +54,40 @@ public class AniUtil
 			// at the end wait until the next call.
 			for (int i = list.Count - 1; i >= 0; i--) {
 				AniUtil u = list [i];
-				u.t += elapsed;
+				u.elapsedTime += elapsed;
 		
 				object value = null;
 		
 				if (u.type == typeof(float)) {
-					value = Mathf.Lerp ((float)u.s, (float)u.e, Ease.Evaluate (u.f, u.t / u.d));
+					value = Mathf.Lerp ((float)u.startValue, (float)u.endValue, Ease.Evaluate (u.easeType, u.elapsedTime / u.totalTime));
 				} else if (u.type == typeof(int)) {
 					// The cast truncates: 0 to 10 at 0.55 gives 5.
-					value = (int)Mathf.Lerp ((int)u.s, (int)u.e, Ease.Evaluate (u.f, u.t / u.d));
+					value = (int)Mathf.Lerp ((int)u.startValue, (int)u.endValue, Ease.Evaluate (u.easeType, u.elapsedTime / u.totalTime));
 				} else if (u.type == typeof(Vector2)) {
-					value = Vector2.Lerp ((Vector2)u.s, (Vector2)u.e, Ease.Evaluate (u.f, u.t / u.d));
+					value = Vector2.Lerp ((Vector2)u.startValue, (Vector2)u.endValue, Ease.Evaluate (u.easeType, u.elapsedTime / u.totalTime));
 				} else if (u.type == typeof(Vector3)) {
-					value = Vector3.Lerp ((Vector3)u.s, (Vector3)u.e, Ease.Evaluate (u.f, u.t / u.d));
+					value = Vector3.Lerp ((Vector3)u.startValue, (Vector3)u.endValue, Ease.Evaluate (u.easeType, u.elapsedTime / u.totalTime));
 				} else if (u.type == typeof(Color)) {
-					value = Color.Lerp ((Color)u.s, (Color)u.e, Ease.Evaluate (u.f, u.t / u.d));
+					value = Color.Lerp ((Color)u.startValue, (Color)u.endValue, Ease.Evaluate (u.easeType, u.elapsedTime / u.totalTime));
 				}
 
-				System.Type objType = u.o.GetType();
-				FieldInfo myFieldInfo = objType.GetField( u.v );
+				System.Type objType = u.target.GetType();
+				FieldInfo myFieldInfo = objType.GetField( u.memberName );
 				if (myFieldInfo != null) {
-					myFieldInfo.SetValue( u.o, value);
+					myFieldInfo.SetValue( u.target, value);
 				} else {
-					PropertyInfo prop = objType.GetProperty( u.v );
-					prop.SetValue( u.o, value, null );
+					PropertyInfo prop = objType.GetProperty( u.memberName );
+					prop.SetValue( u.target, value, null );
 				}
 		
 				// The exact end value is written on finishing, since the eased value need not land
 				// on it.
-				if (u.t > u.d) {
+				if (u.elapsedTime > u.totalTime) {
 					if (myFieldInfo != null) {
-						myFieldInfo.SetValue( u.o, u.e);
+						myFieldInfo.SetValue( u.target, u.endValue);
 					} else {
-						PropertyInfo prop = objType.GetProperty( u.v );
-						prop.SetValue( u.o, u.e, null );
+						PropertyInfo prop = objType.GetProperty( u.memberName );
+						prop.SetValue( u.target, u.endValue, null );
 					}
 					if (u.endDelegate != null) {
 						u.endDelegate ();
@@ -95,8 +95,8 @@ public class AniUtil
 					list.Remove (u);
 					// The reverse leg swaps start and end and uses ONCE, so it stops after
 					// returning. The fallback runs after each leg.
-					if (u.m == ANIM_MODE.PING_PONG) {
-						new AniUtil (u.o, u.v, u.e, u.s, u.d, ANIM_MODE.ONCE, u.f, u.endDelegate);
+					if (u.animMode == ANIM_MODE.PING_PONG) {
+						new AniUtil (u.target, u.memberName, u.endValue, u.startValue, u.totalTime, ANIM_MODE.ONCE, u.easeType, u.endDelegate);
 					}
 				}
 			}
